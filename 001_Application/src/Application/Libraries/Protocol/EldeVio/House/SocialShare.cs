@@ -1,0 +1,12 @@
+namespace EldeVio.House
+{
+    public struct SocialShare
+    {
+        public float FBCooldown;
+
+        public SocialShare(float fbCooldonwn)
+        {
+            FBCooldown = fbCooldonwn;
+        }
+    }
+}

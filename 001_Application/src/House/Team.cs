@@ -1,0 +1,12 @@
+namespace EldeVio.House
+{
+    public struct Team
+    {
+        public string[] tenants;
+
+        public Team(string[] tenants)
+        {
+            this.tenants = tenants;
+        }
+    }
+}

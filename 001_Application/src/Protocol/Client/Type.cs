@@ -1,0 +1,9 @@
+namespace EldeVio.Client
+{
+	public enum Language
+	{
+		Chinese,
+		Japanese,
+		English,
+	}
+}

@@ -1,0 +1,10 @@
+namespace BriteVel.Asset
+{
+    public abstract class LoaderInternal<T, E> : LoaderManager.LoaderWWW<T, E>
+    {
+        public LoaderInternal(string[] pathArray, ISubscriber<T, E> subscriber, E subscriberEventID)
+            : base(pathArray, subscriber, subscriberEventID, LoaderManager.PathFile)
+        {
+        }
+    }
+}

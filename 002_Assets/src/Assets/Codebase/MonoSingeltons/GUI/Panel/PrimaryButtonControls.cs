@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using BriteVel;
+
+namespace MaisonGUI
+{
+    public class PrimaryButtonControls : MonoBehaviour
+    {
+        [SerializeField]
+        protected Window window;
+    }
+}

@@ -1,0 +1,88 @@
+using UnityEngine;
+
+namespace BriteVel
+{
+	public abstract class PoolItemList<T> : PoolItem where T : PoolItem
+	{
+		public static T Fetch()
+		{
+			return Fetch(Vector3.zero, Quaternion.identity, Vector3.one);
+		}
+
+		public static T Fetch(Vector3 position)
+		{
+			return Fetch(position, Quaternion.identity, Vector3.one);
+		}
+
+		public static T Fetch(Vector3 position, Quaternion rotation)
+		{
+			return Fetch(position, rotation, Vector3.one);
+		}
+
+		public static T Fetch(Vector3 position, Quaternion rotation, Vector3 scale)
+		{
+			return PoolList<T>.Fetch(position, rotation, scale);
+		}
+
+		public sealed override void Acquire()
+		{
+			PoolList<T>.Acquire(this);
+		}
+
+		public static void Trim(int size)
+		{
+			PoolList<T>.Trim(size);
+		}
+
+		protected sealed override void SetPrefabInternal()
+		{
+			PoolList<T>.SetPrefab(this);
+		}
+
+		private static class PoolList<E> where E : PoolItem
+		{
+			private class PoolManagerSubscriber : ISubscriberDataOnly<PoolManager.Command>
+			{
+				void ISubscriberDataOnly<PoolManager.Command>.Event(PoolManager.Command eventData)
+				{
+					switch (eventData)
+					{
+						case PoolManager.Command.ClearAll:
+							poolСontainer.Clear();
+
+							break;
+					}
+				}
+			}
+
+			private static PoolManager.PoolContainer<E> poolСontainer;
+
+			static PoolList()
+			{
+				poolСontainer = new PoolManager.PoolContainer<E>();
+				PoolManager.SubscribePool(new PoolManagerSubscriber());
+			}
+
+			public static void SetPrefab(PoolItem poolItem)
+			{
+				Debug.Log(poolItem.name);
+				poolСontainer.SetPrefab(poolItem);
+			}
+
+			public static void Acquire(PoolItem poolItem)
+			{
+				poolСontainer.Acquire(poolItem);
+			}
+
+			public static E Fetch(Vector3 position, Quaternion rotation, Vector3 scale)
+			{
+				return poolСontainer.Fetch(position, rotation, scale);
+			}
+
+			public static void Trim(int size)
+			{
+				poolСontainer.Trim(size);
+			}
+		}
+	}
+}

@@ -1,0 +1,124 @@
+using UnityEngine;
+
+namespace MaisonGUI
+{
+    public class GachaPlateSpecial : GachaPlate
+    {
+        [SerializeField] GameObject confirmButton;
+
+        [SerializeField] GameObject diamondImage;
+        [SerializeField] GameObject ticketImage;
+
+        protected override void Awake()
+        {
+            base.Awake();
+
+            confirm.Subscribe(()=>{
+                var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.SpecialCall);
+                if (House.UserDataTenants.IsTenantBoxFull())
+                {
+                    PopupOK.Show(string.Empty,
+                                 BriteVel.LocalManager.GetText("code.popup.tenantBoxFull"),
+                                 null);
+                }
+                else if (this.Type == EldeVio.House.Gacha.Type.CASH)
+                {
+                    if (House.UserDataResources.IsEnougth(resourceType, resourceCost))
+                    {
+                        PopupCancelOK.Show(string.Empty,
+                                           BriteVel.LocalManager.GetText("code.Popup.GachaConfirmation"),
+                                           () => {
+                                               House.RequestGacha.SendRequest(gachaType, resourceCost, (EldeVio.House.Tenant newTenant) => {
+                                                   House.HouseSceneGacha.Show( this.Type, newTenant );
+                                               });
+                                           },
+                                           () => { });
+                    }
+                    else
+                    {
+                        PopupCancelOK.Show(string.Empty,
+                                           BriteVel.LocalManager.GetText("code.popup.neDiamonds"),
+                                           () => {
+                                               Window.WindowShow(WindowID.DiamondShop);
+                                           },
+                                           () => { },
+                                           BriteVel.LocalManager.GetText("code.btn.yes"),
+                                           BriteVel.LocalManager.GetText("code.btn.no"));
+                    }
+                }
+                else if (itemQuantity> 0)
+                {
+                    // switchは嫌いなのでべた書き対応.
+                    PopupCancelOK.Show(string.Empty,
+                                       BriteVel.LocalManager.GetText("code.Popup.GachaConfirmation"),
+                                       () => {
+                                           House.RequestGacha.SendRequest(gachaType, resourceCost, (EldeVio.House.Tenant newTenant) => {
+                                               House.HouseSceneGacha.Show( this.Type, newTenant );
+    
+                                               itemQuantity --;
+                                               if (itemQuantity < 1)
+                                               {
+                                                   // チケットがなくなったので、ダイヤモンド仕様に切り替え.
+                                                   gachaType = EldeVio.House.Gacha.Type.CASH;
+                                                   resourceType = EldeVio.House.UserResourceType.DIAMOND;
+                                                   resourceCost = DataBase.Gacha.GetGacha(
+                                                       EldeVio.House.Gacha.Type.CASH).resCost;
+                                                   string costStr = "x" + resourceCost;
+                                                   costLabel.text = costStr;
+                                                   diamondImage.gameObject.SetActive(true);
+                                                   ticketImage.gameObject.SetActive(false);
+                                               }
+                                           });
+                                       },
+                                       () => { });
+                }
+                else
+                {
+                    if (House.UserDataResources.IsEnougth(resourceType, resourceCost))
+                    {
+                        PopupCancelOK.Show(string.Empty,
+                                           BriteVel.LocalManager.GetText("code.Popup.GachaConfirmation"),
+                                           () => {
+                                               House.RequestGacha.SendRequest(gachaType, resourceCost, (EldeVio.House.Tenant newTenant) => {
+                                                   House.HouseSceneGacha.Show( this.Type, newTenant );
+                                               });
+                                           },
+                                           () => { });
+                    }
+                    else
+                    {
+                        PopupCancelOK.Show(string.Empty,
+                                           BriteVel.LocalManager.GetText("code.popup.neDiamonds"),
+                                           () => {
+                                               Window.WindowShow(WindowID.DiamondShop);
+                                           },
+                                           () => { },
+                                           BriteVel.LocalManager.GetText("code.btn.yes"),
+                                           BriteVel.LocalManager.GetText("code.btn.no"));
+                    }
+                }
+            });
+	    }
+
+        public override void SetData(EldeVio.House.Gacha gacha)
+        {
+            base.SetData(gacha);
+
+            var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.SpecialCall);
+            ticketImage.gameObject.SetActive(false);
+
+            if (itemQuantity > 0)
+            {
+                // チケットで出来る.
+                gachaType = EldeVio.House.Gacha.Type.SHARE;
+                this.Type = EldeVio.House.Gacha.Type.SHARE;
+                resourceCost = DataBase.Gacha.GetGacha(
+                    EldeVio.House.Gacha.Type.SHARE).resCost;
+                string costStr = "x" + resourceCost;
+                costLabel.text = costStr;
+                diamondImage.gameObject.SetActive(false);
+                ticketImage.gameObject.SetActive(true);
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace BriteVel
+{
+	using UnityEngine;
+
+
+	public class MonoProxyDestroy : MonoProxy
+	{
+		void OnDestroy()
+		{
+			proxyListener.ProxyEvent(MonoEvent.Destroy);
+		}
+	}
+}

@@ -1,0 +1,13 @@
+namespace BriteVel
+{
+	using UnityEngine;
+
+
+	public class MonoProxyUpdateDestroy : MonoProxyUpdate
+	{
+		void OnDestroy()
+		{
+			proxyListener.ProxyEvent(MonoEvent.Destroy);
+		}
+	}
+}

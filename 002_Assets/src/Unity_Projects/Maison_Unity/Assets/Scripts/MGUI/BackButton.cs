@@ -1,0 +1,12 @@
+using UnityEngine;
+
+namespace MaisonGUI
+{
+    public class BackButton : MonoBehaviour
+    {
+        public void Click()
+        {
+            Window.ShowPreviousWindow();
+        }
+    }
+}

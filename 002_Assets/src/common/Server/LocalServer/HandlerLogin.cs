@@ -1,0 +1,155 @@
+using System;
+using EldeVio;
+using EldeVio.Request;
+using EldeVio.House;
+using EldeVio.Battle;
+using EldeVio.Client;
+using UnityEngine;
+
+namespace Connection.LocalServer
+{
+	/// <summary>
+	/// inherits  Handler handles login request
+	/// </summary>
+	public class HandlerLogin : HandlerGeneric<EldeVio.Request.Login>
+	{
+		/// <summary>
+		/// handles  Login request
+		/// </summary>
+		public override object Handle(EldeVio.Request.Login request)
+		{
+			return request.BuildResponseData(new EldeVio.Request.Login.Result(true));
+		}
+	}
+
+    public class HandlerGameData : HandlerGeneric<EldeVio.Request.GameData>
+	{
+		private string[] unitEnemySkins = new string[] {"e0010","e0011","e0012","e0020"};
+
+		public static int unitIDEnemy = 0;
+		public static int unitIDAlly = 0;
+
+		public static string[] tenantIds = new string[] {"001","002"};
+		public static string[] allyString = new string[] { "00100", "00201", "00302", "00412", "00512", "00510", "00622", "00722" };
+
+        public static readonly string[] unitAllySkins = new string[] { "m0171", "m0160", "m0162", "m0171" };
+
+        public static readonly string[] questIDs = new string[] { "0101", "0102" };
+
+		public static readonly string[] rarety = new string[] { "1", "2" };
+
+        public static readonly string[] weaponsID = new string[] { "001", "002" };
+        public static readonly string[] weaponsTypes = new string[] { "0", "1" };
+		public static readonly string[] weaponsSkins = new string[] { "w003", "w004" };
+
+        public static readonly string[] furnitureID = new string[] { "0101", "0203", "0204", "0205" };
+		public static readonly string[] furnitureSkin = new string[] {"f001","f002", "f003", "f004"};
+
+		/// <summary>
+		/// handles  GameData request
+		/// </summary>
+		public override object Handle(EldeVio.Request.GameData request)
+		{
+			unitIDEnemy = 0;
+
+			//Enemy ally units
+	        Unit[] allyUnitsA = new Unit[8];
+			for (int i = 0; i < allyUnitsA.Length; i++) 
+			{
+				Unit ally =  BuildUnit(unitIDEnemy.ToString(), unitEnemySkins, weaponsID);
+	            allyUnitsA[i] = ally;
+				unitIDEnemy++;
+			}
+
+			//Quests
+			Quest[] quests = new Quest[] {
+				new Quest(id: questIDs[0], reqId: null, maouBackground: 0, unitIds: new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, waves: 1, stars: 4, name: "blalba", questDesc: "blabla", stage: "blabla", weakpoint: "blablaCleared", initReward: new Quest.Reward(), clearReward: new Quest.Reward()),
+				new Quest(id: questIDs[1], reqId: null, maouBackground: 0, unitIds: new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, waves: 1, stars: 4, name: "blalba2", questDesc: "blabla2", stage: "blabla2", weakpoint: "blablaCleared", initReward: new Quest.Reward(), clearReward: new Quest.Reward()),
+            };
+
+	        Country[] countries = new Country[] {
+				new Country(id: 0, name: "japan", icon: "japan", x: 200f, y: -156f, quests: quests, unlockedQuests:0),
+	        };
+
+	        Map[] maps = new Map[] {
+                new Map("earth", countries),
+	        };
+
+			Weapon[] weapons = new Weapon[]
+			{
+				new Weapon(weaponsID[0], "blabla", new Weapon.Visual(weaponsTypes[0], weaponsSkins[0])),
+				new Weapon(weaponsID[1], "blabla2", new Weapon.Visual(weaponsTypes[1], weaponsSkins[1]))
+			};
+
+            Furniture[] furnitures = new Furniture[furnitureID.Length];
+            for (int i = 0, length = furnitures.Length; i < length; i++) 
+			{
+                furnitures[i] = new Furniture(furnitureID[i], furnitureSkin[UnityEngine.Random.Range(0, furnitureSkin.Length)],"blabla",100,10,"desc", new FurnitureBonus(UnityEngine.Random.value * 5, new Property.Defense(100f, 1f), new Property.Attack(UnityEngine.Random.Range(0, 100)), new Unit.Performance(UnityEngine.Random.value, UnityEngine.Random.Range(0, 100), UnityEngine.Random.value * 5)));
+			}
+
+			EldeVio.House.Gacha[] gachas = new EldeVio.House.Gacha[]
+			{
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Normal, 5),
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Premium, 5)
+			};
+
+			EldeVio.Client.TenantLevel[] tenantLevels = new EldeVio.Client.TenantLevel[]
+			{
+				new EldeVio.Client.TenantLevel(rarety[0], 1, 0),
+				new EldeVio.Client.TenantLevel(rarety[0], 2, 222),
+				new EldeVio.Client.TenantLevel(rarety[1], 1, 0),
+				new EldeVio.Client.TenantLevel(rarety[1], 2, 2222)
+			};
+
+			ItemMaster[] itemMasters = new ItemMaster[]
+			{
+				new ItemMaster(Item.UniqKey.GEM, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i001"),
+				new ItemMaster(Item.UniqKey.GOLD, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.ROOM_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.STAMINA_REFILL, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.TENANT_LEVEL_UP, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.RENAME_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.FUSION_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
+				new ItemMaster(Item.UniqKey.GACHA_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002")
+			};
+			
+			EldeVio.Request.GameData.GameDataZip zip = new EldeVio.Request.GameData.GameDataZip(new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 3000, new EldeVio.Client.GameData.SummonPoint(decreaseRate:5,chanceProc:0.5f,randMin:1.25f,randMax:0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, new EldeVio.House.Magic[0], itemMasters, new Tips[] { default(Tips) }));
+        
+            return request.BuildResponseData(zip);
+        }
+
+		public static EldeVio.Battle.Unit[] BuildAllyArray()
+		{
+			EldeVio.Battle.Unit[] allyUnitsA = new EldeVio.Battle.Unit[allyString.Length];
+            for (int i = 0; i < allyUnitsA.Length; i++)
+            {
+				EldeVio.Battle.Unit ally = BuildUnit(allyString[i], unitAllySkins, weaponsID);
+                allyUnitsA[i] = ally;
+            }
+			return allyUnitsA;
+		}
+
+        public static EldeVio.Battle.Unit BuildUnit(string id, string[] unitSkins, string[] weapons)
+        {
+            EldeVio.Battle.Unit.Type[] types = new EldeVio.Battle.Unit.Type[] { 
+				EldeVio.Battle.Unit.Type.Fighter, 
+				EldeVio.Battle.Unit.Type.Magician, 
+				EldeVio.Battle.Unit.Type.Ranger 
+			};
+
+            Array elements = Enum.GetValues(typeof(EldeVio.Battle.Property.Element));
+
+            EldeVio.Battle.Unit unit = new EldeVio.Battle.Unit(
+                                 id: id.ToString(),
+				                 skin: unitSkins[UnityEngine.Random.Range(0,unitSkins.Length)],
+				                 weapon: weapons[UnityEngine.Random.Range(0,weapons.Length)],
+                                 type: types[UnityEngine.Random.Range(0,types.Length)],
+                                 performance: new EldeVio.Battle.Unit.Performance(1, UnityEngine.Random.Range(0.1f, 2f), UnityEngine.Random.Range(1, 4)),
+                                 attack: new EldeVio.Battle.Property.Attack(UnityEngine.Random.Range(30, 100)),
+                                 defense: new EldeVio.Battle.Property.Defense(UnityEngine.Random.Range(50, 300), UnityEngine.Random.Range(0, 25)),
+  							     element: (EldeVio.Battle.Property.Element)elements.GetValue(UnityEngine.Random.Range(0, elements.Length)),
+                                 rank: EldeVio.Battle.Unit.Rank.E);
+            return unit;
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace MaisonGUI
+{
+    public class CloseButton : SecondaryButtonControls
+    {
+        public void Click()
+        {
+            UnityEngine.Debug.Log("Closing current window...");
+            window.Close();
+        }
+    }
+}
