@@ -20,7 +20,7 @@ namespace MaisonGUI {
 
 		[SerializeField] private PopupButton button;
 
-		protected override Popup.PopupID Key {
+		protected override PopupID Key {
 			get { return PopupID.Ok; }
 		}
 

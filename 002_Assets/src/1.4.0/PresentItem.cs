@@ -1,6 +1,5 @@
 using BriteVel;
 using EldeVio.House;
-using EldeVio.MailBox;
 using System;
 using UnityEngine;
 using UnityEngine.UI;

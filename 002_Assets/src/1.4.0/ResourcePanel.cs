@@ -1,6 +1,5 @@
 using BriteVel;
 using BriteVel.Asset;
-using BriteVel.Util;
 using EldeVio.House;
 using System;
 using System.Collections.Generic;

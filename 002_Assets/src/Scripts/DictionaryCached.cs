@@ -148,6 +148,18 @@ namespace BriteVel
             MarkAsDirtyKeyValue();
         }
 
+        // Drops the entries whose key is a destroyed engine object.
+        public void RemoveNulls()
+        {
+            foreach (K key in ShtampKeys())
+            {
+                if (key is Object && !(key as Object))
+                {
+                    Remove(key);
+                }
+            }
+        }
+
         void MarkAsDirtyKeyValue()
         {
             MarkAsDirtyKey();

@@ -1,4 +1,5 @@
 using EldeVio.Battle;
+using Property = EldeVio.Battle.Property;
 namespace EldeVio.House
 {
     public struct FurnitureBonus

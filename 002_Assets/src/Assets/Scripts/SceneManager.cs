@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BriteVel;
-using BriteVel.Scene;
-
 namespace Root
 {
     public static class SceneManager

@@ -1,8 +1,6 @@
 using UnityEngine;
 using BriteVel;
 using Root;
-using Root.Resource.Sprite;
-
 /// <summary>
 /// Share manager.
 /// HOWTO:

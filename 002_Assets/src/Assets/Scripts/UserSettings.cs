@@ -1,5 +1,4 @@
 using UnityEngine;
-using Root.Resource;
 using BriteVel;
 using LitJson;
 using EldeVio.Client;
@@ -8,7 +7,7 @@ namespace Root
 {
     public static class UserSettings
     {
-        private const Language defaultLanguage = Language.jp;
+        private const Language defaultLanguage = Language.Japanese;
         private const string PREF_KEY_LANGUAGE = "language";
 
         public struct GameSettings
@@ -90,7 +89,7 @@ namespace Root
                 case SystemLanguage.Chinese:
                 case SystemLanguage.ChineseSimplified:
                 case SystemLanguage.ChineseTraditional:
-                    language = Language.zh;
+                    language = Language.Chinese;
                     break;  
             }
 
@@ -113,9 +112,9 @@ namespace Root
             Language language = GetLanguage();
             switch(language)
             {
-                case Language.zh:
+                case Language.Chinese:
                 return LocalFile.Language.zh;
-                case Language.jp:
+                case Language.Japanese:
                 return LocalFile.Language.jp;
                 default:
                 return LocalFile.Language.en;

@@ -83,7 +83,7 @@ namespace Connection.LocalServer
 
             SerializeResult serializeResult = Protocol.Serialize(deserializeResult.id, result);
 
-            Response(serializeResult.dictionary, EldeVio.ReturnCode.OK);
+            Response(serializeResult.dictionary, EldeVio.ReturnCode.Successful);
         }
 
         public override void Connect(string ipAdressAndPort, string appName)

@@ -1,6 +1,6 @@
 using BriteVel;
 using EldeVio.Battle;
-using Settings.ResourcePath;
+using static Settings.ResourcePath;
 using UnityEngine;
 
 namespace Battle

@@ -1,7 +1,7 @@
 using BriteVel;
 using EldeVio.Battle;
 using UnityEngine;
-using Settings.ResourcePath;
+using static Settings.ResourcePath;
 
 namespace Battle
 {

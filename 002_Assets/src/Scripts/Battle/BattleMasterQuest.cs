@@ -6,7 +6,7 @@ using UnityEngine;
 using EldeVio.House;
 using EldeVio.Request;
 using Connection;
-using Settings.ResourcePath;
+using static Settings.ResourcePath;
 
 namespace Battle
 {

@@ -4,6 +4,7 @@ using EldeVio.Request;
 using System;
 using LitJson;
 using UnityEngine;
+using Resources = EldeVio.House.Resources;
 
 namespace House
 {

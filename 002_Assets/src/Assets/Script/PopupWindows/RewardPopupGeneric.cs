@@ -3,11 +3,6 @@ namespace MaisonGUI {
 	using UnityEngine.UI;
 
 	using BriteVel;
-	using BriteVel.View;
-
-	using SmartLocalization;
-
-	using CameraUtils = BriteVel.View.ViewFactoryUtils.CameraUtils;
 
 	using EldeVio.House;
 

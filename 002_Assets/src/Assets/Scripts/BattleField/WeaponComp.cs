@@ -1,6 +1,6 @@
 using BriteVel;
 using UnityEngine;
-using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, WeaponPool>;
+using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, Battle.WeaponPool>;
 
 namespace Battle
 {

@@ -1,6 +1,6 @@
 using Battle.Effect;
 using UnityEngine;
-using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, WeaponPool>;
+using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, Battle.WeaponPool>;
 
 namespace Battle
 {

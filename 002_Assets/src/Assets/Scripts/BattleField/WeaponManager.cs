@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using BriteVel;
 using Settings;
 using UnityEngine;
-using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, WeaponPool>;
+using WeaponObj = BriteVel.PoolItemDictionary<WeaponID, Battle.WeaponPool>;
 
 namespace Battle
 {

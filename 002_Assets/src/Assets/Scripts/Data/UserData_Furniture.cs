@@ -3,7 +3,6 @@ namespace House
 	using BriteVel;
 	using EldeVio.House;
 	using EldeVio.Request;
-	using EldeVio.Request.CustomSerializer;
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;

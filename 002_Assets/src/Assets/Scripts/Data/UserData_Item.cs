@@ -3,9 +3,7 @@ namespace House
 	using BriteVel;
 	using EldeVio.Battle;
 	using EldeVio.House;
-	using EldeVio.House.Util;
 	using EldeVio.Request;
-	using EldeVio.Request.CustomSerializer;
 	using System;
 	using System.Collections.Generic;
 	using UnityEngine;

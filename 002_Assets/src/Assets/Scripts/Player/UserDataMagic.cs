@@ -4,6 +4,7 @@ using EldeVio.House;
 using EldeVio.Request;
 using System;
 using UnityEngine;
+using Magic = EldeVio.Battle.Magic;
 
 namespace House
 {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using EldeVio.Request;
 using System;
 using System.Linq;
-using HouseState;
-
 namespace House
 {
     public class UserDataTenants : MonoSingleton<UserDataTenants, MonoProxyDestroy>, IRequestSubscriber<ChangeTeam.Result>

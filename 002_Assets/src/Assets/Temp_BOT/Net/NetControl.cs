@@ -26,7 +26,7 @@ public static class Net
     {
         switch (Settings.Config.serverType)
         {
-            case ServerType.LOCAL:
+            case ServerType.Local:
                 server = Connection.Net.Server<Connection.LocalServer.ServerLocal>.GetInstance();
                 break;
             default:
@@ -123,18 +123,18 @@ public static class Net
             string title = String.Empty;
             switch (data.messageType)
             {
-                case Handshake.Message.AllSteadyCool:
+                case Handshake.Message.OK:
                     if (callback != null)
                     {
                         callback();
                     }
                     break;
-                case Handshake.Message.AddictedPlayer:
+                case Handshake.Message.Maintenance:
                     Net.CancelRequests();
                     PopupOK.Show(title, data.message, () => Welcome.InitWelcome.Load());
                     break;
 
-                case Handshake.Message.NeedUpgrade:
+                case Handshake.Message.ClientOutdated:
                     Net.CancelRequests();
                     switch (Application.platform)
                     {
@@ -160,7 +160,7 @@ public static class Net
 
                     }
                     break;
-                case Handshake.Message.UpdateResource:
+                case Handshake.Message.ResourcesOutdated:
                     Net.CancelRequests();
                     Welcome.ResourceManager.UpdateResources();
                     break;
@@ -230,7 +230,7 @@ public static class Net
         {
             switch (returnCode)
             {
-                case EldeVio.ReturnCode.ServerError:
+                case EldeVio.ReturnCode.Error:
                     sortedListRequest = new SortedListCached<long, IRequest>();
                     OnAsyncOperation.Hide(this);
                     MaisonGUI.PopupOK.ShowServerErrorMessage();

@@ -1,5 +1,4 @@
 using BriteVel;
-using SYLEVO.Utils;
 using EldeVio.House;
 using UnityEngine;
 using UnityEngine.UI;

@@ -3,8 +3,6 @@ using LitJson;
 using EldeVio.House;
 using UnityEngine;
 using UnityEngine.UI;
-using SYLEVO.Utils;
-
 namespace MaisonGUI {
     public class CountryDetails : StageDetail<QuestButton>
     {

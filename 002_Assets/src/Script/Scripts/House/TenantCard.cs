@@ -1,7 +1,7 @@
 using UnityEngine;
 using BriteVel;
 using EldeVio.Battle;
-using MaterialPool;
+using static MaterialPool;
 
 namespace House {
 

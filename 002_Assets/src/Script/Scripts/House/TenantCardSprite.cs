@@ -1,7 +1,7 @@
 using BriteVel;
 using UnityEngine;
 using UnityEngine.UI;
-using MaterialPool;
+using static MaterialPool;
 using EldeVio.Battle;
 
 namespace House {

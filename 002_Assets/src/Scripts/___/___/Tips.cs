@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 using EldeVio.House;
 using BriteVel;
 
@@ -41,6 +42,23 @@ namespace DataBase
 
             return tipDict.Count >0;
 
+        }
+
+        [SerializeField] private Text tipText;
+
+        // Shows one of the tips, picked at random.
+        public void ChangeRandomText()
+        {
+            if (HasTips())
+            {
+                var tips = GetAllTips();
+                tipText.text = tips[Random.Range(0, tips.Length)].tip;
+            }
+        }
+
+        public void SetVisible(bool value)
+        {
+            gameObject.SetActive(value);
         }
 
 

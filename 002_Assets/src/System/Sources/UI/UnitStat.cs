@@ -1,7 +1,5 @@
 using BriteVel;
 using UnityEngine;
-using Types = EldeVio.Types;
-
 namespace Battle
 {
     namespace GUI

@@ -2,7 +2,6 @@ using System;
 using BriteVel;
 using EldeVio;
 using EldeVio.House;
-using EldeVio.Quest;
 using EldeVio.Request;
 using Root;
 using UnityEngine;

@@ -2,19 +2,12 @@ using UnityEngine;
 using System;
 
 using BriteVel;
-using BriteVel.LitJson;
 using MaisonGUI;
 using Root;
 using House;
-using Gameplay;
-
 using EldeVio;
-using EldeVio.LoadGameData;
 using EldeVio.House;
-using EldeVio.Item;
 using EldeVio.Request;
-using EldeVio.Tenant;
-using EldeVio.Furnish;
 using Connection;
 namespace DataBase
 {

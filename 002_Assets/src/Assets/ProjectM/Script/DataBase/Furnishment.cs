@@ -1,5 +1,4 @@
 using UnityEngine;
-using EldeVio.LoadGameData;
 using EldeVio.House;
 using Root;
 using BriteVel;

@@ -1,5 +1,4 @@
 using System;
-using Maison;
 using Battle;
 using EldeVio.Request;
 using MaisonGUI;

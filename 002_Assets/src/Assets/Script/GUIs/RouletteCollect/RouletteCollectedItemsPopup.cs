@@ -9,13 +9,9 @@ namespace MaisonGUI {
 	using Battle.GUI;
 
 	using Sound = Common.Sound;
-	using Common.Network;
-
 	using BriteVel;
 
 	using EldeVio;
-
-	using SmartLocalization;
 	using EldeVio.House;
 
 	[RequireComponent( typeof( Animation ) )]

@@ -1,9 +1,6 @@
 namespace MaisonGUI {
 	using UnityEngine;
 	using UnityEngine.UI;
-
-
-	using SmartLocalization;
 	using BriteVel;
 
 	using EldeVio.House;

@@ -1,7 +1,5 @@
 using BriteVel;
 using EldeVio;
-using EldeVio.Gacha;
-using EldeVio.Buf;
 using UnityEngine;
 using Settings;
 
@@ -10,7 +8,7 @@ namespace Root
     public class LoadingScreen : MonoCached
     {
         [SerializeField] private Texture2D atlas;
-        [SerializeField] private Tips tips;
+        [SerializeField] private DataBase.Tips tips;
 
         private bool isTextureReady = true;
 

@@ -1,8 +1,8 @@
 using BriteVel;
 using UnityEngine;
 using Common;
-using Movement;
-using Field;
+using static Movement;
+using static Battle.Field;
 
 namespace Battle
 {

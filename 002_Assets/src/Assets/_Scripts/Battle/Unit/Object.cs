@@ -1,7 +1,7 @@
 using BriteVel;
 using UnityEngine;
-using Field;
-using Movement;
+using static Battle.Field;
+using static Movement;
 using System;
 
 namespace Battle

@@ -6,7 +6,7 @@ namespace MaisonGUI
 	using UnityEngine;
 	using UnityEngine.UI;
 
-	using Battle.InitBattle;
+	using static Battle.InitBattle;
 	using Common;
 	using House;
 	using BriteVel;

@@ -4,8 +4,6 @@ using EldeVio.House;
 using UnityEngine;
 
 using BriteVel;
-using BriteVel.Data;
-
 namespace MaisonGUI
 {
     public class EndlessDetail : StageDetail<EndlessButton>

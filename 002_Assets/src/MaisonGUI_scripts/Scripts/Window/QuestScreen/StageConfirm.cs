@@ -1,6 +1,4 @@
 using BriteVel;
-using BriteVel.Audio;
-using BriteVel.Data;
 using EldeVio.House;
 using UnityEngine;
 using UnityEngine.UI;

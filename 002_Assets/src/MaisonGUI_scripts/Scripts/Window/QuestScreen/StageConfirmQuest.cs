@@ -1,4 +1,3 @@
-using BriteVel.Data;
 using EldeVio;
 using EldeVio.House;
 using UnityEngine;

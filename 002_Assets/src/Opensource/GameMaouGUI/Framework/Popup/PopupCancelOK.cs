@@ -1,6 +1,5 @@
 using UnityEngine;
 using EldeVio.Request;
-using Message = EldeVio.Msg;
 using BriteVel;
 
 

@@ -6,7 +6,6 @@ using EldeVio.Battle;
 using UnityEngine;
 using BriteVel;
 using UniqKey = EldeVio.House.Item.UniqKey;
-using BriteVel.Enumerator;
 using Battle.GUI;
 
 namespace Battle

@@ -1,5 +1,4 @@
 using BriteVel;
-using MGUI.Battle.GUI;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,9 @@
+namespace MaisonGUI
+{
+	// The key each Panel of the scene registers under.
+	public enum PanelID
+	{
+		NONE,
+		RoomEdit,
+	}
+}

@@ -1,0 +1,169 @@
+// Engine stand-in: Instantiate and blank assets. Instantiate copies an object tree and the serialized fields of its
+// components (public or [SerializeField], as Unity serializes them); references inside the tree point at the clones.
+// A blank asset is what Resources hands out where the project ships no file: an object of the asked type whose
+// serialized engine-object fields hold blank objects of their declared types (components on child objects).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Cloner
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+
+        internal static IEnumerable<FieldInfo> SerializedFields(Type type)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && !f.Name.Contains("<")
+                        && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
+                        && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+                        yield return f;
+        }
+
+        internal static Object Clone(Object original)
+        {
+            GameObject go = original as GameObject;
+            Component component = original as Component;
+            if (go == null && component == null)
+            {
+                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                CopyFields(original, copy, new Dictionary<Object, Object>());
+                copy.name = original.name + "(Clone)";
+                return copy;
+            }
+            GameObject source = go ?? component.gameObject;
+            Dictionary<Object, Object> map = new Dictionary<Object, Object>();
+            GameObject clone = CloneTree(source.transform, null, map);
+            clone.name = source.name + "(Clone)";
+            clone.transform.localPosition = source.transform.localPosition;
+            foreach (KeyValuePair<Object, Object> pair in map)
+                if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
+            PlayerLoop.ActivationChanged(clone, false);
+            return go != null ? (Object)clone : map[component];
+        }
+
+        static GameObject CloneTree(Transform source, Transform parent, Dictionary<Object, Object> map)
+        {
+            GameObject go = new GameObject(source.name);
+            go.activeSelfFlag = source.gameObject.activeSelf;
+            go.layer = source.gameObject.layer;
+            go.tag = source.gameObject.tag;
+            map[source.gameObject] = go;
+            map[source] = go.transform;
+            if (parent != null)
+            {
+                go.transform.parentTransform = parent;
+                parent.children.Add(go.transform);
+            }
+            go.transform.localPosition = source.localPosition;
+            go.transform.localRotation = source.localRotation;
+            go.transform.localScale = source.localScale;
+            RectTransform from = (RectTransform)source, to = (RectTransform)go.transform;
+            to.anchorMin = from.anchorMin;
+            to.anchorMax = from.anchorMax;
+            to.pivot = from.pivot;
+            to.sizeDelta = from.sizeDelta;
+            foreach (Component c in source.gameObject.components)
+            {
+                if (c is Transform) continue;
+                Component copy = (Component)Activator.CreateInstance(c.GetType(), true);
+                copy.go = go;
+                Behaviour b = c as Behaviour;
+                if (b != null && !b.enabled) ((Behaviour)copy).enabled = false;
+                go.components.Add(copy);
+                map[c] = copy;
+            }
+            foreach (Transform child in source.children) CloneTree(child, go.transform, map);
+            return go;
+        }
+
+        static void CopyFields(object from, object to, Dictionary<Object, Object> map)
+        {
+            foreach (FieldInfo f in SerializedFields(from.GetType()))
+                f.SetValue(to, CopyValue(f.GetValue(from), f.GetValue(to), map));
+        }
+
+        static object CopyValue(object value, object fresh, Dictionary<Object, Object> map)
+        {
+            if (value == null) return null;
+            Object o = value as Object;
+            if (!ReferenceEquals(o, null))
+            {
+                Object mapped;
+                return map.TryGetValue(o, out mapped) ? mapped : o;
+            }
+            Type type = value.GetType();
+            if (type.IsPrimitive || type.IsEnum || value is string) return value;
+            if (type.IsArray)
+            {
+                Array source = (Array)value;
+                Array copy = Array.CreateInstance(type.GetElementType(), source.Length);
+                for (int i = 0; i < source.Length; i++) copy.SetValue(CopyValue(source.GetValue(i), null, map), i);
+                return copy;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList copy = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value) copy.Add(CopyValue(item, null, map));
+                return copy;
+            }
+            if (type.IsValueType) return value;
+            if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                object copy = Activator.CreateInstance(type);
+                CopyFields(value, copy, map);
+                return copy;
+            }
+            return fresh;
+        }
+
+        // --- blank assets ---
+
+        internal static Object Blank(Type type, string name)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject go = new GameObject(name);
+                go.isAsset = true;
+                Component c = type == typeof(GameObject) ? null : Fill(go, type, 0);
+                return c == null ? (Object)go : c;
+            }
+            if (type == typeof(Object) || type.IsAbstract) type = typeof(Texture2D);
+            Object blank = type == typeof(Texture2D) ? new Texture2D(1, 1)
+                : type == typeof(Sprite) ? Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f), 100f)
+                : type == typeof(Material) ? new Material(Shader.Find("Blank"))
+                : (Object)Activator.CreateInstance(type, true);
+            blank.name = name;
+            return blank;
+        }
+
+        // Adds a component of the type to go and gives its serialized engine-object fields blank objects.
+        internal static Component Fill(GameObject go, Type type, int depth)
+        {
+            if (type.IsAbstract) return null;
+            Component c = go.GetComponent(type) ?? go.AddComponent(type);
+            if (depth > 3) return c;
+            foreach (FieldInfo f in SerializedFields(type))
+            {
+                Type fieldType = f.FieldType;
+                if (!typeof(Object).IsAssignableFrom(fieldType) || !ReferenceEquals(f.GetValue(c), null)) continue;
+                if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))
+                {
+                    if (fieldType.IsAbstract) continue;
+                    GameObject child = new GameObject(f.Name);
+                    child.isAsset = go.isAsset;
+                    child.transform.parentTransform = go.transform;
+                    go.transform.children.Add(child.transform);
+                    f.SetValue(c, fieldType == typeof(GameObject) ? (object)child
+                        : fieldType == typeof(Transform) || fieldType == typeof(RectTransform) ? child.transform
+                        : Fill(child, fieldType, depth + 1));
+                }
+                else if (!fieldType.IsAbstract || fieldType == typeof(Texture)) f.SetValue(c, Blank(fieldType == typeof(Texture) ? typeof(Texture2D) : fieldType, f.Name));
+            }
+            return c;
+        }
+    }
+}
