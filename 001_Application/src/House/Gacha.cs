@@ -2,7 +2,7 @@ namespace EldeVio.House
 {
     public struct Gacha
     {
-        public enum Type { Friend, Diamond, GahcaTicket }
+        public enum Type { Friend, Diamond, GahcaTicket, GACHA_PICKUP2 }
         public Type type;
         public int resCost;
 

@@ -42,7 +42,7 @@ namespace MaisonGUI {
             });
 
             PotionButton.Subscribe(() => {
-                if(House.UserDataItem.GetItemCount(Item.UniqKey.POTION) > 0) {
+                if(House.UserDataItem.GetItemCount(Item.UniqKey.TenantLevelUp) > 0) {
                     House.UserDataItem.UseItemLevelupTenant(monsterID, () => { UpdateView(); });
                 }
             });
@@ -78,9 +78,9 @@ namespace MaisonGUI {
             btnLevelProgress.SetInfo(new LevelProgressBar.Data(interval.level, interval.min, tenant.exp, interval.max));
             elementColor.SetElement(tenant.ally.unit.e);
             leaderSkill.text = tenant.ability;
-            potionNum.text = House.UserDataItem.GetItemCount(Item.UniqKey.POTION).ToString();
+            potionNum.text = House.UserDataItem.GetItemCount(Item.UniqKey.TenantLevelUp).ToString();
 
-            if(tenant.lvl >= tenant.maxLevel || House.UserDataItem.GetItemCount(Item.UniqKey.POTION) < 1) {
+            if(tenant.lvl >= tenant.maxLevel || House.UserDataItem.GetItemCount(Item.UniqKey.TenantLevelUp) < 1) {
                 PotionButton.SetState(false);
             }
             else {

@@ -27,7 +27,7 @@ namespace MaisonGUI {
 
             diamond.Subscribe(() => {
                 if (!House.UserDataResources.HasMaxStamina()) {
-                    if (House.UserDataResources.IsEnougth(UserResourceType.DIAMONDS, 1)) {
+                    if (House.UserDataResources.IsEnougth(UserResourceType.Diamond, 1)) {
                         House.UserDataResources.RefillStaminaByDiamond(null);
                     }
                     else {
@@ -50,10 +50,10 @@ namespace MaisonGUI {
 		}
 
 		protected override void Show() {
-			int amount = House.UserDataItem.GetItemCount(Item.UniqKey.STAMINA);
+			int amount = House.UserDataItem.GetItemCount(Item.UniqKey.StaminaRefill);
             item.SetState(amount > 0);
             itemCount.text = amount.ToString();
-            diamondCount.text = House.UserDataResources.GetResource(UserResourceType.DIAMONDS).ToString();
+            diamondCount.text = House.UserDataResources.GetResource(UserResourceType.Diamond).ToString();
         }
 	}
 }

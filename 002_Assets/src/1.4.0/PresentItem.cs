@@ -22,12 +22,12 @@ namespace MaisonGUI {
 
 			m_BtnClaim.gameObject.SetActive(true);
 			switch (present.t) {
-				case PresentData.PresentType.FURNITURE:
+				case PresentData.PresentType.Furniture:
 					m_BtnClaim.Subscribe(() => {
                         House.UserDataFurniture.AcceptFurniture(new string[] { present.id }, OnAccept);
 					});
 					break;
-				case PresentData.PresentType.ITEM:
+				case PresentData.PresentType.Item:
 					m_BtnClaim.Subscribe(() => {
                         House.UserDataItem.ClaimItems(new string[] { present.id }, OnAccept);
 					});
@@ -37,17 +37,17 @@ namespace MaisonGUI {
 						House.UserDataPresent.ClaimReceivedResources(new string[] { present.id }, OnAccept);
 					});
 					break;
-				case PresentData.PresentType.MAOU_GOLD:
+				case PresentData.PresentType.Coins:
 					m_BtnClaim.Subscribe(() => {
 						House.UserDataPresent.ClaimReceivedResources(new string[] { present.id }, OnAccept);
 					});
 					break;
-				case PresentData.PresentType.MAOU_DIAMOND:
+				case PresentData.PresentType.Diamonds:
 					m_BtnClaim.Subscribe(() => {
 						House.UserDataPresent.ClaimReceivedResources(new string[] { present.id }, OnAccept);
 					});
 					break;
-                case PresentData.PresentType.TENANTS:
+                case PresentData.PresentType.Tenant:
                     m_BtnClaim.Subscribe(() => {
                         House.UserDataTenants.ClaimRecivedTenant(new string[] { present.id }, OnAccept);
                     });

@@ -17,7 +17,7 @@ namespace Battle
 				House.UserDataUser.SetExperiance(data.exp);
 				House.UserDataResources.UpdateResource(UserResourceType.Gold, data.gold);
 				House.UserDataResources.UpdateResource(UserResourceType.Diamond, data.diamonds);
-				House.UserDataResources.UpdateResource(UserResourceType.FriendPoints, data.frndPoint);
+				House.UserDataResources.UpdateResource(UserResourceType.Friend, data.frndPoint);
 				House.UserDataResources.SetStamina (data.stamina);
 				House.UserDataFriends.UpdateFriendCoolDown(friendId, data.friendCoolDown);
 

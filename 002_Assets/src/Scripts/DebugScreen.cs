@@ -8,7 +8,7 @@ namespace BriteVel
         protected override void Constructor()
         {
             base.Constructor();
-            DontDestroyOnLoad(monoProxy);
+            UnityEngine.Object.DontDestroyOnLoad(monoProxy);
 
 
         }

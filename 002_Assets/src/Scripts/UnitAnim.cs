@@ -342,7 +342,7 @@ public class UnitAnim : BriteVel.MonoCached
             case EldeVio.Battle.Property.Element.Water:
                 index = 2;
                 break;
-            case EldeVio.Battle.Property.Element.Wind:
+            case EldeVio.Battle.Property.Element.Wood:
                 index = 3;
                 break;
 

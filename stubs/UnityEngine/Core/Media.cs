@@ -1,5 +1,6 @@
 // Engine stand-in: audio, animation and particles (plain re-implementation of the Unity 5 API the game calls).
 // Nothing is heard or seen: sources and animations keep their state, and a clip plays for its length in game time.
+using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -63,7 +64,7 @@ namespace UnityEngine
         }
     }
 
-    public sealed class Animation : Behaviour
+    public sealed class Animation : Behaviour, IEnumerable
     {
         readonly List<AnimationState> states = new List<AnimationState>();
         AnimationState playing;
@@ -91,6 +92,8 @@ namespace UnityEngine
         }
 
         public int GetClipCount() { return states.Count; }
+
+        public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
 
         public bool Play() { return clip != null && Play(clip.name); }
 

@@ -31,7 +31,15 @@ namespace EldeVio.House
             /// <summary>
             /// Gacha tickets used for summoning units
             /// </summary>
-            GachaTicket = 104
+            GachaTicket = 104,
+
+            Racktile = 105,
+            WeaponMasterLic = 106,
+            CoopWeaponLic = 107,
+            CoupleUnLockLic = 108,
+            FriendsUnLockLic = 109,
+            Tamago = 110,
+            AVATAR_DIRECTOR = 111,
         }
 
         public enum Value

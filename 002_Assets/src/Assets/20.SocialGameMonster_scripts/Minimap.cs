@@ -112,7 +112,7 @@ public class Minimap : SceneSingelton<Minimap>
         if (SceneSingelton<Minimap>.instance.gameObject.activeSelf)
         {
             SceneSingelton<Minimap>.instance.gameObject.SetActive(false);
-            lastScroll = ViewGame.CameraWorldPosition.x;
+            lastScroll = Viewport<ViewGame>.CameraWorldPosition.x;
         }
 
         CameraScroller<ViewGame>.Activate(new Vector2(0, 0), new Vector2(0, 0), new Vector2(0, 0));

@@ -31,7 +31,7 @@ public class MinimapBackParallax : MonoCached
     private void LateUpdate()
     {
         //真ん中の座標に設定
-        float stage = ViewGame.CameraWorldPosition.x - VIEW_SIZE_HALF_WORLD;
+        float stage = Viewport<ViewGame>.CameraWorldPosition.x - VIEW_SIZE_HALF_WORLD;
 
         float adjust = 0;
 

@@ -34,7 +34,7 @@ public class MinimapFrontParallax : MonoCached
     private void LateUpdate()
     {
         //真ん中の座標に設定
-        float stage = ViewGame.CameraWorldPosition.x - VIEW_SIZE_HALF_WORLD;
+        float stage = Viewport<ViewGame>.CameraWorldPosition.x - VIEW_SIZE_HALF_WORLD;
 
         float adjust = 0;
 

@@ -25,8 +25,8 @@ public class MinimapObjectLoader : ISubscriber<Texture2D[], int>, ISubscriber<Ob
 
 		this.loadID = ID;
 		//パスを取ってくる　Amazon専用
-		Asset.LoaderAssetBundleAndResourceInside<Object>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapObject, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.msh), objectNames, this, 0).Load();
-		Asset.LoaderAssetBundleAndResourceInside<Texture2D>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapTextures, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.tx), textureNames, this, 0).Load();
+		BriteVel.Asset.LoaderAssetBundleAndResourceInside<Object>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapObject, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.msh), objectNames, this, 0).Load();
+		BriteVel.Asset.LoaderAssetBundleAndResourceInside<Texture2D>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapTextures, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.tx), textureNames, this, 0).Load();
 
 		publisher.Add(subscribe, ID);
 	}

@@ -24,8 +24,8 @@ public class MinimapShareObjectLoader : ISubscriber<Texture2D[], int>, ISubscrib
 		loadObjFlg = false;
 
 		this.loadID = ID;
-		Asset.LoaderAssetBundleAndResourceInside<Object>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapObject, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.msh), objectNames, this, 0).Load();
-		Asset.LoaderAssetBundleAndResourceInside<Texture2D>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapTextures, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.tx), new string[] { TextureName }, this, 0).Load();
+		BriteVel.Asset.LoaderAssetBundleAndResourceInside<Object>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapObject, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.msh), objectNames, this, 0).Load();
+		BriteVel.Asset.LoaderAssetBundleAndResourceInside<Texture2D>.Build(Settings.ResourcePath.GetBundle(Settings.ResourcePath.AmazonFolders.MiniMapTextures, Settings.ResourcePath.BundleName.minimap_ + bundleName, Settings.ResourcePath.Tag.tx), new string[] { TextureName }, this, 0).Load();
 
 		publisher.Add(subscribe, ID);
 	}

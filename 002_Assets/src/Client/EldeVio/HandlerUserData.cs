@@ -2,6 +2,7 @@ using EldeVio;
 using EldeVio.Request;
 using EldeVio.House;
 using EldeVio.Battle;
+using Property = EldeVio.Battle.Property;
 using UnityEngine;
 
 namespace Connection.LocalServer
@@ -10,57 +11,51 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.UserData request)
 		{
-		EldeVio.Battle.House originalMaou = new EldeVio.Battle.House(defense: new Property.Defense(100, 1), maxHP: 100, resurrectRate: 0.7f);
+		EldeVio.Battle.House originalMaou = new EldeVio.Battle.House(new Property.Defense(100, 1), 100, 0.7f);
         Tenant[] tenants = new Tenant[2] {
 					new Tenant(HandlerGameData.tenantIds [0], ""+"monster"+UnityEngine.Random.value, new Ally (
-				loadTime: 2, 
-				cooldown: 10,
-				unit: new Unit
+				2, 10, new Unit
 				( 
-					id: HandlerGameData.allyString[0],
-				    skin:HandlerGameData.unitAllySkins[0],
-				    weapon: HandlerGameData.weaponsID[0],
-					type: Unit.Type.Fighter, 
-					performance: new Unit.Performance(),
-						attack: new Property.Attack(),
-						defense: new Property.Defense(),
-						element: Property.Element.Fire,
-					rank: Unit.Rank.E), 
-					rarety:HandlerGameData.rarety[0]), cost: 2,level:31,experience:11,ability:"Ability description",number:0),
+					HandlerGameData.allyString[0],
+				    HandlerGameData.unitAllySkins[0],
+				    HandlerGameData.weaponsID[0],
+					Unit.Type.Meele, 
+					new Unit.Performance(),
+						new Property.Attack(),
+						new Property.Defense(),
+						Property.Element.Fire,
+					Unit.Rank.Normal), 
+					HandlerGameData.rarety[0]), 31, 11, 2, "Ability description", 0),
 					new Tenant(HandlerGameData.tenantIds [0], ""+"monster" + UnityEngine.Random.value , new Ally (
-					loadTime: 2, 
-					cooldown: 10,
-					unit: new Unit
+					2, 10, new Unit
 					(
-				    	id: HandlerGameData.allyString[1],   
-				         skin:HandlerGameData.unitAllySkins[1],
-				        weapon:HandlerGameData.weaponsID[1],
-						type: Unit.Type.Fighter, 
-						performance: new Unit.Performance(),
-						attack: new Property.Attack(),
-						defense: new Property.Defense(),
-						element: Property.Element.Water,
-						rank: Unit.Rank.E),
-						rarety:HandlerGameData.rarety[0]), cost: 2,level:150,experience:11,ability:"Ability description",number:0)
+				    	HandlerGameData.allyString[1],   
+				         HandlerGameData.unitAllySkins[1],
+				        HandlerGameData.weaponsID[1],
+						Unit.Type.Meele, 
+						new Unit.Performance(),
+						new Property.Attack(),
+						new Property.Defense(),
+						Property.Element.Water,
+						Unit.Rank.Normal),
+						HandlerGameData.rarety[0]), 150, 11, 2, "Ability description", 0)
 			};
-			Item[] items = new Item[2]{ new Item(Item.UniqKey.GEM,11),new Item(Item.UniqKey.GOLD,4)};
+			Item[] items = new Item[2]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4)};
 
 			FriendData[] friends = new FriendData[1]{
 				 new FriendData("sdad","hghfh",true,5,new Tenant ("sdasdsdasfx","monster"+UnityEngine.Random.value, new Ally (
-						loadTime: 2, 
-						cooldown: 10,
-						unit: new Unit
+						2, 10, new Unit
 						(
-							id: "safsdlllll",  
-					    	skin:HandlerGameData.unitAllySkins[0],
-					   	weapon:HandlerGameData.weaponsID[0],
-						type: Unit.Type.Fighter,
-						performance: new Unit.Performance(),
-						attack: new Property.Attack(),
-						defense: new Property.Defense(),
-						element: Property.Element.Fire,
-						rank: Unit.Rank.E),
-						rarety:HandlerGameData.rarety[0]), cost: 2,level:31,experience:11,ability:"Ability description",number:0) ,0f)
+							"safsdlllll",  
+					    	HandlerGameData.unitAllySkins[0],
+					   	HandlerGameData.weaponsID[0],
+						Unit.Type.Meele,
+						new Unit.Performance(),
+						new Property.Attack(),
+						new Property.Defense(),
+						Property.Element.Fire,
+						Unit.Rank.Normal),
+						HandlerGameData.rarety[0]), 31, 11, 2, "Ability description", 0) ,0f)
 							};
 			Maou maou = new Maou(new Maou.Level(3, 122, 400), originalMaou, 11);
 			EldeVio.House.UserData data = new EldeVio.House.UserData("sdsfsgdf", "userName",140,15,maou,tenants,
@@ -69,7 +64,7 @@ namespace Connection.LocalServer
 				new EldeVio.House.Resources(234235,102340,2343,new EldeVio.House.Resources.Stamina(5,3005)),new FurnitureItem[] {new FurnitureItem ("edwdas",HandlerGameData.furnitureID[0]),new FurnitureItem("ert",HandlerGameData.furnitureID[1]),new FurnitureItem("yiy",HandlerGameData.furnitureID[2]) },new Room[]{
 					new Room(new string[4]),new Room(new string[4]),new Room(new string[4]),new Room(new string[4]),new Room(new string[4])
 				},friends,items,null,new UserMagic(new EldeVio.Battle.Magic[0],"35",3,0),
-				new PresentData[]{},
+				new EldeVio.House.PresentData[]{},
 				new AdClick[]{},default(EldeVio.House.SocialShare));
 			return request.BuildResponseData(data);
 		}

@@ -38,7 +38,7 @@ namespace MaisonGUI
                 case ShowResult.Finished: {
                     RewardBonusRequest.SendRewardRequest(
                         null,
-                        EldeVio.Request.RewardAdBonus.Response.Type.Main,
+                        EldeVio.Request.RewardAdBonus.Response.Type.MainMenu,
                         AddClickOnComplete
                     );
                     break;
@@ -53,7 +53,7 @@ namespace MaisonGUI
 
         void AddClickOnComplete(int goldCount)
         {
-            House.UserDataResources.UpdateResource(EldeVio.House.UserResourceType.GoldCoin, goldCount);
+            House.UserDataResources.UpdateResource(EldeVio.House.UserResourceType.Gold, goldCount);
             gameObject.SetActive(false);
         }
     }

@@ -25,7 +25,7 @@ namespace Battle.GUI
 		{
 			switch (eventData)
 			{
-			case WaveGenerator.Event.Set:
+			case WaveGenerator.Event.WaveGroupStarted:
 				this.enemyTotal += WaveGenerator.OverallEnemyCount;
 				this.UpdateLabel();
 				break;

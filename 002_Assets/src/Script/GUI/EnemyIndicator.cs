@@ -26,7 +26,7 @@ namespace Battle.GUI
 			case EldeVio.Battle.Property.Element.Fire:
 				num = 1;
 				break;
-			case EldeVio.Battle.Property.Element.Wind:
+			case EldeVio.Battle.Property.Element.Wood:
 				num = 2;
 				break;
 			}

@@ -309,19 +309,19 @@ namespace Battle
             type = unitProperty.t;
             switch (type)
             {
-                case EldeVio.Battle.Unit.Type.Range:
+                case EldeVio.Battle.Unit.Type.LongRange:
                     weapon = new Weapon.Range(unitProperty.idW);
                     var opSearchRadius = new Battle.OpponentSearch.Radius<ObjectDamageable>(opponentLayer, selfTransform, new Vector2(0, 1), Property.p.rA);
                     opSearch = opSearchRadius;
                     opSearchWrapper = new SearchWrapperRadius<ObjectDamageable>(opSearchRadius);
                     break;
-                case EldeVio.Battle.Unit.Type.Attack:
-                case EldeVio.Battle.Unit.Type.Defence:
+                case EldeVio.Battle.Unit.Type.Meele:
+                case EldeVio.Battle.Unit.Type.Defender:
                     weapon = new Weapon.Melee();
                     float scale = 1;
                     switch (unitProperty.rank)
                     {
-                        case EldeVio.Battle.Unit.Rank.BossMini:
+                        case EldeVio.Battle.Unit.Rank.BigBoss:
                         case EldeVio.Battle.Unit.Rank.Boss:
                             scale = UnitBase.BOSS_SCALE;
                             var boxCollider = gameObject.AddComponent<BoxCollider2D>();
@@ -346,7 +346,7 @@ namespace Battle
             }
             switch (this.Property.t)
             {
-                case EldeVio.Battle.Unit.Type.Range:
+                case EldeVio.Battle.Unit.Type.LongRange:
                     opSearchWrapper.ChangeRange(btlProperty.p.rA);
                     break;
             }
@@ -373,7 +373,7 @@ namespace Battle
             switch (this.Property.rank)
             {
                 case EldeVio.Battle.Unit.Rank.Boss:
-                case EldeVio.Battle.Unit.Rank.BossMini:
+                case EldeVio.Battle.Unit.Rank.BigBoss:
                     headOffset = UnitBase.SIZE_HALF * UnitBase.BOSS_SCALE;
                     break;
             }
@@ -414,7 +414,7 @@ namespace Battle
                 case EldeVio.Battle.Property.Element.Fire:
                     switch (target)
                     {
-                        case EldeVio.Battle.Property.Element.Wind:
+                        case EldeVio.Battle.Property.Element.Wood:
                             damage *= 1.3f;
                             break;
                         case EldeVio.Battle.Property.Element.Water:
@@ -422,7 +422,7 @@ namespace Battle
                             break;
                     }
                     break;
-                case EldeVio.Battle.Property.Element.Wind:
+                case EldeVio.Battle.Property.Element.Wood:
                     switch (target)
                     {
                         case EldeVio.Battle.Property.Element.Fire:
@@ -439,7 +439,7 @@ namespace Battle
                         case EldeVio.Battle.Property.Element.Fire:
                             damage *= 1.3f;
                             break;
-                        case EldeVio.Battle.Property.Element.Wind:
+                        case EldeVio.Battle.Property.Element.Wood:
                             damage *= 0.7f;
                             break;
                     }
@@ -484,8 +484,8 @@ namespace Battle
                 OnAttack(opponent);
                 weapon.Attack(opSearch.GetOpponent(), DamagePoint);
                 BriteVel.SoundPlayer.Play
-                    (type == EldeVio.Battle.Unit.Type.Range ? Common.Sound.GetSound(Common.Sound.File.bAttackLong) :
-                    type == EldeVio.Battle.Unit.Type.Defence ? Common.Sound.GetSound(Common.Sound.File.bAttackDefense) :
+                    (type == EldeVio.Battle.Unit.Type.LongRange ? Common.Sound.GetSound(Common.Sound.File.bAttackLong) :
+                    type == EldeVio.Battle.Unit.Type.Defender ? Common.Sound.GetSound(Common.Sound.File.bAttackDefense) :
                     Common.Sound.GetSound(Common.Sound.File.bAttackShort), 1
                     );
             }

@@ -15,10 +15,10 @@ namespace House
                 Color color = new Color32(255, 175, 175, 255);
 
                 switch (t.ally.unit.e) {
-                    case EldeVio.Battle.Property.Element.Mind:
+                    case EldeVio.Battle.Property.Element.Wood:
                         color = new Color32(175, 255, 175, 255);
                         break;
-                    case EldeVio.Battle.Property.Element.Robot:
+                    case EldeVio.Battle.Property.Element.Water:
                         color = new Color32(175, 255, 255, 255);
                         break;
                 }

@@ -71,7 +71,7 @@ namespace MaisonGUI {
                 Clear();
             } else {
                 furnitureIconImage.enabled = true;
-                furnitureIconImage.sprite = ImageManagerFurniture.GetSprite(furnitureItem.dbId);
+                furnitureIconImage.sprite = House.ImageManagerFurniture.GetSprite(furnitureItem.dbId);
                 furnitureIconImage.color = Color.white;
                 furnitureIconImage.type = Image.Type.Simple;
             }

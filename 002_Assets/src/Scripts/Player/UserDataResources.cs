@@ -99,7 +99,7 @@ namespace House
 
             public void Callback(StaminaRefill.Response data)
             {
-                bool result = data.result == StaminaRefill.Response.Result.Sucess;
+                bool result = data.result == StaminaRefill.Response.Result.Success;
                 if (result)
                 {
                     UserDataResources.UpdateResource(UserResourceType.Diamond, data.diamond);

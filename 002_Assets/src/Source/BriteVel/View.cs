@@ -120,7 +120,7 @@ namespace BriteVel
 		{
 			if (cm != null)
 			{
-				GameObject.Destroy((cm as Component).gameObject);
+				GameObject.Destroy((cm as UnityEngine.Component).gameObject);
 				cm = null;
 				View.viewList.Remove(this);
 				DestroyViewport();

@@ -250,7 +250,7 @@ namespace Common
 			{
 				switch (eventData)
 				{
-				case Battle.InitBattle.IniFlags.LoadingSucess:
+				case Battle.InitBattle.IniFlags.All:
 					TutorialScreen.Hide();
 					break;
 				}

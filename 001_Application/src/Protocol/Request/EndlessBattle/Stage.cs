@@ -73,9 +73,9 @@ namespace EldeVio.Request
 		public struct Response
 		{
 			public int score;
-			public PresentData[] presents;
+			public House.PresentData[] presents;
 			
-			public Response(int score, PresentData[] presents)
+			public Response(int score, House.PresentData[] presents)
 			{
 				this.score = score;
 				this.presents = presents;

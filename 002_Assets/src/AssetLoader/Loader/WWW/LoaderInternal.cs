@@ -6,5 +6,10 @@ namespace BriteVel.Asset
             : base(pathArray, subscriber, subscriberEventID, LoaderManager.PathFile)
         {
         }
+
+        public LoaderInternal(string[] pathArray, ISubscriberDataOnly<T> subscriber)
+            : base(pathArray, subscriber, LoaderManager.PathFile)
+        {
+        }
     }
 }

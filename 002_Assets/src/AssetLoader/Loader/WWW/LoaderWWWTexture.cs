@@ -12,6 +12,12 @@ namespace BriteVel.Asset
             this.isTextureReadible = isTextureReadible;
             textureArray = new Texture2D[pathArray.Length];
         }
+
+        public LoaderWWWTexture(string[] pathArray, ISubscriberDataOnly<Texture2D[]> subscriber, bool isTextureReadible) : base(pathArray, subscriber)
+        {
+            this.isTextureReadible = isTextureReadible;
+            textureArray = new Texture2D[pathArray.Length];
+        }
         
         protected override Texture2D[] data
         {

@@ -33,7 +33,7 @@ namespace MaisonGUI
                         {
                             if (obj)
                             {
-                                if (House.UserDataResources.IsEnougth (EldeVio.House.UserResourceType.DIAMOND, 1))
+                                if (House.UserDataResources.IsEnougth (EldeVio.House.UserResourceType.Diamond, 1))
                                 { 
                                     House.UserDataTenants.MonsterBoxExpan (() => {
                                         maxTenant = House.UserDataTenants.GetMaxTenant ();

@@ -137,7 +137,7 @@ namespace MaisonGUI
             OKButton.SetState(materialTenantID[0] != null);
             ClearButton.SetState(materialTenantID[0] != null);
 
-            moneyText.text = House.UserDataResources.GetResource(EldeVio.House.UserResourceType.COIN).ToString();
+            moneyText.text = House.UserDataResources.GetResource(EldeVio.House.UserResourceType.Gold).ToString();
 
             if (priceInt > 0)
             {

@@ -89,7 +89,7 @@ namespace Battle
             return field;
         }
 
-        public int GetRandomNode(NodeType type, int except)
+        public int GetRandomNode(NodeType type, int except = -1)
         {
             return GetRandomNode(nodeDic[type], except);
         }

@@ -77,7 +77,7 @@ namespace Battle
                         var type = DropBag.Type.Normal;
                         switch (DataBase.Item.GetValue(item.k))
                         {
-                            case Item.Value.Expensive:
+                            case Item.Value.Good:
                                 type = DropBag.Type.Good;
                                 break;
                         }

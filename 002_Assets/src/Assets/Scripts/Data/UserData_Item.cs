@@ -95,7 +95,7 @@ namespace House
 			for (int i = 0, imax = item.Length; i < imax; i++)
 			{
 				var key = item[i].k;
-				if (key == Item.UniqKey.gold) //Do not count gold!
+				if (key == Item.UniqKey.Gold) //Do not count gold!
 					continue;
 				var data = itemDictinary[key];
 				data.q += item[i].q;
@@ -118,6 +118,10 @@ namespace House
 			new AcceptReceivedItems(pIds, callback);
 		}
 		public static void UseItemLevelupTenant(string tenantId, Action callbak)
+		{
+			new UseTenantLevelUp(tenantId, isUsed => callbak());
+		}
+		public static void UseItemLevelupTenant(string tenantId, Action<bool> callbak)
 		{
 			new UseTenantLevelUp(tenantId, callbak);
 		}
@@ -146,9 +150,9 @@ namespace House
 
 		private class UseTenantLevelUp : IRequestSubscriber<UseItemTenantLevelUp.Response>
 		{
-			private Action callback;
+			private Action<bool> callback;
 
-			public UseTenantLevelUp(string tenantid, Action callback)
+			public UseTenantLevelUp(string tenantid, Action<bool> callback)
 			{
 				this.callback = callback;
 				Connection.Net.Request(new UseItemTenantLevelUp(tenantid, this));
@@ -158,11 +162,11 @@ namespace House
 			{
 				if (data.tenant.id != null)
 				{
-					UserDataItem.UseItem(Item.UniqKey.tenantLevelUp);
+					UserDataItem.UseItem(Item.UniqKey.TenantLevelUp);
 					UserDataTenants.LevelUpTenant(data.tenant);
 				}
 				
-				callback.Invoke();
+				callback.Invoke(data.tenant.id != null);
 			}
 		}
 
@@ -175,7 +179,7 @@ namespace House
 
 			void IRequestSubscriber<UseItemStaminaRefill.Response>.Callback(UseItemStaminaRefill.Response data)
 			{
-				UserDataItem.UseItem(Item.UniqKey.stamina);
+				UserDataItem.UseItem(Item.UniqKey.StaminaRefill);
 				UserDataResources.SetStamina(data.stamina);
 			}
 		}

@@ -115,7 +115,7 @@ namespace House
 
             void IRequestSubscriber<UpdateMagic.Response>.Callback(UpdateMagic.Response data)
             {
-                if (data.result == EldeVio.Request.UpdateMagic.Response.Result.Sucess)
+                if (data.result == EldeVio.Request.UpdateMagic.Response.Result.Success)
                 {
                     UserDataMagic.magicPts = data.magicPts;
                     UserDataMagic.OnUpdate(this.id, data.magic, this.callback);

@@ -485,9 +485,9 @@ namespace House
                 {
                     case MonsterBoxExpand.Response.Result.Success:
                         maxTenant = data.monsterBoxLength;
-                        UserDataResources.UpdateResource(UserResourceType.DIAMOND, data.diamond);
+                        UserDataResources.UpdateResource(UserResourceType.Diamond, data.diamond);
                         break;
-                    case MonsterBoxExpand.Response.Result.NotEnoughCost:
+                    case MonsterBoxExpand.Response.Result.NoDiamonds:
                         MaisonGUI.PopupOK.Show("序號無法使用", "Please try again later", null);
                         break;
                 }
@@ -544,7 +544,7 @@ namespace House
             {
                 if (data.gold > 0)
                 {
-                    UserDataResources.UpdateResource(UserResourceType.GOLD, data.gold);
+                    UserDataResources.UpdateResource(UserResourceType.Gold, data.gold);
                     RemoveTenants(tenantsToSell);
                 }
             }
@@ -564,7 +564,7 @@ namespace House
             
             void IRequestSubscriber<AcceptPresentTenant.Response>.Callback(AcceptPresentTenant.Response data)
             {
-                if(data.result == AcceptPresentTenant.Response.Result.SUCCESS)
+                if(data.result == AcceptPresentTenant.Response.Result.Success)
                 {
                     for (int i = 0; i < data.t.Length; i++)
                     {

@@ -51,7 +51,7 @@ namespace MaisonGUI
 			btnSell.onClick.RemoveAllListeners();
 			btnCancel.onClick.RemoveAllListeners();
 
-			if(UserDataResources.IsEnougth(UserResourceType.gold, furnitureData.cost))
+			if(UserDataResources.IsEnougth(UserResourceType.Gold, furnitureData.cost))
 			{
 				btnPurchase.interactable = true;
 			}

@@ -134,25 +134,25 @@ namespace MaisonGUI
                         var furnituredata = DataBase.Furniture.GetFurniture(item.typeId);
 						present = new Present(item.id.ToString(), furnituredata.name, PresentData.PresentType.Furniture, furnituredata.description, item.desc, House.ImageManagerFurniture.GetSprite(furnituredata.id));
                         break;
-                    case PresentData.PresentType.Gem:
+                    case PresentData.PresentType.Diamonds:
                         m_ResourceList.Add(item.id.ToString());
                         string jewel = BriteVel.LocalManager.GetText("code.itembox.diamond");
-                        present = new Present(item.id.ToString(), item.q + jewel, PresentData.PresentType.Gem, jewel, item.desc, m_SpriteDiamond);
+                        present = new Present(item.id.ToString(), item.q + jewel, PresentData.PresentType.Diamonds, jewel, item.desc, m_SpriteDiamond);
                         break;
-                    case PresentData.PresentType.Gold:
+                    case PresentData.PresentType.Coins:
                         m_ResourceList.Add(item.id.ToString());
                         string coins = BriteVel.LocalManager.GetText("code.itembox.coin");
-                        present = new Present(item.id.ToString(), item.q + coins, PresentData.PresentType.Gold, coins, item.desc, m_SpriteCoins);
+                        present = new Present(item.id.ToString(), item.q + coins, PresentData.PresentType.Coins, coins, item.desc, m_SpriteCoins);
                         break;
                     case PresentData.PresentType.FriendPts:
                         m_ResourceList.Add(item.id.ToString());
                         string friendpts = BriteVel.LocalManager.GetText("code.itembox.friendPnt");
                         present = new Present(item.id.ToString(), item.q + friendpts, PresentData.PresentType.FriendPts, friendpts, item.desc, m_SpriteFriendPts);
                         break;
-                    case PresentData.PresentType.TenantLot:
+                    case PresentData.PresentType.Tenant:
                         m_ResourceList.Add(item.id.ToString());
                         string tenants = BriteVel.LocalManager.GetText("code.itembox.tenant");
-                        present = new Present(item.id.ToString(), item.q + tenants, PresentData.PresentType.TenantLot, tenants, item.desc, m_SpriteTenant);
+                        present = new Present(item.id.ToString(), item.q + tenants, PresentData.PresentType.Tenant, tenants, item.desc, m_SpriteTenant);
                         break;
                 }
                 m_presentList.Add(present);

@@ -55,7 +55,7 @@ public class DropBag : PoolItemDictionary<DropBag.Type, DropBag>
 
         if (value)
         {
-            opponentSearch = new OpponentSearch.Radius<UnitAlly>(ConflictSideAlly.layer, this.selfTransform, new Vector2(0f, 1f), 0.25f);
+            opponentSearch = new Battle.OpponentSearch.Radius<UnitAlly>(ConflictSideAlly.layer, this.selfTransform, new Vector2(0f, 1f), 0.25f);
         }
     }
 
@@ -89,7 +89,7 @@ public class DropBag : PoolItemDictionary<DropBag.Type, DropBag>
                     scrBtn = gameObject.GetComponent<ScreenButton>();
                     scrBtn.SubscribeOnClick(Collect);
 
-                    opponentSearch = new OpponentSearch.None<UnitAlly>();
+                    opponentSearch = new Battle.OpponentSearch.None<UnitAlly>();
                     break;
                 }
 

@@ -30,10 +30,10 @@ namespace Battle.Effect
 						dic.Add(Element.Water, created);
 						break;
 					case 1:
-						dic.Add(Element.Earth, created);
+						dic.Add(Element.Fire, created);
 						break;
 					case 2:
-						dic.Add(Element.Wind, created);
+						dic.Add(Element.Wood, created);
 						break;
 				}
 
@@ -47,7 +47,7 @@ namespace Battle.Effect
 			switch(elem)
 			{
 				case Element.Water:
-				case Element.Earth:
+				case Element.Fire:
 					ParticalBurst.BurstSimple(instance.dic[elem], pos - new Vector3(0f,1.28f,1f), burstCount);
 					break;
 				default:

@@ -95,6 +95,13 @@ namespace BriteVel
 		}
 
 
+		// The text with its number mark replaced by the number.
+		public static string GetTextReplaceNumber(string id, object number)
+		{
+			return GetText(id).Replace(SeparatorDigit.ToString(), number.ToString());
+		}
+
+
 		public static Font GetFont()
 		{
 			return LocalFont.GetFont(CurrentLanguage);

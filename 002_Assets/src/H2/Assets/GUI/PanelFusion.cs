@@ -103,7 +103,7 @@ namespace MaisonGUI
 
 				if (fusionIds.Count > 1)
 				{
-					if (House.UserDataResources.IsEnougth (EldeVio.House.UserResourceType.GOLD, priceInt))
+					if (House.UserDataResources.IsEnougth (EldeVio.House.UserResourceType.Gold, priceInt))
 					{
 						PopupCancelOK.YesNo (BriteVel.LocalManager.GetText ("code.Popup.fusionConfirm"),
 						(isOK)=>
@@ -155,7 +155,7 @@ namespace MaisonGUI
 			var strPrice = "---";
 			priceInt = 0;
 
-			EldeVio.Battle.Property.Element element = EldeVio.Battle.Property.Element.Normal;
+			EldeVio.Battle.Property.Element element = EldeVio.Battle.Property.Element.None;
 
 			var baseTenant = new EldeVio.House.Tenant ();
 			if ( this.baseTenantID != null )
@@ -243,7 +243,7 @@ namespace MaisonGUI
 			SetGainExp ( gainExp );
 			this.btnLevelProgress.SetInfo ( new LevelProgressBar.Data ( levelInterval.level , levelInterval.min , Mathf.Min ( nAfterExp , levelInterval.max ) , levelInterval.max ) );
 
-			this.moneyText.text = House.UserDataResources.GetResource ( EldeVio.House.UserResourceType.GOLD ).ToString ();
+			this.moneyText.text = House.UserDataResources.GetResource ( EldeVio.House.UserResourceType.Gold ).ToString ();
 
 			if ( priceInt > 0 )
 			{

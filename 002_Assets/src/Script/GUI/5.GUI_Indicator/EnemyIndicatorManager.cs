@@ -44,24 +44,24 @@ namespace Battle.GUI
 				Color green = Color.green;
 				switch (elements)
 				{
-					case Property.Element.FIRE:
+					case Property.Element.Fire:
 						a = (b = (c = red));
 						break;
-					case Property.Element.WOOD:
+					case Property.Element.Wood:
 						a = (b = (c = green));
 						break;
-					case Property.Element.WATER:
+					case Property.Element.Water:
 						a = (b = (c = blue));
 						break;
-					case Property.Element.FIRE | Property.Element.WATER:
+					case Property.Element.Fire | Property.Element.Water:
 						a = red;
 						b = (c = blue);
 						break;
-					case Property.Element.FIRE | Property.Element.WOOD:
+					case Property.Element.Fire | Property.Element.Wood:
 						a = red;
 						b = (c = green);
 						break;
-					case Property.Element.WATER | Property.Element.WOOD:
+					case Property.Element.Water | Property.Element.Wood:
 						a = blue;
 						b = (c = green);
 						break;
@@ -237,7 +237,7 @@ namespace Battle.GUI
 
 				public Data BuildIndicatorData()
 				{
-					Property.Element elements = Property.Element.NONE;
+					Property.Element elements = Property.Element.None;
 					for (int i = 0; i < list.Count; i++)
 					{
 						elements |= list[i].unitElement;

@@ -25,7 +25,7 @@ namespace Battle.GUI
 		{
 			switch (initFlag)
 			{
-				case InitBattle.IniFlags.Start:
+				case InitBattle.IniFlags.All:
 					{
 						Vector3 position = selfTransform.position;
 						Vector3 startPosition = position + offset;

@@ -58,12 +58,12 @@ namespace Battle.GUI
 						string key = "w001";
 						switch (element)
 						{
-							case Property.Element.WATER:
+							case Property.Element.Water:
 								key = "w002";
 								clip = Common.Sound.GetSound(Common.Sound.File.bMagicWater);
 								id = WeaponID.MagicWater;
 								break;
-							case Property.Element.WOOD:
+							case Property.Element.Wood:
 								clip = Common.Sound.GetSound(Common.Sound.File.bMagicWood);
 								key = "w003";
 								id = WeaponID.MagicWood;
@@ -102,7 +102,7 @@ namespace Battle.GUI
 			BattleField.AddSubscriber(magicButton);
 			magicButton.gameObject.SetActive(false);
 			Viewport<ViewUI>.AssignToView(screenButton);
-			Viewport<ViewUI>.SetObjectViewPos(magicButton, new Vector3(position.x, position.y, 0f));
+			Viewport<ViewUI>.SetObjectViewPos(magicButton, new Vector3(position.x, position.y, 0f), 1);
 			return magicButton;
 		}
 

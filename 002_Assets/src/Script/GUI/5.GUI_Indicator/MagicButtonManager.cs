@@ -20,10 +20,10 @@ namespace Battle.GUI
 			int iconIndex = 0;
 			switch (magic)
 			{
-				case EldeVio.Battle.Property.Element.WOOD:
+				case EldeVio.Battle.Property.Element.Wood:
 					iconIndex = 1;
 					break;
-				case EldeVio.Battle.Property.Element.WATER:
+				case EldeVio.Battle.Property.Element.Water:
 					iconIndex = 2;
 					break;
 			}

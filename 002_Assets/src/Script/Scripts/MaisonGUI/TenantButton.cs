@@ -107,13 +107,13 @@ namespace MaisonGUI {
                 case Info.Type:
                     var tenTyp = tenantInfo.tenant;
                     switch (tenTyp.ally.unit.t) {
-                    case EldeVio.Battle.Unit.Type.NORMAL:
+                    case EldeVio.Battle.Unit.Type.Meele:
                         elementNum = 0;
                         break;
-                    case EldeVio.Battle.Unit.Type.ATTACKUNIT:
+                    case EldeVio.Battle.Unit.Type.LongRange:
                         elementNum = 1;
                         break;
-                    case EldeVio.Battle.Unit.Type.TANK:
+                    case EldeVio.Battle.Unit.Type.Defender:
                         elementNum = 2;
                         break;
                     }
@@ -121,14 +121,14 @@ namespace MaisonGUI {
                 case Info.Element:
                     var tenElm = tenantInfo.tenant;
                     switch (tenElm.ally.unit.e) {
-                    case EldeVio.Battle.Property.Element.WATER:
+                    case EldeVio.Battle.Property.Element.Water:
                         elementNum = 0;
                         break;
-                    case EldeVio.Battle.Property.Element.WIND:
+                    case EldeVio.Battle.Property.Element.Wood:
                         elementNum = 1;
                         color = Color.green;
                         break;
-                    case EldeVio.Battle.Property.Element.LIFE:
+                    case EldeVio.Battle.Property.Element.Fire:
                         elementNum = 2;
                         color = Color.blue;
                         break;

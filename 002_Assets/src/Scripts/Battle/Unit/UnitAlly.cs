@@ -37,7 +37,7 @@ namespace Battle
                         case PoolEvent.Deactivated:
                             switch (type)
                             {
-                                case Type.Ragemen:
+                                case Type.LongRange:
                                     selfTransform.rotation = Quaternion.AngleAxis(0, Vector3.up);
                                     PlayAnim(UnitAnim.Animation.Stand);
                                     break;
@@ -96,8 +96,8 @@ namespace Battle
 
             switch (type)
             {
-                case Type.Attacker:
-                case Type.Tank:
+                case Type.Meele:
+                case Type.Defender:
                     switch (command)
                     {
                         case Command.Attack:
@@ -117,8 +117,8 @@ namespace Battle
 
             switch (type)
             {
-                case Type.Attacker:
-                case Type.Ragemen:
+                case Type.Meele:
+                case Type.LongRange:
                     switch (command)
                     {
                         case Command.Guard:
@@ -138,7 +138,7 @@ namespace Battle
 
         public void CommandGoBack()
         {
-            CommandGoto(BattleField.BuildRoute(Position, guradPos, Field.SearchType.Shortest));
+            CommandGoto(BattleField.BuildRoute(Position, guradPos, Field.SearchType.Shortest), Command.Move);
         }
 
         protected override void CalculateDamage(DamageInfo damageInfo)
@@ -161,7 +161,7 @@ namespace Battle
                             {
                                 switch (type)
                                 {
-                                    case Type.Ragemen:
+                                    case Type.LongRange:
                                         PlayAnim(UnitAnim.Animation.Attack);
                                         Vector2 rot = attacker.Position() - transform.position;
 
@@ -244,7 +244,7 @@ namespace Battle
         public void CommandPatrol(Vector2 position)
         {
             var route = BattleField.BuildRoute(Position, position, Field.SearchType.Shortest);
-            CommandGoto(route);
+            CommandGoto(route, Command.Move);
         }
 
         public override void IPoolEvent(PoolEvent poolEvent)
@@ -268,8 +268,8 @@ namespace Battle
 
             switch (type)
             {
-                case Type.Attacker:
-                case Type.Ragemen:
+                case Type.Meele:
+                case Type.LongRange:
                     enemyDetection = new OpponentSearch.Radius<ObjectDamageable>(opponentLayer, selfTransform, new Vector2(0, 1), btlProperty.p.rA);
                     damageFeedbackTimer.Reset();
                     break;

@@ -46,7 +46,7 @@ namespace MaisonGUI
                 else
                 {
                     switch(gachaType){
-                        case EldeVio.House.Gacha.Type.CASH : // ダイヤが足りない.
+                        case EldeVio.House.Gacha.Type.Diamond : // ダイヤが足りない.
                             PopupCancelOK.Show(string.Empty,
                                                BriteVel.LocalManager.GetText("code.popup.neDiamonds"),
                                                () => {
@@ -56,7 +56,7 @@ namespace MaisonGUI
                                                BriteVel.LocalManager.GetText("code.btn.yes"),
                                                BriteVel.LocalManager.GetText("code.btn.no"));
                             break;
-                        case EldeVio.House.Gacha.Type.POINT : // Friend.
+                        case EldeVio.House.Gacha.Type.Friend : // Friend.
                             PopupOK.Show(string.Empty,
                                          BriteVel.LocalManager.GetText("code.popup.neFrndPnt"),
                                          () => { });

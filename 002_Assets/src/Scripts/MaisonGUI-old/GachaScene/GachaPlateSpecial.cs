@@ -14,14 +14,14 @@ namespace MaisonGUI
             base.Awake();
 
             confirm.Subscribe(()=>{
-                var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.SpecialCall);
+                var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.GachaTicket);
                 if (House.UserDataTenants.IsTenantBoxFull())
                 {
                     PopupOK.Show(string.Empty,
                                  BriteVel.LocalManager.GetText("code.popup.tenantBoxFull"),
                                  null);
                 }
-                else if (this.Type == EldeVio.House.Gacha.Type.CASH)
+                else if (this.Type == EldeVio.House.Gacha.Type.Diamond)
                 {
                     if (House.UserDataResources.IsEnougth(resourceType, resourceCost))
                     {
@@ -59,10 +59,10 @@ namespace MaisonGUI
                                                if (itemQuantity < 1)
                                                {
                                                    // チケットがなくなったので、ダイヤモンド仕様に切り替え.
-                                                   gachaType = EldeVio.House.Gacha.Type.CASH;
-                                                   resourceType = EldeVio.House.UserResourceType.DIAMOND;
+                                                   gachaType = EldeVio.House.Gacha.Type.Diamond;
+                                                   resourceType = EldeVio.House.UserResourceType.Diamond;
                                                    resourceCost = DataBase.Gacha.GetGacha(
-                                                       EldeVio.House.Gacha.Type.CASH).resCost;
+                                                       EldeVio.House.Gacha.Type.Diamond).resCost;
                                                    string costStr = "x" + resourceCost;
                                                    costLabel.text = costStr;
                                                    diamondImage.gameObject.SetActive(true);
@@ -100,20 +100,29 @@ namespace MaisonGUI
             });
 	    }
 
+        // Draws a tenant with a gacha item from outside the gacha window (the maou's item board).
+        public static void UseGacha(EldeVio.House.Gacha.Type gachaType, int cost, System.Action callback)
+        {
+            House.RequestGacha.SendRequest(gachaType, cost, (EldeVio.House.Tenant newTenant) => {
+                House.HouseSceneGacha.Show(gachaType, newTenant);
+                callback();
+            });
+        }
+
         public override void SetData(EldeVio.House.Gacha gacha)
         {
             base.SetData(gacha);
 
-            var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.SpecialCall);
+            var itemQuantity= House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.GachaTicket);
             ticketImage.gameObject.SetActive(false);
 
             if (itemQuantity > 0)
             {
                 // チケットで出来る.
-                gachaType = EldeVio.House.Gacha.Type.SHARE;
-                this.Type = EldeVio.House.Gacha.Type.SHARE;
+                gachaType = EldeVio.House.Gacha.Type.GahcaTicket;
+                this.Type = EldeVio.House.Gacha.Type.GahcaTicket;
                 resourceCost = DataBase.Gacha.GetGacha(
-                    EldeVio.House.Gacha.Type.SHARE).resCost;
+                    EldeVio.House.Gacha.Type.GahcaTicket).resCost;
                 string costStr = "x" + resourceCost;
                 costLabel.text = costStr;
                 diamondImage.gameObject.SetActive(false);

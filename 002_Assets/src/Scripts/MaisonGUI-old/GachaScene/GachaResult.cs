@@ -23,8 +23,8 @@ namespace MaisonGUI
                 var idx = 0;
                 switch(type)
                 {
-                    case EldeVio.Battle.Unit.Type.SOLDIER : idx = 1; break;
-                    case EldeVio.Battle.Unit.Type.MAGIC : idx = 2; break;
+                    case EldeVio.Battle.Unit.Type.LongRange : idx = 1; break;
+                    case EldeVio.Battle.Unit.Type.Defender : idx = 2; break;
                 }
                 typeImage.sprite =typeSprites[ idx ];
             }
@@ -43,8 +43,8 @@ namespace MaisonGUI
                 var idx = 0;
                 switch(element)
                 {
-                    case EldeVio.Battle.Property.Element.LIGHT : idx = 1; break;
-                    case EldeVio.Battle.Property.Element.DARK : idx = 2; break;
+                    case EldeVio.Battle.Property.Element.Wood : idx = 1; break;
+                    case EldeVio.Battle.Property.Element.Water : idx = 2; break;
                 }
                 elementImage.sprite = elementType[ idx ];
             }

@@ -32,7 +32,7 @@ namespace DataBase
                 }
             }
 
-            Sprite[] sprites = Resources.LoadAll<Sprite>(Settings.ResourcePath.Path(Settings.ResourcePath.ResourceFolder.Common_Item));
+            Sprite[] sprites = UnityEngine.Resources.LoadAll<Sprite>(Settings.ResourcePath.Path(Settings.ResourcePath.ResourceFolder.Common_Item));
             item2Sprite = new Dictionary<EldeVio.House.Item.UniqKey, Sprite>();
             for (int i = 0, cacheCount = sprites.Length; i < cacheCount; ++i)
             {
@@ -87,7 +87,7 @@ namespace DataBase
             switch (id)
             {
                 case "001":
-                    uniq = EldeVio.House.Item.UniqKey.EXP;
+                    uniq = EldeVio.House.Item.UniqKey.Candy;
                     break;
                 case "002":
                     uniq = EldeVio.House.Item.UniqKey.Gold;

@@ -2,6 +2,7 @@ using EldeVio.Battle;
 using EldeVio.House;
 using UnityEngine;
 using BriteVel;
+using Property = EldeVio.Battle.Property;
 
 namespace DataBase
 {
@@ -29,7 +30,7 @@ namespace DataBase
                     case Property.Element.Water:
                         waterMagicDic.Add(magic.level, magic);
                         break;
-                    case Property.Element.Wind:
+                    case Property.Element.Wood:
                         woodMagicDic.Add(magic.level, magic);
                         break;
                    
@@ -57,7 +58,7 @@ namespace DataBase
                     return fireMagicDic[magic.level + 1];
                 case Property.Element.Water:
                     return waterMagicDic[magic.level + 1];
-                case Property.Element.Wind:
+                case Property.Element.Wood:
                     return woodMagicDic[magic.level + 1];
 
             }

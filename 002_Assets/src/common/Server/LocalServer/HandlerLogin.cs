@@ -3,6 +3,7 @@ using EldeVio;
 using EldeVio.Request;
 using EldeVio.House;
 using EldeVio.Battle;
+using Property = EldeVio.Battle.Property;
 using EldeVio.Client;
 using UnityEngine;
 
@@ -63,12 +64,12 @@ namespace Connection.LocalServer
 
 			//Quests
 			Quest[] quests = new Quest[] {
-				new Quest(id: questIDs[0], reqId: null, maouBackground: 0, unitIds: new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, waves: 1, stars: 4, name: "blalba", questDesc: "blabla", stage: "blabla", weakpoint: "blablaCleared", initReward: new Quest.Reward(), clearReward: new Quest.Reward()),
-				new Quest(id: questIDs[1], reqId: null, maouBackground: 0, unitIds: new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, waves: 1, stars: 4, name: "blalba2", questDesc: "blabla2", stage: "blabla2", weakpoint: "blablaCleared", initReward: new Quest.Reward(), clearReward: new Quest.Reward()),
+				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(), new Quest.Reward()),
+				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(), new Quest.Reward()),
             };
 
 	        Country[] countries = new Country[] {
-				new Country(id: 0, name: "japan", icon: "japan", x: 200f, y: -156f, quests: quests, unlockedQuests:0),
+				new Country(0, "japan", "japan", 200f, -156f, quests, 0),
 	        };
 
 	        Map[] maps = new Map[] {
@@ -89,8 +90,8 @@ namespace Connection.LocalServer
 
 			EldeVio.House.Gacha[] gachas = new EldeVio.House.Gacha[]
 			{
-				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Normal, 5),
-				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Premium, 5)
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Friend, 5),
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Diamond, 5)
 			};
 
 			EldeVio.Client.TenantLevel[] tenantLevels = new EldeVio.Client.TenantLevel[]
@@ -103,17 +104,17 @@ namespace Connection.LocalServer
 
 			ItemMaster[] itemMasters = new ItemMaster[]
 			{
-				new ItemMaster(Item.UniqKey.GEM, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i001"),
-				new ItemMaster(Item.UniqKey.GOLD, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.ROOM_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.STAMINA_REFILL, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.TENANT_LEVEL_UP, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.RENAME_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.FUSION_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002"),
-				new ItemMaster(Item.UniqKey.GACHA_TICKET, string.Empty, string.Empty, ItemMaster.Type.Consumable, Item.Value.None, "i002")
+				new ItemMaster(Item.UniqKey.EndlessTickets, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i001"),
+				new ItemMaster(Item.UniqKey.Gold, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.Candy, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.StaminaRefill, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.TenantLevelUp, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.Thunderbolt, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.GachaTicket, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
+				new ItemMaster(Item.UniqKey.GachaTicket, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002")
 			};
 			
-			EldeVio.Request.GameData.GameDataZip zip = new EldeVio.Request.GameData.GameDataZip(new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 3000, new EldeVio.Client.GameData.SummonPoint(decreaseRate:5,chanceProc:0.5f,randMin:1.25f,randMax:0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, new EldeVio.House.Magic[0], itemMasters, new Tips[] { default(Tips) }));
+			EldeVio.Request.GameData.GameDataZip zip = new EldeVio.Request.GameData.GameDataZip(new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 3000, new EldeVio.Client.GameData.SummonPoint(5, 0.5f, 1.25f, 0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, new EldeVio.House.Magic[0], itemMasters, new Tips[] { default(Tips) }));
         
             return request.BuildResponseData(zip);
         }
@@ -132,23 +133,23 @@ namespace Connection.LocalServer
         public static EldeVio.Battle.Unit BuildUnit(string id, string[] unitSkins, string[] weapons)
         {
             EldeVio.Battle.Unit.Type[] types = new EldeVio.Battle.Unit.Type[] { 
-				EldeVio.Battle.Unit.Type.Fighter, 
-				EldeVio.Battle.Unit.Type.Magician, 
-				EldeVio.Battle.Unit.Type.Ranger 
+				EldeVio.Battle.Unit.Type.Meele, 
+				EldeVio.Battle.Unit.Type.Defender, 
+				EldeVio.Battle.Unit.Type.LongRange 
 			};
 
             Array elements = Enum.GetValues(typeof(EldeVio.Battle.Property.Element));
 
             EldeVio.Battle.Unit unit = new EldeVio.Battle.Unit(
-                                 id: id.ToString(),
-				                 skin: unitSkins[UnityEngine.Random.Range(0,unitSkins.Length)],
-				                 weapon: weapons[UnityEngine.Random.Range(0,weapons.Length)],
-                                 type: types[UnityEngine.Random.Range(0,types.Length)],
-                                 performance: new EldeVio.Battle.Unit.Performance(1, UnityEngine.Random.Range(0.1f, 2f), UnityEngine.Random.Range(1, 4)),
-                                 attack: new EldeVio.Battle.Property.Attack(UnityEngine.Random.Range(30, 100)),
-                                 defense: new EldeVio.Battle.Property.Defense(UnityEngine.Random.Range(50, 300), UnityEngine.Random.Range(0, 25)),
-  							     element: (EldeVio.Battle.Property.Element)elements.GetValue(UnityEngine.Random.Range(0, elements.Length)),
-                                 rank: EldeVio.Battle.Unit.Rank.E);
+                                 id.ToString(),
+				                 unitSkins[UnityEngine.Random.Range(0,unitSkins.Length)],
+				                 weapons[UnityEngine.Random.Range(0,weapons.Length)],
+                                 types[UnityEngine.Random.Range(0,types.Length)],
+                                 new EldeVio.Battle.Unit.Performance(1, UnityEngine.Random.Range(0.1f, 2f), UnityEngine.Random.Range(1, 4)),
+                                 new EldeVio.Battle.Property.Attack(UnityEngine.Random.Range(30, 100)),
+                                 new EldeVio.Battle.Property.Defense(UnityEngine.Random.Range(50, 300), UnityEngine.Random.Range(0, 25)),
+  							     (EldeVio.Battle.Property.Element)elements.GetValue(UnityEngine.Random.Range(0, elements.Length)),
+                                 EldeVio.Battle.Unit.Rank.Normal);
             return unit;
         }
     }

@@ -11,6 +11,7 @@ using House;
 using Background = Battle.Background;
 using EldeVio.House;
 using Battle.GUI;
+using Resources = UnityEngine.Resources;
 
 namespace Battle
 {
@@ -305,7 +306,7 @@ namespace Battle
                 }
             }
 
-            private class ObjectInitilizer : BriteVel.ISubscriber<Object[], ObjectInitilizer.IniFlagObjects>, BriteVel.ISubscriber<Texture2D[], ObjectInitilizer.IniFlagObjects>
+            private class ObjectInitilizer : BriteVel.ISubscriber<UnityEngine.Object[], ObjectInitilizer.IniFlagObjects>, BriteVel.ISubscriber<Texture2D[], ObjectInitilizer.IniFlagObjects>
             {
                 private enum BundlePrefab
                 {
@@ -328,7 +329,7 @@ namespace Battle
 
                 IniFlagObjects iniFlagObject;
                 readonly ServerRequest initilizer;
-                Object[] stageObjects;
+                UnityEngine.Object[] stageObjects;
                 Texture2D[] stageTextures;
                 BattleSettings battleSettings;
 
@@ -357,7 +358,7 @@ namespace Battle
                 BundlePrefab.housenightd.ToString(),
             };
 
-                    LoaderAssetBundleAndResourceInside<Object> loadObjects = LoaderAssetBundleAndResourceInside<Object>.Build(ResourcePath.GetBundle(ResourcePath.AmazonFolders.MapObject, bundle, ResourcePath.Tag.msh), objectPath, this, IniFlagObjects.StageObjects);
+                    LoaderAssetBundleAndResourceInside<UnityEngine.Object> loadObjects = LoaderAssetBundleAndResourceInside<UnityEngine.Object>.Build(ResourcePath.GetBundle(ResourcePath.AmazonFolders.MapObject, bundle, ResourcePath.Tag.msh), objectPath, this, IniFlagObjects.StageObjects);
                     LoaderAssetBundleAndResourceInside<Texture2D> loadTextures = LoaderAssetBundleAndResourceInside<Texture2D>.Build(ResourcePath.GetBundle(ResourcePath.AmazonFolders.MapTextures, bundle, ResourcePath.Tag.tx), new string[] { pathBg, pathBgMeta }, this, IniFlagObjects.StageTextures);
 
                     objLoaders.Add(ObjectInitilizer.IniFlagObjects.StageObjects, loadObjects);
@@ -374,7 +375,7 @@ namespace Battle
                     }
                 }
 
-                void ISubscriber<Object[], ObjectInitilizer.IniFlagObjects>.Event(Object[] eventData, ObjectInitilizer.IniFlagObjects eventId)
+                void ISubscriber<UnityEngine.Object[], ObjectInitilizer.IniFlagObjects>.Event(UnityEngine.Object[] eventData, ObjectInitilizer.IniFlagObjects eventId)
                 {
                     stageObjects = eventData;
                     InitFlagObjectRegister(eventId);
@@ -401,7 +402,7 @@ namespace Battle
                         switch(stType)
                         {
                             case (int)StageSettings.AtlasType.Night:
-                                if ((Object)stageObjects[5] != null)
+                                if ((UnityEngine.Object)stageObjects[5] != null)
                                 {
                                     housePref1 = (GameObject)stageObjects[5];
                                     housePref2 = (GameObject)stageObjects[6];
@@ -454,7 +455,7 @@ namespace Battle
                     }
                 }
 
-                private GameObject BuildInstance(Object obj)
+                private GameObject BuildInstance(UnityEngine.Object obj)
                 {
                     GameObject g = (GameObject)obj;
                     GameObject i = GameObject.Instantiate(g) as GameObject;
@@ -674,12 +675,12 @@ namespace Battle
 
                 switch (data.resType)
                 {
-                    case EndlessBattleStage.ResourceType.Cash:
-                        UserDataResources.UpdateResource(EldeVio.House.UserResourceType.Cash, data.resNum);
+                    case EndlessBattleStage.ResourceType.Diamond:
+                        UserDataResources.UpdateResource(EldeVio.House.UserResourceType.Diamond, data.resNum);
                         break;
 
-                    case EndlessBattleStage.ResourceType.ItemPoints:
-                        UserDataItem.SetItem(EldeVio.House.Item.UniqKey.DailyQuestIvent, data.resNum);
+                    case EndlessBattleStage.ResourceType.Ticket:
+                        UserDataItem.SetItem(EldeVio.House.Item.UniqKey.EndlessTickets, data.resNum);
                         break;
                 }
 

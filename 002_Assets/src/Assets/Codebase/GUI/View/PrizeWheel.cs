@@ -139,40 +139,40 @@ public class PrizeWheel : MonoBehaviour, ISubscriberDataOnly<bool>
 		midWheelAnimator.Play("CenterWheelLights_Sparklex1");
 
 		List<PresentData> rewardPresents = new List<PresentData>();
-		PresentData rewardPresent = new PresentData(0, PresentData.PresentType.CENTER_RESULT, "0", 0, "no subject"," no description");
+		PresentData rewardPresent = new PresentData(0, PresentData.PresentType.None, "0", 0, "no subject"," no description");
 		switch (index)
 		{
 			case 0: //1 Diamond
 				mainWheelAnimator.Play("MainWheelLights_WinDiamond");
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.DIAMOND_ADD, "1", 1, string.Empty, string.Empty));
-				rewardPresent = new PresentData(0, PresentData.PresentType.DIAMOND_ADD, "1", 1, string.Empty, string.Empty);
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.Diamonds, "1", 1, string.Empty, string.Empty));
+				rewardPresent = new PresentData(0, PresentData.PresentType.Diamonds, "1", 1, string.Empty, string.Empty);
 				break;
 
 			case 1: //1 Gacha CoolTime 24 hours
 				mainWheelAnimator.Play("MainWheelLights_WinGachaTicket");
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.GACHA_ONCE_TICKET_1DAY, "1", 1, string.Empty, string.Empty));
-				rewardPresent = new PresentData(0, PresentData.PresentType.GACHA_ONCE_TICKET_1DAY, "1", 1, string.Empty, string.Empty);
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.SpecialGachTicket, "1", 1, string.Empty, string.Empty));
+				rewardPresent = new PresentData(0, PresentData.PresentType.SpecialGachTicket, "1", 1, string.Empty, string.Empty);
 				break;
 
 			case 2: //1 ENDLESS
 				mainWheelAnimator.Play("MainWheelLights_WinEndlessTicket");
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.ENDLESS_TICKET_FREE, "1", 1, string.Empty, string.Empty));
-				rewardPresent = new PresentData(0, PresentData.PresentType.ENDLESS_TICKET_FREE, "1", 1, "no subject", " no description");
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.EndlessTicket, "1", 1, string.Empty, string.Empty));
+				rewardPresent = new PresentData(0, PresentData.PresentType.EndlessTicket, "1", 1, "no subject", " no description");
 				break;
 
 			case 3: //100 Gold
 				mainWheelAnimator.Play("MainWheelLights_WinGold");
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.GOLD_ADD, "1", 100, string.Empty, string.Empty));
-				rewardPresent = new PresentData(0, PresentData.PresentType.GOLD_ADD, "1", 100, "no subject", " no description");
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.Coins, "1", 100, string.Empty, string.Empty));
+				rewardPresent = new PresentData(0, PresentData.PresentType.Coins, "1", 100, "no subject", " no description");
 				break;
 
 			case 4: //Battle EXP SET
 				mainWheelAnimator.Play("MainWheelLights_WinBattleSet");
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.BATTLE_EXP_ITEM_S, "1", 1, string.Empty, string.Empty));
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.BATTLE_EXP_ITEM_M, "1", 1, string.Empty, string.Empty));
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.BATTLE_EXP_ITEM_L, "1", 1, string.Empty, string.Empty));
-				rewardPresents.Add(new PresentData(0, PresentData.PresentType.BATTLE_EXP_ITEM_XL, "1", 1, string.Empty, string.Empty));
-				rewardPresent = new PresentData(0, PresentData.PresentType.BATTLE_ITEM_SET, "1", 1, string.Empty, string.Empty);
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.ThunderBolt, "1", 1, string.Empty, string.Empty));
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.MegaHorn, "1", 1, string.Empty, string.Empty));
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.HourGlass, "1", 1, string.Empty, string.Empty));
+				rewardPresents.Add(new PresentData(0, PresentData.PresentType.Candy, "1", 1, string.Empty, string.Empty));
+				rewardPresent = new PresentData(0, PresentData.PresentType.BattleItemSet, "1", 1, string.Empty, string.Empty);
 				break;
 		}
 

@@ -4,6 +4,7 @@ using EldeVio;
 using EldeVio.House;
 using EldeVio.Request;
 using Root;
+using Connection;
 using UnityEngine;
 
 namespace DataBase

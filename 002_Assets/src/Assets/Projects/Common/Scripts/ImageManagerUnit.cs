@@ -275,10 +275,10 @@ namespace House
             float elementOffset = 1f;
             switch (element)
             {
-                case Element.WATER:
+                case Element.Water:
                     elementOffset = 3f;
                     break;
-                case Element.EARTH:
+                case Element.Fire:
                     elementOffset = 2f;
                     break;
             }

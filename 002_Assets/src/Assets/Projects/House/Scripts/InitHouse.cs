@@ -113,7 +113,7 @@ namespace House
         {
 
 
-            if (UserDataResources.IsEnougth(UserResourceType.STAMINA, quest.cost))
+            if (UserDataResources.IsEnougth(UserResourceType.Stamina, quest.cost))
             {
                 ResetFlags();
                 if (isDaily)
@@ -151,25 +151,25 @@ namespace House
             {
                 EndlessBattle endlessBattle = DataBase.EndlessBattle.GetEndlessBattleById(stageId);
 
-                int count = UserDataItem.GetItemCount(Item.UniqKey.ENDLESS_PASS);
+                int count = UserDataItem.GetItemCount(Item.UniqKey.EndlessTickets);
                 if (count < endlessBattle.cost)
                 {
                     PopupCancelOK.YesNo(LocalManager.GetText("code.popup.endlessBtl"), (bool obj) =>
                     {
                         if (obj)
                         {
-                            goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.DIAMOND);
+                            goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.Diamond);
                         }
                     });
                 }
                 else
                 {
-                    goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.ITEM);
+                    goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.Ticket);
                 }
             }
             else
             {
-                goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.ENDLESS_PASS);
+                goBattle(EldeVio.Request.EndlessBattleStage.ResourceType.Free);
             }
         }
 

@@ -40,28 +40,28 @@ namespace MaisonGUI {
 
 			// item type check
 			switch( type ) {
-			case PresentData.PresentType.Gold: 
+			case PresentData.PresentType.Coins: 
 				itemImage.sprite = gold; 
 				break;
-			case PresentData.PresentType.Diamond: 
+			case PresentData.PresentType.Diamonds: 
 				itemImage.sprite = diamond; 
 				break;
-			case PresentData.PresentType.ReservedItem_102: 
+			case PresentData.PresentType.SpecialGachTicket: 
 				itemImage.sprite = gachaTicket; 
 				break;
-			case PresentData.PresentType.MonsterCollectionExp:
+			case PresentData.PresentType.EndlessTicket:
 				itemImage.sprite = endlessTicket; 
 				break;
-			case PresentData.PresentType.ThunderBold: 
+			case PresentData.PresentType.ThunderBolt: 
 				itemImage.sprite = thunderBolt; 
 				break;
-			case PresentData.PresentType.YellPt: 
+			case PresentData.PresentType.MegaHorn: 
 				itemImage.sprite = megaPhone; 
 				break;
-			case PresentData.PresentType.PowerTimeOver: 
+			case PresentData.PresentType.HourGlass: 
 				itemImage.sprite = hourGlass; 
 				break;
-			case PresentData.PresentType.MonsterExp: 
+			case PresentData.PresentType.Candy: 
 				itemImage.sprite = candy; 
 				break;
 			}
@@ -69,7 +69,7 @@ namespace MaisonGUI {
 			itemImage.preserveAspect = true;
 
 			switch( type ) {
-			case PresentData.PresentType.Gold: 
+			case PresentData.PresentType.Coins: 
 				text.text = quantity.ToString();
 				text.gameObject.SetActive( true );
 				break;

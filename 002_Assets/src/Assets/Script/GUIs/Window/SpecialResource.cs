@@ -120,7 +120,7 @@ namespace MaisonGUI
 				break;
 				case ResourceType.EndlessTicket :
 					icon = iconTicket;
-					resourceCount.text = House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.EndlessTicket).ToString();
+					resourceCount.text = House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.EndlessTickets).ToString();
 				break;
 			}
 

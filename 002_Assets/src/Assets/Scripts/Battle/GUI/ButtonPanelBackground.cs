@@ -21,7 +21,7 @@ namespace Battle.GUI
         {
             switch(initFlag)
             {
-                case InitBattle.IniFlags.startGame:
+                case InitBattle.IniFlags.All:
                     this.gameObject.SetActive(false);
                     break;
             }

@@ -54,7 +54,7 @@ namespace MaisonGUI
 					icon = ImageManagerFurniture.GetSprite (data.typeId);
 				}
 				break;
-				case EldeVio.House.PresentData.PresentType.Gold:
+				case EldeVio.House.PresentData.PresentType.Coins:
 				{
 					icon = icons [0];
 					panelArr [id].itemName.text = LocalManager.GetText ("code.itembox.coin");
@@ -66,13 +66,13 @@ namespace MaisonGUI
 					panelArr [id].itemName.text = LocalManager.GetText ("code.itembox.friendPnt");
 				}
 					break;
-				case EldeVio.House.PresentData.PresentType.Gem:
+				case EldeVio.House.PresentData.PresentType.Diamonds:
 				{
 					icon = icons [2];
 					panelArr [id].itemName.text = LocalManager.GetText ("code.itembox.diamond");
 				}
 					break;
-				case EldeVio.House.PresentData.PresentType.TenantLot:
+				case EldeVio.House.PresentData.PresentType.Tenant:
 				{
 					icon = icons [3];
 					panelArr [id].itemName.text = LocalManager.GetText ("code.itembox.tenant");

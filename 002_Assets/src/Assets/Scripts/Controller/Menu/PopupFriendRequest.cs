@@ -34,7 +34,7 @@ namespace MaisonGUI
         {
             Tenant leaderMonster = data.friendData.leaderMonster;
             ImageManagerUnit.UpdateStorage(new Tenant[] { leaderMonster });
-            tenantBtn.SetTenant(0, leaderMonster);
+            tenantBtn.SetTenant(0, leaderMonster, -1);
             friendName.text = data.friendData.userName;
 
             btnOK.onClick.RemoveAllListeners();

@@ -42,7 +42,7 @@ namespace Battle
                     UserDataUser.SetExperiance(response.exp);
                     UserDataResources.UpdateResource(UserResourceType.Gold, response.gold);
                     UserDataResources.UpdateResource(UserResourceType.Diamond, response.diamonds);
-                    UserDataResources.UpdateResource(UserResourceType.FriendPoint, response.frndPoint);
+                    UserDataResources.UpdateResource(UserResourceType.Friend, response.frndPoint);
                     UserDataResources.SetStamina(response.stamina);
                     UserDataFriends.UpdateFriendCoolDown(friendId, response.friendCoolDown);
 

@@ -189,7 +189,7 @@ namespace BriteVel
         [SerializeField] [HideInInspector] protected bool builded;
         [HideInInspector] [SerializeField] protected int fontSize = 1;
 
-        protected static readonly Vector2[] uv = new[]
+        protected static readonly Vector2[] uv = new Vector2[]
         {
             new Vector2(0, 1),
             new Vector3(0, 0),
@@ -197,7 +197,7 @@ namespace BriteVel
             new Vector3(1, 1)
         };
 
-        protected static readonly Vector2[] uvFlipped = new[]
+        protected static readonly Vector2[] uvFlipped = new Vector2[]
         {
             new Vector2(1, 0),
             new Vector3(0, 0),

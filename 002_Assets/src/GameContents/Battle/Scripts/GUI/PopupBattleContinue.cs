@@ -100,7 +100,7 @@ namespace Battle.GUI
 			switch (result)
 			{
 				case UnityEngine.Advertisements.ShowResult.Finished:
-					RewardBonusRequest.SendRewardRequest(null, EldeVio.Request.RewardAdBonus.Response.Type.Support, (int num) => 
+					RewardBonusRequest.SendRewardRequest(null, EldeVio.Request.RewardAdBonus.Response.Type.BattleContinue, (int num) => 
 					{
 						this.Close();
 						this.data.callbackAdWatch(true);

@@ -414,7 +414,7 @@ namespace MaisonGUI
 			switch (result)
 			{
 				case UnityEngine.Advertisements.ShowResult.Finished:
-					RewardBonusRequest.SendRewardRequest(BattleSettings.stageSettings.stageID, EldeVio.Request.RewardAdBonus.Response.Type.Quest, this.GiveRewardGold);
+					RewardBonusRequest.SendRewardRequest(BattleSettings.stageSettings.stageID, EldeVio.Request.RewardAdBonus.Response.Type.QuestFinished, this.GiveRewardGold);
 					break;
 			}
 
@@ -424,7 +424,7 @@ namespace MaisonGUI
 		void GiveRewardGold(int goldCount)
 		{
 			StartCoroutine(AddGold(reward.c));
-			UserDataResources.UpdateResource(EldeVio.House.UserResourceType.gold, goldCount);
+			UserDataResources.UpdateResource(EldeVio.House.UserResourceType.Gold, goldCount);
 		}
 	}
 }

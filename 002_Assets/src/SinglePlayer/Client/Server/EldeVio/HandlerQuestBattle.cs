@@ -32,17 +32,17 @@ namespace Connection.LocalServer
 			EldeVio.Battle.Ally[] allyUnits = new EldeVio.Battle.Ally[allyUnitsA.Length];
 			for (int i = 0; i < allyUnits.Length; i++) 
 			{
-                allyUnits[i] = new EldeVio.Battle.Ally(loadTime: 2, cooldown: 10, unit: allyUnitsA[i],rarety:HandlerGameData.rarety[0]);
+                allyUnits[i] = new EldeVio.Battle.Ally(2, 10, allyUnitsA[i], HandlerGameData.rarety[0]);
             }
 
-            EldeVio.Battle.StageSettings stageSettings = new EldeVio.Battle.StageSettings(HandlerGameData.questIDs[0], "japan03", background: 0, waveGroups: new EldeVio.Battle.StageSettings.WaveGroup[]
+            EldeVio.Battle.StageSettings stageSettings = new EldeVio.Battle.StageSettings(HandlerGameData.questIDs[0], "japan03", 0, new EldeVio.Battle.StageSettings.WaveGroup[]
                 {
                     new EldeVio.Battle.StageSettings.WaveGroup(waves)
                 });
 
-            EldeVio.Battle.House house = new EldeVio.Battle.House(defense: new EldeVio.Battle.Property.Defense(300f, 0f), maxHP: 50, resurrectRate: 0.05f);
+            EldeVio.Battle.House house = new EldeVio.Battle.House(new EldeVio.Battle.Property.Defense(300f, 0f), 50, 0.05f);
             EldeVio.Battle.BattleSettings battleSettings = new EldeVio.Battle.BattleSettings(allyUnits, stageSettings, house, new EldeVio.Battle.Magic("0", new EldeVio.Battle.Property.Attack(10)), new EldeVio.Battle.ItemDrop[]{
-				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.STAMINA_REFILL,1,0,1,1)
+				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1)
 			}, new EldeVio.Battle.BattleItem[] { });
 
 			return request.BuildResponseData(new EldeVio.Request.QuestBattle.Response(battleSettings,new EldeVio.House.Resources.Stamina(5,1500)));

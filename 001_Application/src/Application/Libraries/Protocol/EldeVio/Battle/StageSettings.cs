@@ -17,6 +17,13 @@ namespace EldeVio.Battle
         public WaveGroup[] waveGroups { get; private set; }
         public int atlasType;
 
+        // The stage's look, the value of atlasType.
+        public enum AtlasType
+        {
+            Day,
+            Night,
+        }
+
         public struct WaveGroup
         {
             public Wave[] waves;

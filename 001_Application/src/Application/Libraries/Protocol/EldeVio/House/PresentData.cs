@@ -18,6 +18,7 @@ namespace EldeVio.House
             MegaHorn = 12,
             HourGlass = 13,
             Candy = 14,
+            STAMINA = 15,
         }
 
         public PresentData(int id, PresentType presentType, string typeId, int quantity, string subject, string description)

@@ -37,7 +37,7 @@ namespace Battle.GUI {
 
             switch(value)
             {
-                case Item.Value.Super:
+                case Item.Value.Good:
                     itemImage.sprite = bagSuper;
                     break;
 
@@ -74,7 +74,7 @@ namespace Battle.GUI {
 
             switch (key)
             {
-                case Item.UniqKey.COIN:
+                case Item.UniqKey.Gold:
                     text.text = quantity.ToString();
                     text.gameObject.SetActive(true);
                     break;

@@ -25,7 +25,7 @@ namespace House
             bool isOk = data.userGold >= 0;
             if (isOk)
             {
-                UserDataResources.UpdateResource(UserResourceType.GOLD, data.userGold);
+                UserDataResources.UpdateResource(UserResourceType.Gold, data.userGold);
             }
             callback(isOk, data.tenant);
         }

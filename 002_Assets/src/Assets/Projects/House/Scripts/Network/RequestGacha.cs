@@ -24,8 +24,8 @@ namespace House
             switch (data.result)
             {
 
-                case EldeVio.Request.Gacha.Response.Result.NOT_ENOUGH_RESOURCE:
-                case EldeVio.Request.Gacha.Response.Result.ERRONIOUS_GACHA_TYPE:
+                case EldeVio.Request.Gacha.Response.Result.NotEnoughResources:
+                case EldeVio.Request.Gacha.Response.Result.NotSpace:
                     {
 
                         break;
@@ -34,14 +34,14 @@ namespace House
                     {
                         switch (data.gachaType)
                         {
-                            case EldeVio.House.Gacha.Type.DIAMOND:
-                                UserDataResources.UpdateResource(UserResourceType.DIAMOND, data.resValue);
+                            case EldeVio.House.Gacha.Type.Diamond:
+                                UserDataResources.UpdateResource(UserResourceType.Diamond, data.resValue);
                                 break;
-                            case EldeVio.House.Gacha.Type.GOLD:
-                                UserDataResources.UpdateResource(UserResourceType.GOLD, data.resValue);
+                            case EldeVio.House.Gacha.Type.Friend:
+                                UserDataResources.UpdateResource(UserResourceType.Gold, data.resValue);
                                 break;
-                            case EldeVio.House.Gacha.Type.ITEM:
-                                UserDataItem.RemoveItems(new Item[] { new Item(Item.UniqKey.LEGENDARY_GACHA_CARD, 1) });
+                            case EldeVio.House.Gacha.Type.GahcaTicket:
+                                UserDataItem.RemoveItems(new Item[] { new Item(Item.UniqKey.GachaTicket, 1) });
                                 break;
                         }
                         UserDataTenants.AddTenant(data.tenant);

@@ -173,7 +173,7 @@ namespace Battle.GUI {
 									case EldeVio.Battle.Property.Element.Water:
 										color = Color.blue;
 										break;
-									case EldeVio.Battle.Property.Element.Wind:
+									case EldeVio.Battle.Property.Element.Wood:
 										color = Color.green;
 										break;
 								}
@@ -315,8 +315,8 @@ namespace Battle.GUI {
 					this.unitRangeIndicator = PoolItemDictionary<Pool.ID, Pool>.Fetch(Pool.ID.RangeIndicator);
 					Viewport<ViewGame>.SetObjectGlobalPos(this.unitRangeIndicator, this.activeUnit.DamagePoint, 2);
 					Viewport<ViewGame>.SetObjectGlobalPos(this.unitSelectedPointer, this.activeUnit.DamagePoint, 1);
-					this.activeUnit.AddChildToAnchorPoint(this.unitSelectedPointer);
-					this.activeUnit.AddChildToAnchorPoint(this.unitRangeIndicator);
+					this.activeUnit.AddChildToAnchorPoint(this.unitSelectedPointer, true);
+					this.activeUnit.AddChildToAnchorPoint(this.unitRangeIndicator, true);
 					Single range;
 					Byte pointerAlpha;
 					Color32 indicatorColor;
@@ -328,7 +328,7 @@ namespace Battle.GUI {
 					pointerAlpha = 60;
 					indicatorColor = new Color32(255, 0, 0, pointerAlpha);
 					switch(this.activeUnit.BattleProperty.e) {
-						case EldeVio.Battle.Property.Element.Wind:
+						case EldeVio.Battle.Property.Element.Wood:
 							//green for wind-element
 							indicatorColor = new Color32(0, 255, 0, pointerAlpha);
 							break;

@@ -65,7 +65,7 @@ namespace Battle.GUI {
 
 		void ISubscriberDataOnly<InitBattle.IniFlags>.Event(InitBattle.IniFlags eventData) {
 			switch(eventData) {
-				case InitBattle.IniFlags.SummonButtonsReady:
+				case InitBattle.IniFlags.All:
 					this.gameObject.SetActive(true);
 					EldeVio.Battle.Ally[] playerUnits = InitBattle.BattleSettings.ally;
 					ButtonUnit[] buttonUnits = new ButtonUnit[playerUnits.Length];
@@ -75,10 +75,10 @@ namespace Battle.GUI {
 						EldeVio.Battle.Unit unit = ally.unit;
 						Sprite unitClassIcon = this.unitClassIcons[0];
 						switch(unit.t) {
-							case EldeVio.Battle.Unit.Type.Ranged:
+							case EldeVio.Battle.Unit.Type.LongRange:
 								unitClassIcon = this.unitClassIcons[1];
 								break;
-							case EldeVio.Battle.Unit.Type.AOE:
+							case EldeVio.Battle.Unit.Type.Defender:
 								unitClassIcon = this.unitClassIcons[2];
 								break;
 						}
@@ -94,7 +94,7 @@ namespace Battle.GUI {
 						}
 						Sprite unitElementFrame = this.unitElementFrame[0];
 						switch(unit.e) {
-							case EldeVio.Battle.Property.Element.Wind:
+							case EldeVio.Battle.Property.Element.Wood:
 								unitElementFrame = this.unitElementFrame[1];
 								break;
 							case EldeVio.Battle.Property.Element.Water:

@@ -54,9 +54,9 @@ namespace MaisonGUI
 			m_ImageLeaf.gameObject.SetActive(false);
 			switch (magic.element)
 			{
-				case EldeVio.Battle.Property.Element.Ember: m_ImageFire.gameObject.SetActive(true); break;
-				case EldeVio.Battle.Property.Element.Aqua: m_ImageWater.gameObject.SetActive(true); break;
-				case EldeVio.Battle.Property.Element.Life: m_ImageLeaf.gameObject.SetActive(true); break;
+				case EldeVio.Battle.Property.Element.Fire: m_ImageFire.gameObject.SetActive(true); break;
+				case EldeVio.Battle.Property.Element.Water: m_ImageWater.gameObject.SetActive(true); break;
+				case EldeVio.Battle.Property.Element.Wood: m_ImageLeaf.gameObject.SetActive(true); break;
 			}
 
 			Domain.Maou maou = House.UserDataMaou.Maou;

@@ -54,8 +54,8 @@ namespace MaisonGUI
 			int magicIndex = 0;
 			switch (element)
 			{
-				case EldeVio.Battle.Property.Element.Life: magicIndex = 1; break;
-				case EldeVio.Battle.Property.Element.Aqua: magicIndex = 2; break;
+				case EldeVio.Battle.Property.Element.Wood: magicIndex = 1; break;
+				case EldeVio.Battle.Property.Element.Water: magicIndex = 2; break;
 			}
 			return magicIndex;
 		}

@@ -80,7 +80,7 @@ namespace MaisonGUI
                 background.gameObject.SetActive(true);
                 background.Animate(Animations.ShowUp);
                 background.selfTransform.SetAsLastSibling();
-                screenBlock.Activate<ViewUI>(5);
+                screenBlock.Activate<ViewUI>(5, 1f);
             }
             else if (bgID == BackgroundID.None)
                 Hide();

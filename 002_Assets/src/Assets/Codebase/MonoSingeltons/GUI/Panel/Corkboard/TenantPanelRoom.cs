@@ -78,21 +78,21 @@ namespace MaisonGUI
             }
             switch (roomData.tenant.ally.unit.e)
             {
-                case Element.FIRE:
+                case Element.Fire:
                     elementIcon [0].SetActive (true);
                     elementIcon [1].SetActive (false);
                     elementIcon [2].SetActive (false);
                     ColorTexture.color = fire;
                     DotsTexture.color = fire;
                     break;
-                case Element.WATER:
+                case Element.Water:
                     elementIcon [0].SetActive (false);
                     elementIcon [1].SetActive (true);
                     elementIcon [2].SetActive (false);
                     ColorTexture.color = water;
                     DotsTexture.color = water;
                     break;
-                case Element.WOOD:
+                case Element.Wood:
                     elementIcon [0].SetActive (false);
                     elementIcon [1].SetActive (false);
                     elementIcon [2].SetActive (true);

@@ -42,26 +42,26 @@ namespace MaisonGUI
 			{
 				tenantTitle.gameObject.SetActive(false);
 				tenantFrame.gameObject.SetActive(false);
-				tenantDetail.SetData(new Battle.Ally());
+				tenantDetail.SetData(new EldeVio.Battle.Ally());
 			}
 
 			switch (tenant.ally.unit.e)
 			{
-				case Battle.Property.Element.FIRE:
+				case EldeVio.Battle.Property.Element.Fire:
 					elementIcon[0].SetActive(true);
 					elementIcon[1].SetActive(false);
 					elementIcon[2].SetActive(false);
 					ColorTexture.sprite = elementBG_Fire;
 					DotsTexture.color = fire;
 					break;
-				case Battle.Property.Element.WATER:
+				case EldeVio.Battle.Property.Element.Water:
 					elementIcon[0].SetActive(false);
 					elementIcon[1].SetActive(true);
 					elementIcon[2].SetActive(false);
 					ColorTexture.sprite = elementBG_Wood;
 					DotsTexture.color = water;
 					break;
-				case Battle.Property.Element.WOOD:
+				case EldeVio.Battle.Property.Element.Wood:
 					elementIcon[0].SetActive(false);
 					elementIcon[1].SetActive(false);
 					elementIcon[2].SetActive(true);

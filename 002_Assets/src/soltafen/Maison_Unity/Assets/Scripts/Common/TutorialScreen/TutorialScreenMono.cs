@@ -77,16 +77,16 @@ namespace Common
                 var textBoardPivot = new Vector3();
                 switch (pyoPos)
                 {
-                    case EldeVio.Client.Tutorial.PyoPosition.leftTop:
-                    case EldeVio.Client.Tutorial.PyoPosition.leftBottom:
+                    case EldeVio.Client.Tutorial.PyoPosition.Left:
+                    case EldeVio.Client.Tutorial.PyoPosition.LeftDown:
                         dirX *= -1f;
                         pivotPos.x = 2560;
                         break;
                 }
                 switch (pyoPos)
                 {
-                    case EldeVio.Client.Tutorial.PyoPosition.leftTop:
-                    case EldeVio.Client.Tutorial.PyoPosition.rightBottom:
+                    case EldeVio.Client.Tutorial.PyoPosition.Left:
+                    case EldeVio.Client.Tutorial.PyoPosition.RightDown:
                         textBoardPos = new Vector3(70f, -70f);
                         textBoardPivot = new Vector3(0f, 1f);
                         dirY *= -1f;

@@ -89,24 +89,24 @@ namespace MaisonGUI
 			this.presentTenant.HideRank();
 			switch (presentData.t)
 			{
-			case EldeVio.House.PresentData.PresentType.FURNITURE:
+			case EldeVio.House.PresentData.PresentType.Furniture:
 				sprite = House.ImageManagerFurniture.GetSprite(presentData.typeId);
 				text = DataBase.Furniture.GetFurniture(presentData.typeId).name;
 				break;
-			case EldeVio.House.PresentData.PresentType.MONEY:
+			case EldeVio.House.PresentData.PresentType.Coins:
 				sprite = this.iconCoins;
 				text = LocalManager.GetText("code.itembox.coin");
 				break;
-			case EldeVio.House.PresentData.PresentType.DIAMOND:
+			case EldeVio.House.PresentData.PresentType.Diamonds:
 				sprite = this.iconDiamond;
 				text = LocalManager.GetText("code.itembox.diamond");
 				break;
-			case EldeVio.House.PresentData.PresentType.TENANT:
+			case EldeVio.House.PresentData.PresentType.Tenant:
 				this.presentTenant.SetRank(presentData.typeId);
 				sprite = this.presentTenant.GetTenantSprite(presentData.typeId);
 				text = LocalManager.GetTextReplaceNumber("code.itembox.tenantRank", presentData.typeId);
 				break;
-			case EldeVio.House.PresentData.PresentType.ITEM:
+			case EldeVio.House.PresentData.PresentType.Item:
 				sprite = DataBase.Item.GetSprite(DataBase.Item.GetItemTypeByID(presentData.typeId));
 				text = DataBase.Item.GetItem(presentData.typeId).name;
 				break;

@@ -52,7 +52,7 @@ namespace MaisonGUI
 		public void SetData(EldeVio.House.DailyNews.Data news, Action callback)
 		{
 			string names;
-			if (Settings.ResourcePath.quality == Settings.ResourcePath.Quality.SD)
+			if (Settings.ResourcePath.quality == Settings.ResourcePath.Quality.sd)
 			{
 				names = news.urlSD;
 			}

@@ -43,16 +43,16 @@ namespace MaisonGUI
 				base.StopAllCoroutines();
 				base.StartCoroutine(this.Anim());
 				EldeVio.House.Item.UniqKey k = item.k;
-				if (k != EldeVio.House.Item.UniqKey.MGC_SURVIVAL_TICKET)
+				if (k != EldeVio.House.Item.UniqKey.EndlessTickets)
 				{
-					if (k != EldeVio.House.Item.UniqKey.MGC_BIG_STAMINA)
+					if (k != EldeVio.House.Item.UniqKey.StaminaRefill)
 					{
-						if (k != EldeVio.House.Item.UniqKey.UP_UNIT_LEVEL)
+						if (k != EldeVio.House.Item.UniqKey.TenantLevelUp)
 						{
 							switch (k)
 							{
-							case EldeVio.House.Item.UniqKey.AVATAR_DOCTOR:
-								GachaPlateSpecial.UseGacha(EldeVio.House.Gacha.Type.GACHA_LIMITED, 1, this.onUsedCallback);
+							case EldeVio.House.Item.UniqKey.GachaTicket:
+								GachaPlateSpecial.UseGacha(EldeVio.House.Gacha.Type.GahcaTicket, 1, this.onUsedCallback);
 								break;
 							case EldeVio.House.Item.UniqKey.AVATAR_DIRECTOR:
 								GachaPlateSpecial.UseGacha(EldeVio.House.Gacha.Type.GACHA_PICKUP2, 1, this.onUsedCallback);
@@ -103,7 +103,7 @@ namespace MaisonGUI
 						}
 					});
 				}
-				if (DataBase.Item.GetItem(item.k).type == EldeVio.House.ItemMaster.Type.BATTLE)
+				if (DataBase.Item.GetItem(item.k).type == EldeVio.House.ItemMaster.Type.Battle)
 				{
 					PopupOK.Show(string.Empty, LocalManager.GetText("gui.ItemPanelPopup.BattleItem"), delegate
 					{

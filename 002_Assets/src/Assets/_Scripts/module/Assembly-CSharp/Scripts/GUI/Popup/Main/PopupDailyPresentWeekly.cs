@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using BriteVel;
 
 namespace MaisonGUI
 {
@@ -58,23 +59,23 @@ namespace MaisonGUI
 				Sprite sprite = null;
 				switch (present.t)
 				{
-				case EldeVio.House.PresentData.PresentType.FURNITURE:
+				case EldeVio.House.PresentData.PresentType.Furniture:
 					sprite = House.ImageManagerFurniture.GetSprite(present.typeId);
 					break;
-				case EldeVio.House.PresentData.PresentType.MONEY:
-				case EldeVio.House.PresentData.PresentType.EXP:
+				case EldeVio.House.PresentData.PresentType.Coins:
+				case EldeVio.House.PresentData.PresentType.Candy:
 					sprite = this.icons[0];
 					this.panelArr[i].itemName.text = LocalManager.GetText("code.itembox.coin");
 					break;
-				case EldeVio.House.PresentData.PresentType.DIAMOND:
+				case EldeVio.House.PresentData.PresentType.Diamonds:
 					sprite = this.icons[2];
 					this.panelArr[i].itemName.text = LocalManager.GetText("code.itembox.diamond");
 					break;
-				case EldeVio.House.PresentData.PresentType.TENANT:
+				case EldeVio.House.PresentData.PresentType.Tenant:
 					sprite = this.icons[3];
 					this.panelArr[i].itemName.text = LocalManager.GetText("code.itembox.tenant");
 					break;
-				case EldeVio.House.PresentData.PresentType.ITEM:
+				case EldeVio.House.PresentData.PresentType.Item:
 					sprite = DataBase.Item.GetSprite(DataBase.Item.GetItemTypeByID(present.typeId));
 					this.panelArr[i].itemName.text = DataBase.Item.GetItem(present.typeId).name;
 					break;
