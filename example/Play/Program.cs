@@ -1,13 +1,113 @@
 // The host's part of the game: what the Unity player would do. It hands the engine stand-in the scene table,
-// loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps.
+// loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps:
+//   tap NAME          taps the active object of that name (its button, event trigger or screen button; else the screen at it)
+//   type NAME TEXT    types the text into the input field of that name and ends the edit
+//   wait SECONDS      runs the game for that long
+//   show              prints the screen: each active object that holds a text, with its text
 using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Play
 {
     public static class Program
     {
+        public const float FrameTime = 1f / 30f;
+
         public static void Main()
         {
+            Scenes.Register();
+            Application.LoadLevel("Welcome");
+            Run(1f);
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                line = line.Trim();
+                if (line.Length == 0 || line.StartsWith("#")) continue;
+                Console.WriteLine("> " + line);
+                Command(line);
+            }
+            PlayerLoop.Quit();
+        }
+
+        public static void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += FrameTime) PlayerLoop.Step(FrameTime);
+        }
+
+        public static void Command(string line)
+        {
+            string[] parts = line.Split(new[] { ' ' }, 3);
+            switch (parts[0])
+            {
+                case "tap":
+                    Tap(parts[1]);
+                    Run(0.5f);
+                    break;
+                case "type":
+                    InputField field = Find(parts[1]).Select(go => go.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+                    field.text = parts.Length > 2 ? parts[2] : "";
+                    field.onEndEdit.Invoke(field.text);
+                    break;
+                case "wait":
+                    Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+                    break;
+                case "show":
+                    Console.WriteLine(Show());
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + parts[0]);
+                    break;
+            }
+        }
+
+        // The active objects of that name, the most recently built first.
+        static IEnumerable<GameObject> Find(string name)
+        {
+            return Resources.FindObjectsOfTypeAll<Transform>().Select(t => t.gameObject)
+                .Where(go => go.activeInHierarchy && go.name == name).Reverse();
+        }
+
+        // What Unity's event system does when the player taps the object.
+        public static void Tap(string name)
+        {
+            GameObject go = Find(name).FirstOrDefault();
+            if (go == null)
+            {
+                Console.WriteLine("nothing to tap: " + name);
+                return;
+            }
+            Button button = go.GetComponent<Button>();
+            EventTrigger trigger = go.GetComponent<EventTrigger>();
+            ScreenButton screenButton = go.GetComponent<ScreenButton>();
+            if (button != null) button.Press();
+            if (trigger != null)
+            {
+                BaseEventData data = new PointerEventData(EventSystem.current);
+                trigger.Execute(EventTriggerType.PointerDown, data);
+                trigger.Execute(EventTriggerType.PointerUp, data);
+                trigger.Execute(EventTriggerType.PointerClick, data);
+            }
+            if (screenButton != null) screenButton.Click();
+            if (button == null && trigger == null && screenButton == null) Input.Press(ScreenPoint(go));
+        }
+
+        // Where the object stands on the screen, seen by the camera that draws its layer.
+        static Vector2 ScreenPoint(GameObject go)
+        {
+            Camera camera = UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault(c => (c.cullingMask & (1 << go.layer)) != 0) ?? Camera.main;
+            return camera.WorldToScreenPoint(go.transform.position);
+        }
+
+        public static string Show()
+        {
+            List<string> lines = new List<string>();
+            foreach (Text text in Resources.FindObjectsOfTypeAll<Text>())
+                if (text.isActiveAndEnabled && text.text.Length > 0) lines.Add(text.name + ": " + text.text);
+            return string.Join(Environment.NewLine, lines);
         }
     }
 }

@@ -52,6 +52,18 @@ namespace UnityEngine
         // What Unity does when the application quits: PlayerPrefs are written.
         public static void Quit() { PlayerPrefs.Save(); }
 
+        // Places an object in the loaded scene as a scene file would: the component with its serialized engine-object
+        // fields holding blank objects, the values the setup gives, then awake.
+        public static T Spawn<T>(string name, Action<T> setup = null) where T : Component
+        {
+            GameObject go = new GameObject(name);
+            go.activeSelfFlag = false;
+            T component = (T)Cloner.Fill(go, typeof(T), 0);
+            if (setup != null) setup(component);
+            go.SetActive(true);
+            return component;
+        }
+
         static void EndOfFrame()
         {
             for (int i = timedDestroys.Count - 1; i >= 0; i--)
