@@ -107,6 +107,8 @@ namespace Play
             List<string> lines = new List<string>();
             foreach (Text text in Resources.FindObjectsOfTypeAll<Text>())
                 if (text.isActiveAndEnabled && text.text.Length > 0) lines.Add(text.name + ": " + text.text);
+            foreach (BriteVel.FontGenerator text in Resources.FindObjectsOfTypeAll<BriteVel.FontGenerator>())
+                if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.Text)) lines.Add(text.name + ": " + text.Text);
             return string.Join(Environment.NewLine, lines);
         }
     }

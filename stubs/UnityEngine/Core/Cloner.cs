@@ -5,6 +5,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Reflection;
 
 namespace UnityEngine
@@ -17,7 +18,7 @@ namespace UnityEngine
         {
             for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
-                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsNotSerialized && !f.Name.Contains("<")
+                    if (!f.IsInitOnly && !f.IsLiteral && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.Name.Contains("<")
                         && (f.IsPublic || f.IsDefined(typeof(SerializeField), false))
                         && !typeof(Delegate).IsAssignableFrom(f.FieldType))
                         yield return f;
@@ -140,30 +141,76 @@ namespace UnityEngine
             return blank;
         }
 
-        // Adds a component of the type to go and gives its serialized engine-object fields blank objects.
+        // A prefab file (NAME.prefab under Resources) is the prefab in its plainest form: its components' type names, one a line.
+        internal static Object Prefab(string file, Type type, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.isAsset = true;
+            foreach (string line in File.ReadAllLines(file))
+                if (line.Trim().Length > 0) Fill(go, FindType(line.Trim()), 0);
+            return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+        }
+
+        static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();
+
+        static Type FindType(string name)
+        {
+            Type found;
+            if (types.TryGetValue(name, out found)) return found;
+            foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+                foreach (Type t in assembly.GetTypes())
+                    if ((t.FullName == name || t.Name == name) && typeof(Component).IsAssignableFrom(t)) return types[name] = t;
+            throw new ArgumentException("No component type named " + name);
+        }
+
+        // Adds a component of the type to go and gives its serialized fields what Unity's serializer would: blank objects
+        // for engine-object fields (components on child objects), empty strings, arrays and lists, and new serializable classes.
         internal static Component Fill(GameObject go, Type type, int depth)
         {
             if (type.IsAbstract) return null;
             Component c = go.GetComponent(type) ?? go.AddComponent(type);
-            if (depth > 3) return c;
-            foreach (FieldInfo f in SerializedFields(type))
-            {
-                Type fieldType = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(fieldType) || !ReferenceEquals(f.GetValue(c), null)) continue;
-                if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))
-                {
-                    if (fieldType.IsAbstract) continue;
-                    GameObject child = new GameObject(f.Name);
-                    child.isAsset = go.isAsset;
-                    child.transform.parentTransform = go.transform;
-                    go.transform.children.Add(child.transform);
-                    f.SetValue(c, fieldType == typeof(GameObject) ? (object)child
-                        : fieldType == typeof(Transform) || fieldType == typeof(RectTransform) ? child.transform
-                        : Fill(child, fieldType, depth + 1));
-                }
-                else if (!fieldType.IsAbstract || fieldType == typeof(Texture)) f.SetValue(c, Blank(fieldType == typeof(Texture) ? typeof(Texture2D) : fieldType, f.Name));
-            }
+            if (depth <= 3) FillFields(c, go, depth);
             return c;
+        }
+
+        static void FillFields(object target, GameObject go, int depth)
+        {
+            foreach (FieldInfo f in SerializedFields(target.GetType()))
+            {
+                Type type = f.FieldType;
+                object value = f.GetValue(target);
+                if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false))
+                {
+                    FillFields(value, go, depth);
+                    f.SetValue(target, value);
+                    continue;
+                }
+                if (!ReferenceEquals(value, null)) continue;
+                if (type == typeof(string)) value = "";
+                else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
+                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(type);
+                else if (typeof(Object).IsAssignableFrom(type)) value = BlankField(go, f.Name, type, depth);
+                else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                {
+                    value = Activator.CreateInstance(type, true);
+                    FillFields(value, go, depth + 1);
+                }
+                if (value != null) f.SetValue(target, value);
+            }
+        }
+
+        static object BlankField(GameObject go, string name, Type type, int depth)
+        {
+            if (type == typeof(Texture)) type = typeof(Texture2D);
+            if (type.IsAbstract) return null;
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
+            GameObject child = new GameObject(name);
+            child.isAsset = go.isAsset;
+            child.transform.parentTransform = go.transform;
+            go.transform.children.Add(child.transform);
+            if (type == typeof(GameObject)) return child;
+            if (type == typeof(Transform) || type == typeof(RectTransform)) return child.transform;
+            return Fill(child, type, depth + 1);
         }
     }
 }

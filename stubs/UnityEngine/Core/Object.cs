@@ -143,6 +143,7 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
+            if (typeof(Transform).IsAssignableFrom(type)) return transformComponent;
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
                     if (required != null && GetComponent(required) == null && !required.IsAbstract) AddComponent(required);

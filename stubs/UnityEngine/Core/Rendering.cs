@@ -29,6 +29,8 @@ namespace UnityEngine
         internal static readonly Dictionary<int, Texture> native = new Dictionary<int, Texture>();
         Color32[] pixels;
 
+        Texture2D() : this(1, 1) { }
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height, format, mipmap, false) { }
@@ -140,7 +142,9 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        Material() { }
 
         public Material(Shader shader) { this.shader = shader; }
 
@@ -382,8 +386,6 @@ namespace UnityEngine
     {
         public Material material;
         public CharacterInfo[] characterInfo = new CharacterInfo[0];
-
-        public static event Action<Font> textureRebuilt;
 
         public Action textureRebuildCallback;
 

@@ -301,12 +301,15 @@ namespace UnityEngine
             Object asset;
             if (loaded.TryGetValue(key, out asset) && asset) return asset;
             string file = FileFor(path);
-            if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
+            if (file != null && file.EndsWith(".prefab") && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
+                asset = Cloner.Prefab(file, type, Path.GetFileName(path));
+            else if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 asset = new TextAsset(File.ReadAllBytes(file));
             else if (file == null && type == typeof(TextAsset))
                 return null;
             else
                 asset = Cloner.Blank(type, Path.GetFileName(path.TrimEnd('/')));
+            if (asset == null) return null;
             asset.name = Path.GetFileNameWithoutExtension(path.TrimEnd('/'));
             return loaded[key] = asset;
         }

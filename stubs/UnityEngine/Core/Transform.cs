@@ -33,6 +33,12 @@ namespace UnityEngine
         public void SetParent(Transform newParent, bool worldPositionStays)
         {
             if (newParent == parentTransform) return;
+            for (Transform t = newParent; t != null; t = t.parentTransform)
+                if (t == this)
+                {
+                    Debug.LogError("Cannot make '" + name + "' a child of itself or of its own child");
+                    return;
+                }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Vector3 worldScale = lossyScale;

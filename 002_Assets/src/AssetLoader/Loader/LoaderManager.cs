@@ -245,10 +245,6 @@ namespace BriteVel.Asset
                 float progressCell = 1f / this.pathArray.Length;
                 this.progress = this.www.progress * progressCell + progressCell * this.pathIndex;
                 OnUpdate();
-                if (this.updateCallback != null)
-                {
-                    this.updateCallback(this.progress);
-                }
 
                 if (this.www.isDone == false && string.IsNullOrEmpty(this.www.error))
                 {
@@ -273,25 +269,6 @@ namespace BriteVel.Asset
 
             protected virtual void OnUpdate()
             {
-            }
-
-            private Action<float> updateCallback;
-
-            // Told the load's progress while it runs.
-            public void SubscribeToUpdate(Action<float> callback)
-            {
-                this.updateCallback = callback;
-            }
-
-            // Stops the load: nothing more is sent.
-            public void Destroy()
-            {
-                if (this.www != null)
-                {
-                    this.www.Dispose();
-                    this.www = null;
-                }
-                this.publisher.Clear();
             }
         }
     }

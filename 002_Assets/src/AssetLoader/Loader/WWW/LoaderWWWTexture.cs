@@ -19,6 +19,33 @@ namespace BriteVel.Asset
             textureArray = new Texture2D[pathArray.Length];
         }
         
+        private System.Action<float> callbackOnUpdate;
+
+        public void SubscribeToUpdate(System.Action<float> onUpdate)
+        {
+            this.callbackOnUpdate = onUpdate;
+        }
+
+        protected override void OnUpdate()
+        {
+            base.OnUpdate();
+
+            if (this.callbackOnUpdate != null)
+            {
+                this.callbackOnUpdate(this.Progress);
+            }
+        }
+
+        // Stops the load: nothing more is fetched or sent.
+        public void Destroy()
+        {
+            if (this.www != null)
+            {
+                this.www.Dispose();
+                this.www = null;
+            }
+        }
+
         protected override Texture2D[] data
         {
             get
