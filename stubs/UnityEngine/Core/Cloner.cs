@@ -141,14 +141,43 @@ namespace UnityEngine
             return blank;
         }
 
-        // A prefab file (NAME.prefab under Resources) is the prefab in its plainest form: its components' type names, one a line.
+        // A prefab file (NAME.prefab) is the prefab in its plainest form, one line an object: "path/of/child: Type, Type"
+        // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
+        // component of the root.
         internal static Object Prefab(string file, Type type, string name)
         {
-            GameObject go = new GameObject(name);
-            go.isAsset = true;
-            foreach (string line in File.ReadAllLines(file))
-                if (line.Trim().Length > 0) Fill(go, FindType(line.Trim()), 0);
-            return type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+            GameObject root = new GameObject(name);
+            root.isAsset = true;
+            foreach (string raw in File.ReadAllLines(file))
+            {
+                string line = raw.Trim();
+                if (line.Length == 0) continue;
+                int colon = line.IndexOf(':');
+                GameObject go = colon < 0 ? root : Child(root, line.Substring(0, colon).Trim());
+                foreach (string typeName in (colon < 0 ? line : line.Substring(colon + 1)).Split(','))
+                    if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
+            }
+            return type == typeof(GameObject) ? root : (Object)root.GetComponent(type);
+        }
+
+        static GameObject Child(GameObject root, string path)
+        {
+            Transform t = root.transform;
+            if (path.Length == 0) return root;
+            foreach (string part in path.Split('/'))
+            {
+                Transform next = t.Find(part);
+                if (next == null)
+                {
+                    GameObject child = new GameObject(part);
+                    child.isAsset = true;
+                    child.transform.parentTransform = t;
+                    t.children.Add(child.transform);
+                    next = child.transform;
+                }
+                t = next;
+            }
+            return t.gameObject;
         }
 
         static readonly Dictionary<string, Type> types = new Dictionary<string, Type>();

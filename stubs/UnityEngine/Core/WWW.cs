@@ -61,14 +61,23 @@ namespace UnityEngine
             name = Path.GetFileName(folder);
         }
 
+        // A bundle's file is a prefab (NAME.prefab), an image (blank) or a text asset; a name with no file, a blank asset.
         public Object LoadAsset(string name, Type type)
         {
             string file = Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileName(f) == name || Path.GetFileNameWithoutExtension(f) == name);
-            Object asset = file != null && (type == typeof(TextAsset) || type == typeof(Object))
+            if (file != null && file.EndsWith(".prefab"))
+                return Cloner.Prefab(file, type == typeof(Object) ? typeof(GameObject) : type, Path.GetFileNameWithoutExtension(name));
+            Object asset = file != null && !IsImage(file) && (type == typeof(TextAsset) || type == typeof(Object))
                 ? new TextAsset(File.ReadAllBytes(file))
                 : Cloner.Blank(type, name);
             asset.name = Path.GetFileNameWithoutExtension(name);
             return asset;
+        }
+
+        static bool IsImage(string file)
+        {
+            string extension = Path.GetExtension(file).ToLowerInvariant();
+            return extension == ".png" || extension == ".tif" || extension == ".tga" || extension == ".jpg";
         }
 
         public AssetBundleRequest LoadAssetWithSubAssetsAsync<T>(string name) where T : Object
