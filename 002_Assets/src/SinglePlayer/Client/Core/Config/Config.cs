@@ -13,7 +13,9 @@ namespace Settings
 
 		public static readonly bool USE_BUNDLES = true;
 
-		public static readonly ServerType serverType = ServerType.ProductionB;  
+		// The server setting, read once from the build's info file (Resources/info.json: serverType, serverAddress).
+		public static readonly Info info = Info.Load();
+		public static readonly ServerType serverType = string.IsNullOrEmpty(info.serverType) ? ServerType.Local : (ServerType)System.Enum.Parse(typeof(ServerType), info.serverType);
 		public const string GAME_URL_GOOGLE = "https://play.google.com/store/apps/details?id=YOUR_ANDROID_APP_ID";
 		public const string GAME_URL_IOS = "https://itunes.apple.com/us/app/idYOUR_IOS_APP_ID";
 
@@ -21,14 +23,7 @@ namespace Settings
 		{
 			get
 			{
-				switch(serverType)
-				{
-					case ServerType.Developer: return "203.0.113.1";
-					case ServerType.QA: return "203.0.113.2";
-					case ServerType.ProductionA: return "203.0.113.3";
-					case ServerType.ProductionB: return "203.0.113.4";
-					default: return null;
-				}
+				return info.serverAddress;
 			}
 		}
 			
@@ -54,8 +49,10 @@ namespace Settings
 			private const string NAME = "info";
 			private const string FILE_NAME = "info.txt";
 			public string buildVersion;
+			public string serverType;
+			public string serverAddress;
 
-			public Info(string buildVersion)
+			public Info(string buildVersion) : this()
 			{
 				this.buildVersion = buildVersion;
 			}
@@ -65,11 +62,16 @@ namespace Settings
 				return FILE_NAME;
 			}
 
-			public static string Version()
+			public static Info Load()
 			{
 				TextAsset textAsset = Resources.Load<TextAsset>(NAME);
+				return textAsset == null ? new Info() : JsonMapper.ToObject<Info>(textAsset.text);
+			}
+
+			public static string Version()
+			{
 				string serverSuffix = "1";
-				switch(serverType)
+				switch(Config.serverType)
 				{
                     case ServerType.ProductionB:
                         serverSuffix = "2";
@@ -82,7 +84,7 @@ namespace Settings
 						break;
 				}
 
-				return JsonMapper.ToObject<Info>(textAsset.text).buildVersion + serverSuffix;
+				return info.buildVersion + serverSuffix;
 			}
 		}
 
