@@ -8,8 +8,13 @@ namespace Connection.LocalServer
 	{
 		public override object Handle(EldeVio.Request.NewUser request)
 		{
+			// A new player, with the name given, takes the place of the running game's player.
+			LocalData.User = HandlerUserData.BuildUserData(System.Guid.NewGuid().ToString("N"), request.name);
+			LocalData.DailyDay = 0;
+			LocalData.DailyNext = LocalData.EndlessFree = LocalData.ShareNext = default(System.DateTime);
+			LocalData.Rated = false;
 			return request.BuildResponseData(new EldeVio.Request.NewUser.Response(
-				"sdsdsdsd"));
+				LocalData.User.id));
 		}
 	}
 }

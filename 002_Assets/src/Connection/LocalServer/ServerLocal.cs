@@ -39,6 +39,30 @@ namespace Connection.LocalServer
             dicTypeToHandler.Add(typeof(EldeVio.Request.EndlessBattleData), new HandlerEndlessBattle());
             dicTypeToHandler.Add(typeof(EldeVio.Request.FacebookShare), new HandlerFacebook());
             dicTypeToHandler.Add(typeof(EldeVio.Request.DailyQuestFinished), new HandlerDailyQuestFinished());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.OnConnected), new HandlerOnConnected());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.DailyPresent), new HandlerDailyPresent());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.DailyUpdate), new HandlerDailyUpdate());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.DailyNews), new HandlerDailyNews());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.DailyQuestData), new HandlerDailyQuestData());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.EndlessBattleStage), new HandlerEndlessBattleStage());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.EndlessBattleFinished), new HandlerEndlessBattleFinished());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.BattleContinue), new HandlerBattleContinue());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.FurnitureBuy), new HandlerFurnitureBuy());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.FurnitureSell), new HandlerFurnitureSell());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.AcceptPresentFurniture), new HandlerAcceptPresentFurniture());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.AcceptPresentItem), new HandlerAcceptPresentItem());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.AcceptPresentTenant), new HandlerAcceptPresentTenant());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.AcceptPresentResources), new HandlerAcceptPresentResources());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.AcceptAllPresents), new HandlerAcceptAllPresents());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.FriendRequest), new HandlerFriendRequest());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.ManageFriendRequest), new HandlerManageFriendRequest());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.MonsterBoxExpand), new HandlerMonsterBoxExpand());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.ChangeDefaultMagic), new HandlerChangeDefaultMagic());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.UpdateMagic), new HandlerUpdateMagic());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.RewardAdBonus), new HandlerRewardAdBonus());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.StaminaRefill), new HandlerStaminaRefill());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.RateUs), new HandlerRateUs());
+            dicTypeToHandler.Add(typeof(EldeVio.Request.DownloadableResources), new HandlerDownloadableResources());
 
             UnityEngine.Object.DontDestroyOnLoad(monoProxy);
 
@@ -78,7 +102,14 @@ namespace Connection.LocalServer
         void HandleRequest(Dictionary<byte, object> request)
         {
             DeserializeResult deserializeResult = Protocol.Deserialize(request);
-            Handler handler = dicTypeToHandler[deserializeResult.type];
+            // a request that derives from another (DailyQuestBattle: a QuestBattle) goes to the nearest handler; none: the server's error
+            Handler handler = null;
+            for (System.Type type = deserializeResult.type; type != null && !dicTypeToHandler.TryGetValue(type, out handler); type = type.BaseType) ;
+            if (handler == null)
+            {
+                Response(request, EldeVio.ReturnCode.Error);
+                return;
+            }
             object result = handler.Handle(deserializeResult.data);
 
             SerializeResult serializeResult = Protocol.Serialize(deserializeResult.id, result);

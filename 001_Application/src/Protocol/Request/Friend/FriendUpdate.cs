@@ -4,7 +4,7 @@ namespace EldeVio.Request
 {
 	public class FriendUpdate : Request<FriendUpdate.Response>
 	{	
-		private string[] friends;
+		public string[] friends;
 
 		public FriendUpdate() : base()
 		{}

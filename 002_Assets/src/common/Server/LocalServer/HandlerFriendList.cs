@@ -10,10 +10,25 @@ namespace Connection.LocalServer
 	{
 		public override object Handle(EldeVio.Request.FriendList request)
 		{
-			FriendData data = new FriendData("sdsds","blabla",true,-3,new Tenant("231","sdsd",new Ally(1,11,new Unit("121",HandlerGameData.unitAllySkins[3],HandlerGameData.weaponsID[0],
-				Unit.Type.LongRange,new Unit.Performance(),new Property.Attack(),new Property.Defense(),
-				Property.Element.Fire, Unit.Rank.Normal),HandlerGameData.rarety[1]),11,22,100,"sdsdsd",0),0f);
-			return request.BuildResponseData(new EldeVio.Request.FriendList.Response(new FriendData[] {data}));
+			FriendData[] helpers = (FriendData[])LocalData.Players.Clone();
+			for (int i = 0; i < helpers.Length; i++)
+			{
+				helpers[i].isFriend = System.Array.Exists(LocalData.User.friends, f => f.userId == helpers[i].userId && f.isFriend);
+			}
+			return request.BuildResponseData(new EldeVio.Request.FriendList.Response(helpers));
+		}
+
+		// The other players of the local server, whose leaders help in battle.
+		public static FriendData[] BuildPlayers()
+		{
+			FriendData[] players = new FriendData[3];
+			for (int i = 0; i < players.Length; i++)
+			{
+				string rare = HandlerGameData.rarety[i % HandlerGameData.rarety.Length];
+				players[i] = new FriendData("p" + i, "player" + i, false, 5 + i, new Tenant(HandlerGameData.tenantIds[i % 2], "leader" + i, new Ally(1, 11,
+					HandlerGameData.BuildUnit("p" + i + "u", HandlerGameData.unitAllySkins, HandlerGameData.weaponsID), rare), 1, 0, 100, "sdsdsd", LocalData.MaxLevel(rare)), 0f);
+			}
+			return players;
 		}
 	}
 }

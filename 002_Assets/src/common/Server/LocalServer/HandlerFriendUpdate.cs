@@ -8,7 +8,7 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.FriendUpdate request)
         {
-			return request.BuildResponseData(new EldeVio.Request.FriendUpdate.Response());
+			return request.BuildResponseData(new EldeVio.Request.FriendUpdate.Response(LocalData.User.friends));
         }
     }
 }

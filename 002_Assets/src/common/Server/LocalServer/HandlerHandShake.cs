@@ -8,7 +8,10 @@ namespace Connection.LocalServer
 	{
 		public override object Handle(EldeVio.Request.Handshake request)
 		{
-			return request.BuildResponseData(new EldeVio.Request.Handshake.Result(0,string.Empty));
+			// The local server is built with the client: only an older client or older resources are outdated.
+			Handshake.Message message = request.vClient < Settings.Config.ClientVersion ? Handshake.Message.ClientOutdated
+				: request.vResource < Welcome.ResourceManager.Version ? Handshake.Message.ResourcesOutdated : Handshake.Message.OK;
+			return request.BuildResponseData(new EldeVio.Request.Handshake.Result(message,string.Empty));
 		}
 	}
 }

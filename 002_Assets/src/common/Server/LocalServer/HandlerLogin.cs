@@ -25,8 +25,6 @@ namespace Connection.LocalServer
 
     public class HandlerGameData : HandlerGeneric<EldeVio.Request.GameData>
 	{
-		private string[] unitEnemySkins = new string[] {"e0010","e0011","e0012","e0020"};
-
 		public static int unitIDEnemy = 0;
 		public static int unitIDAlly = 0;
 
@@ -47,10 +45,19 @@ namespace Connection.LocalServer
 		public static readonly string[] furnitureSkin = new string[] {"f001","f002", "f003", "f004"};
 
 		/// <summary>
-		/// handles  GameData request
+		/// handles  GameData request: the local server's master data
 		/// </summary>
 		public override object Handle(EldeVio.Request.GameData request)
 		{
+			return request.BuildResponseData(new EldeVio.Request.GameData.GameDataZip(LocalData.Master));
+		}
+
+		/// <summary>
+		/// builds the master data once for the running game (LocalData.Master)
+		/// </summary>
+		public static EldeVio.Client.GameData BuildGameData()
+		{
+			string[] unitEnemySkins = new string[] {"e0010","e0011","e0012","e0020"};
 			unitIDEnemy = 0;
 
 			//Enemy ally units
@@ -64,8 +71,8 @@ namespace Connection.LocalServer
 
 			//Quests
 			Quest[] quests = new Quest[] {
-				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(), new Quest.Reward()),
-				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(), new Quest.Reward()),
+				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
+				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 2, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(1, 150, 60), new Quest.Reward(0, 70, 30)),
             };
 
 	        Country[] countries = new Country[] {
@@ -91,33 +98,45 @@ namespace Connection.LocalServer
 			EldeVio.House.Gacha[] gachas = new EldeVio.House.Gacha[]
 			{
 				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Friend, 5),
-				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Diamond, 5)
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Diamond, 5),
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.GahcaTicket, 1),
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.GACHA_PICKUP2, 10)
 			};
 
-			EldeVio.Client.TenantLevel[] tenantLevels = new EldeVio.Client.TenantLevel[]
+			EldeVio.Client.TenantLevel[] tenantLevels = new EldeVio.Client.TenantLevel[rarety.Length * 5];
+			for (int i = 0; i < tenantLevels.Length; i++)
 			{
-				new EldeVio.Client.TenantLevel(rarety[0], 1, 0),
-				new EldeVio.Client.TenantLevel(rarety[0], 2, 222),
-				new EldeVio.Client.TenantLevel(rarety[1], 1, 0),
-				new EldeVio.Client.TenantLevel(rarety[1], 2, 2222)
-			};
+				int level = i % 5 + 1;
+				tenantLevels[i] = new EldeVio.Client.TenantLevel(rarety[i / 5], level, (level - 1) * level * 100 * (i / 5 + 1));
+			}
 
-			ItemMaster[] itemMasters = new ItemMaster[]
+			Array keys = Enum.GetValues(typeof(Item.UniqKey));
+			ItemMaster[] itemMasters = new ItemMaster[keys.Length];
+			for (int i = 0; i < keys.Length; i++)
 			{
-				new ItemMaster(Item.UniqKey.EndlessTickets, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i001"),
-				new ItemMaster(Item.UniqKey.Gold, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.Candy, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.StaminaRefill, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.TenantLevelUp, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.Thunderbolt, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.GachaTicket, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002"),
-				new ItemMaster(Item.UniqKey.GachaTicket, string.Empty, string.Empty, ItemMaster.Type.House, Item.Value.Normal, "i002")
-			};
-			
-			EldeVio.Request.GameData.GameDataZip zip = new EldeVio.Request.GameData.GameDataZip(new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 3000, new EldeVio.Client.GameData.SummonPoint(5, 0.5f, 1.25f, 0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, new EldeVio.House.Magic[0], itemMasters, new Tips[] { default(Tips) }));
-        
-            return request.BuildResponseData(zip);
+				Item.UniqKey key = (Item.UniqKey)keys.GetValue(i);
+				ItemMaster.Type type = key >= Item.UniqKey.Thunderbolt && key <= Item.UniqKey.Candy ? ItemMaster.Type.Battle : ItemMaster.Type.House;
+				itemMasters[i] = new ItemMaster(key, key.ToString(), key.ToString(), type, Item.Value.Normal, "i" + ((int)key).ToString("000"));
+			}
+
+			Property.Element[] magicElements = { Property.Element.Fire, Property.Element.Water, Property.Element.Wood };
+			EldeVio.House.Magic[] magics = new EldeVio.House.Magic[magicElements.Length * 5];
+			for (int i = 0; i < magics.Length; i++)
+			{
+				int level = i % 5 + 1;
+				Property.Element element = magicElements[i / 5];
+				magics[i] = new EldeVio.House.Magic(MagicId(element, level), element + " " + level, string.Empty, element, element.ToString(), level, 10f * level, 10 * level, "mg" + element);
+			}
+
+			Tips[] tips = new Tips[] { new Tips(1, "Fuse tenants to level them up.", "t1"), new Tips(2, "Furniture in a room helps its tenant in battle.", "t2") };
+
+			return new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 50, new EldeVio.Client.GameData.SummonPoint(5, 0.5f, 1.25f, 0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, magics, itemMasters, tips);
         }
+
+		public static string MagicId(Property.Element element, int level)
+		{
+			return ((int)element).ToString() + level;
+		}
 
 		public static EldeVio.Battle.Unit[] BuildAllyArray()
 		{

@@ -10,12 +10,24 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.Gacha request)
         {
-			Tenant tenant = new Tenant(HandlerGameData.tenantIds [1],"Monster" + UnityEngine.Random.value,new Ally(1,2,new Unit(
-				UnityEngine.Random.value.ToString(),HandlerGameData.unitAllySkins[UnityEngine.Random.Range(0,HandlerGameData.unitAllySkins.Length)],HandlerGameData.weaponsID[1],
-				Unit.Type.Meele,new
-				Unit.Performance(10,1,10),new Property.Attack(10),new Property.Defense(10,10),
-				Property.Element.Water,Unit.Rank.Normal),HandlerGameData.rarety[1]),2,41,111,"Ability Description",0);
-			return request.BuildResponseData(new EldeVio.Request.Gacha.Response(EldeVio.Request.Gacha.Response.Result.Success,request.type,10,tenant));
+			// The master data's gacha of the type: its cost in gold (friend gacha), diamonds or a gacha ticket buys a new tenant,
+			// if the monster box has room; the answer holds what is left of the resource paid.
+			ref EldeVio.House.UserData user = ref LocalData.User;
+			EldeVio.House.Gacha gacha = System.Array.Find(LocalData.Master.gacha, g => g.type == request.type);
+			bool ticket = request.type == EldeVio.House.Gacha.Type.GahcaTicket;
+			int have = ticket ? LocalData.ItemCount(Item.UniqKey.GachaTicket) : gacha.resType == UserResourceType.Gold ? user.resources.gold : user.resources.diamonds;
+			EldeVio.Request.Gacha.Response.Result result = user.tenats.Length >= user.maxTenant ? EldeVio.Request.Gacha.Response.Result.NotSpace
+				: gacha.resCost < 1 || have < gacha.resCost ? EldeVio.Request.Gacha.Response.Result.NotEnoughResources : EldeVio.Request.Gacha.Response.Result.Success;
+			if (result != EldeVio.Request.Gacha.Response.Result.Success)
+			{
+				return request.BuildResponseData(new EldeVio.Request.Gacha.Response(result, request.type, have, new Tenant()));
+			}
+			if (ticket) LocalData.AddItem(Item.UniqKey.GachaTicket, -gacha.resCost);
+			else if (gacha.resType == UserResourceType.Gold) user.resources.gold -= gacha.resCost;
+			else user.resources.diamonds -= gacha.resCost;
+			Tenant tenant = LocalData.NewTenant(HandlerGameData.rarety[request.type == EldeVio.House.Gacha.Type.Friend ? 0 : 1]);
+			user.tenats = LocalData.Add(user.tenats, new[] { tenant });
+			return request.BuildResponseData(new EldeVio.Request.Gacha.Response(result, request.type, have - gacha.resCost, tenant));
         }
     }
 }

@@ -9,7 +9,15 @@ namespace Connection.LocalServer
 	{
 		public override object Handle(EldeVio.Request.PurchaseConfirm request)
 		{
-			return request.BuildResponseData(new EldeVio.Request.PurchaseConfirm.Response(10,"sdsd"));
+			// The receipt is "product:number" (the store stand-in's): a diamond pack "diamond_NN" adds NN diamonds, once for each receipt.
+			string product = (request.receipt ?? string.Empty).Split(':')[0];
+			int diamonds;
+			if (!product.StartsWith("diamond_") || !int.TryParse(product.Substring(8), out diamonds) || !LocalData.Receipts.Add(request.receipt))
+			{
+				return request.BuildResponseData(new EldeVio.Request.PurchaseConfirm.Response(-1, "unknown or used receipt"));
+			}
+			LocalData.User.resources.diamonds += diamonds;
+			return request.BuildResponseData(new EldeVio.Request.PurchaseConfirm.Response(LocalData.User.resources.diamonds, product));
 		}
 	}
 }

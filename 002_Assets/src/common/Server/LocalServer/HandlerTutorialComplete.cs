@@ -5,15 +5,24 @@ namespace Connection.LocalServer
 {
 	public class HandlerTutorialComplete : HandlerGeneric<EldeVio.Request.TutorialComplete>
 	{
-		// The tutorials handed out with the master data, in the order the player plays them.
-		public static EldeVio.Client.Tutorial[] Tutorial = new EldeVio.Client.Tutorial[0];
+		// The tutorials handed out with the master data, in the order the player plays them (Resources/LocalServer/tutorials.json).
+		public static EldeVio.Client.Tutorial[] Tutorial = Load();
 
-		// The answer names the tutorial that follows the completed one (null: none is left).
+		// The answer names the tutorial that follows the player's completed one (null: none is left); another id changes nothing.
 		public override object Handle(EldeVio.Request.TutorialComplete request)
 		{
 			int index = Array.FindIndex(Tutorial, t => t.id == request.id);
-			string next = index >= 0 && index + 1 < Tutorial.Length ? Tutorial[index + 1].id : null;
-			return request.BuildResponseData(new TutorialComplete.Result(next));
+			if (index >= 0 && request.id == LocalData.User.tutorialId)
+			{
+				LocalData.User.tutorialId = index + 1 < Tutorial.Length ? Tutorial[index + 1].id : null;
+			}
+			return request.BuildResponseData(new TutorialComplete.Result(LocalData.User.tutorialId));
+		}
+
+		static EldeVio.Client.Tutorial[] Load()
+		{
+			UnityEngine.TextAsset file = UnityEngine.Resources.Load<UnityEngine.TextAsset>("LocalServer/tutorials");
+			return file == null ? new EldeVio.Client.Tutorial[0] : LitJson.JsonMapper.ToObject<EldeVio.Client.Tutorial[]>(file.text);
 		}
 	}
 }

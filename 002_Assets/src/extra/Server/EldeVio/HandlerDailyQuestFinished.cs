@@ -8,7 +8,7 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.DailyQuestFinished request)
 		{
-			return request.BuildResponseData(new EldeVio.Request.QuestFinished.Response());
+			return request.BuildResponseData(HandlerQuestFinished.Finish(request));
 		}
     }
 }

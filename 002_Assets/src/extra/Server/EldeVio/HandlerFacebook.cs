@@ -8,7 +8,16 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.FacebookShare request)
 		{
-			return request.BuildResponseData(new FacebookShare.Response(true, new EldeVio.House.PresentData[]{},10));
+			// Sharing sends the prize won on the wheel to the mailbox (100 gold, or one of the rest), once a day.
+			const float COOLDOWN = 86400f;
+			if (System.DateTime.Now < LocalData.ShareNext || request.type == EldeVio.House.PresentData.PresentType.None)
+			{
+				return request.BuildResponseData(new FacebookShare.Response(false, new EldeVio.House.PresentData[]{}, (float)System.Math.Max(0, (LocalData.ShareNext - System.DateTime.Now).TotalSeconds)));
+			}
+			LocalData.ShareNext = System.DateTime.Now.AddSeconds(COOLDOWN);
+			LocalData.User.socialShare = new EldeVio.House.SocialShare(COOLDOWN);
+			int quantity = request.type == EldeVio.House.PresentData.PresentType.Coins ? 100 : 1;
+			return request.BuildResponseData(new FacebookShare.Response(true, new EldeVio.House.PresentData[]{ LocalData.Send(request.type, "1", quantity, "Shared") }, COOLDOWN));
 		}
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using EldeVio;
 using EldeVio.Request;
 using EldeVio.House;
@@ -9,46 +10,65 @@ namespace Connection.LocalServer
 {
     public class HandlerQuestBattle : HandlerGeneric<EldeVio.Request.QuestBattle>
 	{
+        // Also answers DailyQuestBattle (a QuestBattle): the quest is found among the world's and today's daily quests.
         public override object Handle(EldeVio.Request.QuestBattle request)
         {
-            Wave[] waves = new Wave[10];
-
-            string[] ids = new string[HandlerGameData.unitIDEnemy];
-            for (int i = 0; i < ids.Length; i++)
+            EldeVio.House.Quest quest = FindQuest(request.stageID);
+            if (quest.id == null || LocalData.User.resources.stamina.stamina < quest.cost)
             {
-                ids[i] = UnityEngine.Random.Range(0, ids.Length).ToString();
+                return request.BuildResponseData(new EldeVio.Request.QuestBattle.Response(new BattleSettings(), new EldeVio.House.Resources.Stamina(-1, 0)));
             }
-
-            float prevWaveDelay = 0f;
-            for (int i = 0; i < waves.Length; i++)
-            {
-                Wave wave = BuildWave(UnityEngine.Random.Range(0, 4), ids, prevWaveDelay);
-                waves[i] = wave;
-                prevWaveDelay = wave.seconds_delay;
-            }
-
-			EldeVio.Battle.Unit[] allyUnitsA = HandlerGameData.BuildAllyArray();
-
-			EldeVio.Battle.Ally[] allyUnits = new EldeVio.Battle.Ally[allyUnitsA.Length];
-			for (int i = 0; i < allyUnits.Length; i++) 
-			{
-                allyUnits[i] = new EldeVio.Battle.Ally(2, 10, allyUnitsA[i], HandlerGameData.rarety[0]);
-            }
-
-            EldeVio.Battle.StageSettings stageSettings = new EldeVio.Battle.StageSettings(HandlerGameData.questIDs[0], "japan03", 0, new EldeVio.Battle.StageSettings.WaveGroup[]
-                {
-                    new EldeVio.Battle.StageSettings.WaveGroup(waves)
-                });
-
-            EldeVio.Battle.House house = new EldeVio.Battle.House(new EldeVio.Battle.Property.Defense(300f, 0f), 50, 0.05f);
-            EldeVio.Battle.BattleSettings battleSettings = new EldeVio.Battle.BattleSettings(allyUnits, stageSettings, house, new EldeVio.Battle.Magic("0", new EldeVio.Battle.Property.Attack(10)), new EldeVio.Battle.ItemDrop[]{
-				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1)
-			}, new EldeVio.Battle.BattleItem[] { });
-
-			return request.BuildResponseData(new EldeVio.Request.QuestBattle.Response(battleSettings,new EldeVio.House.Resources.Stamina(5,1500)));
+            LocalData.User.resources.stamina.stamina -= quest.cost;
+            return request.BuildResponseData(new EldeVio.Request.QuestBattle.Response(BuildBattle(quest.id, quest.enemyIDs, 1, request.friendUnitId, request.items), LocalData.User.resources.stamina));
         }
 
-        private Wave BuildWave(int entrance, string[] unitID, float prevWaveDelay)
+        public static EldeVio.House.Quest FindQuest(string id)
+        {
+            foreach (EldeVio.House.Map map in LocalData.Master.map)
+                foreach (EldeVio.House.Country country in map.countries)
+                    foreach (EldeVio.House.Quest quest in country.quests)
+                        if (quest.id == id) return quest;
+            return Array.Find(HandlerDailyQuestData.Today(), q => q.quest.id == id).quest;
+        }
+
+        // The battle of a stage: waves of its enemies, the player's team (empty slots empty) with the helper last, the maou's house and magic.
+        public static BattleSettings BuildBattle(string stageId, string[] enemyIds, int waveGroups, string friendUnitId, EldeVio.House.Item[] items)
+        {
+            EldeVio.Battle.StageSettings.WaveGroup[] groups = new EldeVio.Battle.StageSettings.WaveGroup[waveGroups];
+            for (int g = 0; g < groups.Length; g++)
+            {
+                Wave[] waves = new Wave[10];
+                float prevWaveDelay = 0f;
+                for (int i = 0; i < waves.Length; i++)
+                {
+                    Wave wave = BuildWave(UnityEngine.Random.Range(0, 4), enemyIds, prevWaveDelay);
+                    waves[i] = wave;
+                    prevWaveDelay = wave.seconds_delay;
+                }
+                groups[g] = new EldeVio.Battle.StageSettings.WaveGroup(waves);
+            }
+
+            EldeVio.House.UserData user = LocalData.User;
+            List<Ally> allyUnits = new List<Ally>();
+            foreach (string id in user.team.tenants)
+            {
+                int index = LocalData.TenantIndex(id);
+                allyUnits.Add(index < 0 ? new Ally() : user.tenats[index].ally);
+            }
+            FriendData friend = Array.Find(LocalData.Add(LocalData.Players, user.friends), f => f.leaderMonster.ally.unit.id == friendUnitId && friendUnitId != null);
+            allyUnits.Add(friend.leaderMonster.ally);
+
+            EldeVio.Battle.StageSettings stageSettings = new EldeVio.Battle.StageSettings(stageId, "japan03", 0, groups);
+            EldeVio.House.Magic magic = Array.Find(LocalData.Master.magic, m => m.id == user.userMagic.selectedId);
+            BattleItem[] battleItems = Array.ConvertAll(Array.FindAll(items ?? new EldeVio.House.Item[0], i => LocalData.ItemCount(i.k) >= i.q && i.q > 0),
+                i => new BattleItem(i.k, i.q, new BattleProperty(), 10f, 0));
+            BattleSettings battleSettings = new BattleSettings(allyUnits.ToArray(), stageSettings, user.maou.house, new EldeVio.Battle.Magic(magic.id, new EldeVio.Battle.Property.Attack(magic.damage)), new EldeVio.Battle.ItemDrop[]{
+				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1)
+			}, battleItems);
+            return battleSettings;
+        }
+
+        private static Wave BuildWave(int entrance, string[] unitID, float prevWaveDelay)
         {
             string[] unitIds = new string[2];
             for (int i = 0; i < unitIds.Length; i++)
