@@ -100,7 +100,7 @@ namespace Connection.LocalServer
 				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Friend, 5),
 				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.Diamond, 5),
 				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.GahcaTicket, 1),
-				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.GACHA_PICKUP2, 10)
+				new EldeVio.House.Gacha(EldeVio.House.Gacha.Type.GACHA_PICKUP2, 1)
 			};
 
 			EldeVio.Client.TenantLevel[] tenantLevels = new EldeVio.Client.TenantLevel[rarety.Length * 5];

@@ -43,6 +43,9 @@ namespace House
                             case EldeVio.House.Gacha.Type.GahcaTicket:
                                 UserDataItem.RemoveItems(new Item[] { new Item(Item.UniqKey.GachaTicket, 1) });
                                 break;
+                            case EldeVio.House.Gacha.Type.GACHA_PICKUP2:
+                                UserDataItem.SetItem(Item.UniqKey.AVATAR_DIRECTOR, data.resValue);
+                                break;
                         }
                         UserDataTenants.AddTenant(data.tenant);
                         callback(data.tenant);
