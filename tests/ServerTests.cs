@@ -1,3 +1,4 @@
+using System.IO;
 using System;
 using System.Linq;
 using Connection;
@@ -52,10 +53,12 @@ namespace Tests
         }
 
         [Fact]
-        public void HandshakeAcceptsThisClientAndRefusesAnOlderOne()
+        public void HandshakeAcceptsThisClientAndRefusesAnOlderOneOrOlderResources()
         {
-            Assert.Equal(Handshake.Message.OK, Send(new Handshake { vClient = Settings.Config.ClientVersion }).messageType);
-            Assert.Equal(Handshake.Message.ClientOutdated, Send(new Handshake { vClient = Settings.Config.ClientVersion - 1 }).messageType);
+            int resources = HandlerDownloadableResources.VERSION;
+            Assert.Equal(Handshake.Message.OK, Send(new Handshake { vClient = Settings.Config.ClientVersion, vResource = resources }).messageType);
+            Assert.Equal(Handshake.Message.ClientOutdated, Send(new Handshake { vClient = Settings.Config.ClientVersion - 1, vResource = resources }).messageType);
+            Assert.Equal(Handshake.Message.ResourcesOutdated, Send(new Handshake { vClient = Settings.Config.ClientVersion, vResource = resources - 1 }).messageType);
         }
 
         [Fact]
@@ -82,11 +85,14 @@ namespace Tests
         }
 
         [Fact]
-        public void DownloadableResourcesHasNothingNewerThanTheBuild()
+        public void DownloadableResourcesListsTheFilesOfTheResourceServer()
         {
             EldeVio.Client.Resources resources = Send(new DownloadableResources());
-            Assert.Equal(Welcome.ResourceManager.Version, resources.version);
-            Assert.Empty(resources.resources);
+            Assert.Equal(HandlerDownloadableResources.VERSION, resources.version);
+            EldeVio.Client.Resources.Data terms = resources.resources.Single(r => r.path == "json/userAgreement.json");
+            byte[] file = File.ReadAllBytes(Settings.Config.RESOURCE_FOLDER + terms.path);
+            Assert.Equal(file.Length, terms.size);
+            Assert.Equal(Welcome.ResourceManager.Md5(file), terms.md5);
         }
 
         [Fact]

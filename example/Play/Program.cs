@@ -1,6 +1,6 @@
 // The host's part of the game: what the Unity player would do. It hands the engine stand-in the scene table,
 // loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps:
-//   tap NAME          taps the active object of that name (its button, event trigger or screen button; else the screen at it)
+//   tap NAME          taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it)
 //   type NAME TEXT    types the text into the input field of that name and ends the edit
 //   wait SECONDS      runs the game for that long
 //   show              prints the screen: each active object that holds a text, with its text
@@ -83,7 +83,9 @@ namespace Play
             Button button = go.GetComponent<Button>();
             EventTrigger trigger = go.GetComponent<EventTrigger>();
             ScreenButton screenButton = go.GetComponent<ScreenButton>();
+            Toggle toggle = go.GetComponent<Toggle>();
             if (button != null) button.Press();
+            if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
             if (trigger != null)
             {
                 BaseEventData data = new PointerEventData(EventSystem.current);
@@ -92,7 +94,7 @@ namespace Play
                 trigger.Execute(EventTriggerType.PointerClick, data);
             }
             if (screenButton != null) screenButton.Click();
-            if (button == null && trigger == null && screenButton == null) Input.Press(ScreenPoint(go));
+            if (button == null && trigger == null && screenButton == null && toggle == null) Input.Press(ScreenPoint(go));
         }
 
         // Where the object stands on the screen, seen by the camera that draws its layer.

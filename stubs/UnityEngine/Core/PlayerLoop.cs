@@ -54,10 +54,11 @@ namespace UnityEngine
 
         // Places an object in the loaded scene as a scene file would: the component with its serialized engine-object
         // fields holding blank objects, the values the setup gives, then awake.
-        public static T Spawn<T>(string name, Action<T> setup = null) where T : Component
+        public static T Spawn<T>(string name, Action<T> setup = null, Transform parent = null) where T : Component
         {
             GameObject go = new GameObject(name);
             go.activeSelfFlag = false;
+            if (parent != null) go.transform.SetParent(parent, false);
             T component = (T)Cloner.Fill(go, typeof(T), 0);
             if (setup != null) setup(component);
             go.SetActive(true);

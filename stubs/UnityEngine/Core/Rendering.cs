@@ -258,7 +258,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material materialValue;
+        [SerializeField] Material materialValue;
 
         public bool enabled = true;
         public bool receiveShadows;

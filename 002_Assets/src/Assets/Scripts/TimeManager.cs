@@ -12,9 +12,11 @@ public static class TimeManager
         Time.timeScale = 0f;
     }
 
+    // A destroyed owner (a popup of an unloaded scene) holds time no longer.
     public static void Resume(object owner)
     {
         owners.Remove(owner);
+        owners.RemoveWhere(o => o is Object && !(Object)o);
         if (owners.Count == 0)
         {
             Time.timeScale = 1f;

@@ -22,6 +22,7 @@ namespace House
 			get { return tutorialId != null && tutorialId == firstTutorialId; }
 		}
 
+		// The tutorial still to play starts once the house is ready.
 		public static void SetData(string tutorialId)
 		{
 			UserDataTutorial.tutorialId = tutorialId;
@@ -29,7 +30,18 @@ namespace House
 			firstTutorialId = ids.Length > 0 ? ids[0] : null;
 			if (tutorialId != null)
 			{
-				Common.TutorialOperator.StartTutorial(DataBase.Tutorial.GetTutorial(tutorialId), true);
+				InitHouse.Subscribe(new HouseReady());
+			}
+		}
+
+		class HouseReady : BriteVel.ISubscriberDataOnly<bool>
+		{
+			void BriteVel.ISubscriberDataOnly<bool>.Event(bool eventData)
+			{
+				if (tutorialId != null)
+				{
+					Common.TutorialOperator.StartTutorial(DataBase.Tutorial.GetTutorial(tutorialId), true);
+				}
 			}
 		}
 

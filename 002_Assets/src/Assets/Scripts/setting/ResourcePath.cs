@@ -99,7 +99,7 @@ namespace Settings
         static private readonly string ClientPath = "client/";
         public static readonly string ClientTexturePath;
 
-        public static string AmazoneFolder = "https://cdn.example/gamedata/";
+        public static string AmazoneFolder = Config.RESOURCE_SERVER;
 
         public enum BundleName
         {

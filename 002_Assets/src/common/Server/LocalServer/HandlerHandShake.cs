@@ -8,9 +8,9 @@ namespace Connection.LocalServer
 	{
 		public override object Handle(EldeVio.Request.Handshake request)
 		{
-			// The local server is built with the client: only an older client or older resources are outdated.
+			// An older client, or resources older than the server's, are outdated.
 			Handshake.Message message = request.vClient < Settings.Config.ClientVersion ? Handshake.Message.ClientOutdated
-				: request.vResource < Welcome.ResourceManager.Version ? Handshake.Message.ResourcesOutdated : Handshake.Message.OK;
+				: request.vResource < HandlerDownloadableResources.VERSION ? Handshake.Message.ResourcesOutdated : Handshake.Message.OK;
 			return request.BuildResponseData(new EldeVio.Request.Handshake.Result(message,string.Empty));
 		}
 	}

@@ -81,13 +81,24 @@ namespace Connection.LocalServer
 	}
 
 	/// <summary>
-	/// The resources to download: the local server has none, every resource is in the build.
+	/// The resources to download: every file the resource server holds (Config.RESOURCE_FOLDER), at the server's resource version.
 	/// </summary>
 	public class HandlerDownloadableResources : HandlerGeneric<DownloadableResources>
 	{
+		// Raised when the served files change.
+		public const int VERSION = 1;
+
 		public override object Handle(DownloadableResources request)
 		{
-			return request.BuildResponseData(new EldeVio.Client.Resources(Welcome.ResourceManager.Version, new EldeVio.Client.Resources.Data[0]));
+			string folder = Settings.Config.RESOURCE_FOLDER;
+			string[] files = System.IO.Directory.GetFiles(folder, "*", System.IO.SearchOption.AllDirectories);
+			EldeVio.Client.Resources.Data[] data = new EldeVio.Client.Resources.Data[files.Length];
+			for (int i = 0; i < files.Length; i++)
+			{
+				byte[] bytes = System.IO.File.ReadAllBytes(files[i]);
+				data[i] = new EldeVio.Client.Resources.Data(files[i].Substring(folder.Length).Replace('\\', '/'), Welcome.ResourceManager.Md5(bytes), bytes.Length);
+			}
+			return request.BuildResponseData(new EldeVio.Client.Resources(VERSION, data));
 		}
 	}
 }

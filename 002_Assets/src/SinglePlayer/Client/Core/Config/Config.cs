@@ -27,6 +27,23 @@ namespace Settings
 			}
 		}
 			
+		// Where the downloadable resources are served (info.json resourceServer): a URL, or a folder of the build's Resources.
+		public static string RESOURCE_SERVER
+		{
+			get
+			{
+				return info.resourceServer.Contains("://") ? info.resourceServer : "file://" + RESOURCE_FOLDER;
+			}
+		}
+
+		public static string RESOURCE_FOLDER
+		{
+			get
+			{
+				return Application.dataPath + "/Resources/" + info.resourceServer;
+			}
+		}
+
 		public static int ClientVersion
 		{
 			get
@@ -51,6 +68,7 @@ namespace Settings
 			public string buildVersion;
 			public string serverType;
 			public string serverAddress;
+			public string resourceServer;
 
 			public Info(string buildVersion) : this()
 			{
