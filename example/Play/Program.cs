@@ -49,6 +49,11 @@ namespace Play
                     break;
                 case "type":
                     InputField field = Find(parts[1]).Select(go => go.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+                    if (field == null)
+                    {
+                        Console.WriteLine("no input field: " + parts[1]);
+                        break;
+                    }
                     field.text = parts.Length > 2 ? parts[2] : "";
                     field.onEndEdit.Invoke(field.text);
                     break;
