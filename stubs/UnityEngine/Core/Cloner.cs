@@ -2,10 +2,17 @@
 // components (public or [SerializeField], as Unity serializes them); references inside the tree point at the clones.
 // A blank asset is what Resources hands out where the project ships no file: an object of the asked type whose
 // serialized engine-object fields hold blank objects of their declared types (components on child objects).
+// A prefab placeholder (a NAME.prefab JSON file) is a blank prefab: it names the component types of its root object, each
+// with the values of its serialized fields, for example { "Battle.WeaponPool": { "key": "Shuriken", "bufferSize": 4 } }; an array
+// of engine objects is written as that many {} and holds blank objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -29,7 +36,8 @@ namespace UnityEngine
             Component component = original as Component;
             if (go == null && component == null)
             {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                ConstructorInfo copier = original.GetType().GetConstructor(new[] { original.GetType() });
+                Object copy = copier != null ? (Object)copier.Invoke(new object[] { original }) : (Object)Activator.CreateInstance(original.GetType(), true);
                 CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
                 return copy;
@@ -140,30 +148,97 @@ namespace UnityEngine
             return blank;
         }
 
-        // Adds a component of the type to go and gives its serialized engine-object fields blank objects.
-        internal static Component Fill(GameObject go, Type type, int depth)
+        static readonly JsonSerializerOptions PrefabValues = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+        internal static GameObject Prefab(string file, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.isAsset = true;
+            using (JsonDocument prefab = JsonDocument.Parse(File.ReadAllText(file)))
+                foreach (JsonProperty component in prefab.RootElement.EnumerateObject())
+                {
+                    Type type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(component.Name)).First(t => t != null);
+                    Component c = Fill(go, type, 0, component.Value.EnumerateObject().Select(value => value.Name).ToList());
+                    foreach (JsonProperty value in component.Value.EnumerateObject())
+                    {
+                        FieldInfo f = SerializedFields(type).First(field => field.Name == value.Name);
+                        Type element = f.FieldType.GetElementType();
+                        if (element == null || !typeof(Object).IsAssignableFrom(element))
+                        {
+                            f.SetValue(c, JsonSerializer.Deserialize(value.Value.GetRawText(), f.FieldType, PrefabValues));
+                            continue;
+                        }
+                        Array blanks = Array.CreateInstance(element, value.Value.GetArrayLength());
+                        for (int i = 0; i < blanks.Length; i++) blanks.SetValue(BlankFor(go, element, f.Name + i, 0), i);
+                        f.SetValue(c, blanks);
+                    }
+                }
+            return go;
+        }
+
+        // The asset of the asked type that a file stands for: a prefab placeholder's object or component, or the file's text.
+        internal static Object FromFile(string file, Type type, string name)
+        {
+            if (file.EndsWith(".prefab"))
+            {
+                GameObject go = Prefab(file, name);
+                return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+            }
+            return type == typeof(TextAsset) || type == typeof(Object) ? new TextAsset(File.ReadAllBytes(file)) : Blank(type, name);
+        }
+
+        // As Unity's serializer leaves a serialized value: no string, array, list or serializable class null, inside structs too.
+        static object Serialized(object value, Type type, int depth)
+        {
+            if (type == typeof(string)) return value ?? "";
+            if (type.IsArray) return value ?? Array.CreateInstance(type.GetElementType(), 0);
+            if (depth > 3 || type.IsPrimitive || type.IsEnum || (type.IsGenericType && type.GetGenericTypeDefinition() != typeof(List<>))
+                || !(type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false))) return value;
+            if (value == null)
+            {
+                if (type.GetConstructor(Type.EmptyTypes) == null) return null;
+                value = Activator.CreateInstance(type);
+            }
+            foreach (FieldInfo f in SerializedFields(type))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(value, Serialized(f.GetValue(value), f.FieldType, depth + 1));
+            return value;
+        }
+
+        // Adds a component of the type (and those it requires) to go and gives its serialized engine-object fields blank objects
+        // (but those whose values are given).
+        internal static Component Fill(GameObject go, Type type, int depth, ICollection<string> given = null)
         {
             if (type.IsAbstract) return null;
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
+                    if (required != null && go.GetComponent(required) == null) Fill(go, required, depth);
             Component c = go.GetComponent(type) ?? go.AddComponent(type);
             if (depth > 3) return c;
             foreach (FieldInfo f in SerializedFields(type))
             {
                 Type fieldType = f.FieldType;
-                if (!typeof(Object).IsAssignableFrom(fieldType) || !ReferenceEquals(f.GetValue(c), null)) continue;
-                if (fieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(fieldType))
+                if (given != null && given.Contains(f.Name)) continue;
+                if (!typeof(Object).IsAssignableFrom(fieldType))
                 {
-                    if (fieldType.IsAbstract) continue;
-                    GameObject child = new GameObject(f.Name);
-                    child.isAsset = go.isAsset;
-                    child.transform.parentTransform = go.transform;
-                    go.transform.children.Add(child.transform);
-                    f.SetValue(c, fieldType == typeof(GameObject) ? (object)child
-                        : fieldType == typeof(Transform) || fieldType == typeof(RectTransform) ? child.transform
-                        : Fill(child, fieldType, depth + 1));
+                    f.SetValue(c, Serialized(f.GetValue(c), fieldType, 0));
+                    continue;
                 }
-                else if (!fieldType.IsAbstract || fieldType == typeof(Texture)) f.SetValue(c, Blank(fieldType == typeof(Texture) ? typeof(Texture2D) : fieldType, f.Name));
+                if (ReferenceEquals(f.GetValue(c), null) && (!fieldType.IsAbstract || fieldType == typeof(Texture))) f.SetValue(c, BlankFor(go, fieldType, f.Name, depth));
             }
             return c;
+        }
+
+        // A blank object for a serialized field of an engine-object type: a component or game object on a child of go.
+        static Object BlankFor(GameObject go, Type type, string name, int depth)
+        {
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type == typeof(Texture) ? typeof(Texture2D) : type, name);
+            GameObject child = new GameObject(name);
+            child.isAsset = go.isAsset;
+            child.transform.parentTransform = go.transform;
+            go.transform.children.Add(child.transform);
+            return type == typeof(GameObject) ? child
+                : type == typeof(Transform) || type == typeof(RectTransform) ? child.transform
+                : Fill(child, type, depth + 1);
         }
     }
 }

@@ -72,9 +72,19 @@ namespace UnityEngine
         public AnimationClip clip;
         public bool playAutomatically = true;
 
+        // The default clip is one of the animation's clips, as in Unity.
+        List<AnimationState> States
+        {
+            get
+            {
+                if (clip != null && !states.Exists(s => s.clip == clip)) states.Add(new AnimationState { clip = clip, name = clip.name });
+                return states;
+            }
+        }
+
         public AnimationState this[string name]
         {
-            get { return states.Find(s => s.name == name); }
+            get { return States.Find(s => s.name == name); }
         }
 
         public bool isPlaying { get { return playing != null && playing.time < playing.clip.length; } }
@@ -91,9 +101,9 @@ namespace UnityEngine
             return state == null ? null : state.clip;
         }
 
-        public int GetClipCount() { return states.Count; }
+        public int GetClipCount() { return States.Count; }
 
-        public IEnumerator GetEnumerator() { return states.ToArray().GetEnumerator(); }
+        public IEnumerator GetEnumerator() { return States.ToArray().GetEnumerator(); }
 
         public bool Play() { return clip != null && Play(clip.name); }
 
@@ -102,8 +112,6 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode)
         {
             AnimationState state = this[animation];
-            if (state == null && clip != null && clip.name == animation) AddClip(clip, animation);
-            state = this[animation];
             if (state == null) return false;
             playing = state;
             state.startedAt = Time.time;

@@ -254,6 +254,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
+        [SerializeField]
         Material materialValue;
 
         public bool enabled = true;

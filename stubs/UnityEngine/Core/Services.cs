@@ -301,12 +301,14 @@ namespace UnityEngine
             Object asset;
             if (loaded.TryGetValue(key, out asset) && asset) return asset;
             string file = FileFor(path);
-            if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
-                asset = new TextAsset(File.ReadAllBytes(file));
-            else if (file == null && type == typeof(TextAsset))
+            string name = Path.GetFileName(path.TrimEnd('/'));
+            if (file != null)
+                asset = Cloner.FromFile(file, type, name);
+            else if (type == typeof(TextAsset))
                 return null;
             else
-                asset = Cloner.Blank(type, Path.GetFileName(path.TrimEnd('/')));
+                asset = Cloner.Blank(type, name);
+            if (asset == null) return null;
             asset.name = Path.GetFileNameWithoutExtension(path.TrimEnd('/'));
             return loaded[key] = asset;
         }

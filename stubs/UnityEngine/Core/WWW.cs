@@ -1,6 +1,6 @@
 // Engine stand-in: WWW and asset bundles (plain re-implementation of the Unity 5 API the game calls).
 // There is no network here: WWW reads file:// paths and fails on any other URL. An asset bundle is a folder of files;
-// a bundle asset with no file of its own is a blank asset of the asked type.
+// a bundle asset with no file of its own is a blank asset of the asked type (a .prefab file: a prefab placeholder, see Cloner).
 using System;
 using System.IO;
 using System.Linq;
@@ -64,9 +64,7 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             string file = Directory.GetFiles(folder).FirstOrDefault(f => Path.GetFileName(f) == name || Path.GetFileNameWithoutExtension(f) == name);
-            Object asset = file != null && (type == typeof(TextAsset) || type == typeof(Object))
-                ? new TextAsset(File.ReadAllBytes(file))
-                : Cloner.Blank(type, name);
+            Object asset = file != null ? Cloner.FromFile(file, type, name) : Cloner.Blank(type, name);
             asset.name = Path.GetFileNameWithoutExtension(name);
             return asset;
         }
