@@ -13,6 +13,9 @@ namespace Battle
         [SerializeField]
         int key;
 
+        [SerializeField]
+        AnimationWrapper anim;
+
         public override int Key
         {
             get { return key; }
@@ -30,9 +33,13 @@ namespace Battle
             bufferSize = size;
         }
 
-        // TODO(battle): play the effect
-        public virtual void Play()
+        // Plays the effect's animation; the effect goes back to its pool when the animation ends.
+        public void Play()
         {
+            anim.Play(0, null, () =>
+            {
+                Acquire();
+            });
         }
 
         public virtual void StickTo(UnitBase unit, bool onTop)
@@ -49,6 +56,12 @@ namespace Battle
 
         protected override void PoolEventInternal(PoolEvent poolEvent)
         {
+            switch (poolEvent)
+            {
+                case PoolEvent.Prefab:
+                    if (anim == null) anim = GetComponent<AnimationWrapper>();
+                    break;
+            }
         }
     }
 }

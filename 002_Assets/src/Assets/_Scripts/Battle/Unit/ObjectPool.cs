@@ -3,7 +3,9 @@ using BriteVel;
 
 namespace Battle
 {
-    // TODO(battle): a pooled battlefield object (the maou, the house's range circle), like WeaponPool.
+    /// <summary>
+    /// A pooled battlefield object that is no unit (the maou, the house's range circle), keyed by what it is.
+    /// </summary>
     public class ObjectPool : PoolItemDictionary<ObjectPool.ID, ObjectPool>
     {
         public enum ID
@@ -17,8 +19,14 @@ namespace Battle
 
         public override ID Key
         {
-            get { return key; }
-            protected set { key = value; }
+            get
+            {
+                return key;
+            }
+            protected set
+            {
+                key = value;
+            }
         }
 
         protected override void PoolEventInternal(PoolEvent poolEvent)
