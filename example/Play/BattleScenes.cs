@@ -1,4 +1,10 @@
-// The battle scenes of the scene table ("Battle" and the quest and endless scenes loaded over it).
+// The battle scenes of the scene table ("Battle" and the quest and endless scenes loaded over it): the objects placed in
+// them, with the serialized values their code reads (art is blank: blank sprites, renderers and animation clips).
+using System.Reflection;
+using Battle;
+using Battle.Effect;
+using Battle.GUI;
+using MaisonGUI;
 using UnityEngine;
 
 namespace Play
@@ -7,9 +13,117 @@ namespace Play
     {
         static void RegisterBattle()
         {
-            PlayerLoop.Scenes["Battle"] = () => { };
-            PlayerLoop.Scenes["BattleQuest"] = () => { };
-            PlayerLoop.Scenes["BattleEndless"] = () => { };
+            PlayerLoop.Scenes["Battle"] = Battle;
+            PlayerLoop.Scenes["BattleQuest"] = BattleQuest;
+            PlayerLoop.Scenes["BattleEndless"] = BattleEndless;
+        }
+
+        static void Battle()
+        {
+            PlayerLoop.Spawn<WeaponManager>("WeaponManager");
+            PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
+            PlayerLoop.Spawn<ButtonPanelBackground>("ButtonPanelBackground");
+            PlayerLoop.Spawn<ItemPanel>("ItemPanel");
+            PlayerLoop.Spawn<ButtonUnitManager>("ButtonUnitManager", m =>
+            {
+                Set(m, "unitClassIcons", Sprites(3));
+                Set(m, "unitElementFrame", Sprites(3));
+                Set(m, "unitRaretyStar", Sprites(5));
+            });
+            PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Set(m, "btnIcon", Sprites(3)));
+            PlayerLoop.Spawn<SummonPoinstIndicator>("SummonPoinstIndicator", s =>
+            {
+                Set(s, "SummonPointValue", Blanks<SpriteRenderer>(s, 2));
+                Set(s, "SummonPointMax", Blanks<SpriteRenderer>(s, 2));
+                Set(s, "SummonPointNumberSprite", Sprites(10));
+                Set(s, "ButtonBackSprite", Sprites(2));
+                Set(s, "UpInfoSprite", Sprites(2));
+            });
+            PlayerLoop.Spawn<EnemyCounter>("EnemyCounter", c =>
+            {
+                Set(c, "EnemyCountValue", Blanks<SpriteRenderer>(c, 3));
+                Set(c, "EnemyCountSprite", Sprites(10));
+            });
+            PlayerLoop.Spawn<PauseButton>("PauseButton", p => new GameObject("icon").transform.SetParent(p.transform, false));
+            PlayerLoop.Spawn<CollectedDropItemIndicator>("CollectedDropItemIndicator");
+            PlayerLoop.Spawn<BattleStartCountdown>("BattleStartCountdown");
+            PlayerLoop.Spawn<BattleClearAnim>("BattleClearAnim");
+            PlayerLoop.Spawn<WarningBoss>("WarningBoss");
+            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK");
+            PlayerLoop.Spawn<PopupReward>("PopupReward");
+            PlayerLoop.Spawn<PopupFriendRequest>("PopupFriendRequest");
+        }
+
+        static void BattleQuest()
+        {
+            PlayerLoop.Spawn<ResultScreenQuest>("ResultScreenQuest");
+            PlayerLoop.Spawn<PopupBattleContinue>("PopupBattleContinue");
+            PlayerLoop.Spawn<PopupQuestClear>("PopupQuestClear", p =>
+            {
+                Set(p, "StarObject", Objects(p, 3, typeof(UnityEngine.UI.Image)));
+                Set(p, "GlowAnim", Blanks<Animation>(p, 1));
+                foreach (Animation a in new[] { Get<Animation>(p, "LvUpAnim"), Get<Animation[]>(p, "GlowAnim")[0] }) a.gameObject.AddComponent<UnityEngine.UI.Image>();
+                LevelProgressBar bar = Get<LevelProgressBar>(p, "progressBar");
+                Set(bar, "NumberMesh", Sprites(10));
+                Set(bar, "NumberObject", Objects(bar, 3, typeof(UnityEngine.UI.Image)));
+            });
+        }
+
+        static void BattleEndless()
+        {
+            PlayerLoop.Spawn<Wave>("Wave");
+            PlayerLoop.Spawn<PopupQuestClear_Endless>("PopupQuestClear_Endless");
+        }
+
+        // Sets a serialized field, as the scene file holds it.
+        static void Set(object target, string field, object value)
+        {
+            Field(target, field).SetValue(target, value);
+        }
+
+        static T Get<T>(object target, string field)
+        {
+            return (T)Field(target, field).GetValue(target);
+        }
+
+        static FieldInfo Field(object target, string field)
+        {
+            FieldInfo f = null;
+            for (System.Type t = target.GetType(); f == null; t = t.BaseType)
+                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            return f;
+        }
+
+        static Sprite[] Sprites(int count)
+        {
+            Sprite[] sprites = new Sprite[count];
+            for (int i = 0; i < count; i++) sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
+            return sprites;
+        }
+
+        // Child objects of the owner holding the components.
+        static GameObject[] Objects(Component owner, int count, params System.Type[] components)
+        {
+            GameObject[] objects = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                objects[i] = new GameObject("object" + i, components);
+                objects[i].transform.SetParent(owner.transform, false);
+            }
+            return objects;
+        }
+
+        // Components on child objects of the owner, one each.
+        static T[] Blanks<T>(Component owner, int count) where T : Component
+        {
+            T[] blanks = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                GameObject child = new GameObject(typeof(T).Name + i);
+                child.transform.SetParent(owner.transform, false);
+                blanks[i] = child.AddComponent<T>();
+            }
+            return blanks;
         }
     }
 }
