@@ -114,7 +114,9 @@ namespace Battle
                         var newValue = Mathf.FloorToInt(summonPointsFloat);
                         if (newValue != summonPointsInt)
                         {
+                            float refilled = summonPointsFloat;
                             UpdatePoints(newValue);
+                            summonPointsFloat = Mathf.Min(refilled, summonPointsMax);
                         }
                     }
                     break;
