@@ -21,7 +21,7 @@ namespace Play
         static void Battle()
         {
             PlayerLoop.Spawn<WeaponManager>("WeaponManager");
-            PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
+            PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 4)));
             PlayerLoop.Spawn<ButtonPanelBackground>("ButtonPanelBackground");
             PlayerLoop.Spawn<ItemPanel>("ItemPanel");
             PlayerLoop.Spawn<ButtonUnitManager>("ButtonUnitManager", m =>
