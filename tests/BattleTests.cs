@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Battle;
 using BriteVel;
 using Battle.GUI;
 using Connection;
+using EldeVio.Battle.Property;
 using EldeVio.Request;
 using UnityEngine;
 using Xunit;
@@ -159,6 +161,138 @@ namespace Tests
             RunUntil(Shown<ResultScreenQuest>, 5f);
             Play.Program.Tap("btnBack");
             RunUntil(BackToTheHouse, 5f);
+        }
+
+        class Listener : ISubscriberDataOnly<ObjectEvent>
+        {
+            public bool died;
+            void ISubscriberDataOnly<ObjectEvent>.Event(ObjectEvent eventData)
+            {
+                switch (eventData)
+                {
+                    case ObjectEvent.Died:
+                        died = true;
+                        break;
+                }
+            }
+        }
+
+        static DamageInfo Hit(float attack, Element element)
+        {
+            return new DamageInfo(new Attack(attack), element, new DamageInfo.AttackerNone());
+        }
+
+        [Fact]
+        public void AUnitTakesDamageByTheElementWheelAndItsShieldAndDiesAtZeroHealth()
+        {
+            QuestSetup.Start(3);
+            string id = InitBattle.BattleSettings.ally[0].unit.id;
+            UnitAlly unit = ConflictSideAlly.FetchUnit(id);
+            unit.SetUnitProperty(new EldeVio.Battle.Unit(id, "m0171", "001", EldeVio.Battle.Unit.Type.Defender,
+                new EldeVio.Battle.Unit.Performance(1f, 1f, 1f), new Attack(10f), new Defense(100f, 10f), Element.Water), ConflictSideEnemy.layer);
+            Listener listener = new Listener();
+            unit.SubscriberBattleAdd(listener);
+
+            unit.TakeDamage(Hit(50f, Element.Fire));   // water takes 0.7 from fire: 35, less the shield: 25
+            Assert.Equal(75f, unit.BattleProperty.d.h, 3);
+            unit.TakeDamage(Hit(50f, Element.Wood));   // 1.3 from wood: 65, less the shield: 55
+            Assert.Equal(20f, unit.BattleProperty.d.h, 3);
+            unit.TakeDamage(Hit(12f, Element.None));   // the shield takes no more than 70%: 3.6
+            Assert.Equal(16.4f, unit.BattleProperty.d.h, 3);
+            Assert.False(listener.died);
+            unit.TakeDamage(Hit(33.43f, Element.Water));   // water on water: 33.43, less the shield: 23.43
+            Assert.True(listener.died);
+            Assert.DoesNotContain(unit, ConflictSideAlly.GetAllOnField());
+        }
+
+        [Fact]
+        public void AFieldRoutesTheShortestWayAndTheRouteGivesThePositionAtADistance()
+        {
+            Field field = Field.Build(@"{ ""wayPoints"": [
+                { ""handleType"": ""inOut"",  ""pointPosition"": { ""x"": 0,  ""y"": 0 },  ""connectionsId"": [ 1, 3 ] },
+                { ""handleType"": ""normal"", ""pointPosition"": { ""x"": 10, ""y"": 0 },  ""connectionsId"": [ 2 ] },
+                { ""handleType"": ""castle"", ""pointPosition"": { ""x"": 20, ""y"": 0 },  ""connectionsId"": [ 3 ] },
+                { ""handleType"": ""normal"", ""pointPosition"": { ""x"": 10, ""y"": 20 }, ""connectionsId"": [ ] } ],
+                ""boundaries"": { ""x"": 20, ""y"": 20, ""z"": 0 } }");
+
+            Route route = field.BuildRoute(new Vector3(2f, 0.5f), new Vector3(19f, -1f), Field.SearchType.Shortest);
+
+            Assert.Equal(17f, route.Length, 3);
+            Assert.Equal(new Vector3(2f, 0f), route.GetPositionByDistance(0f));
+            Assert.Equal(new Vector3(12f, 0f), route.GetPositionByDistance(10f));
+            Assert.Equal(new Vector3(19f, 0f), route.GetPositionByDistance(30f));
+            Assert.Equal(new Vector3[] { new Vector3(0f, 0f), new Vector3(10f, 0f), new Vector3(20f, 0f) }, field.BuildRoute(0, 2, Field.SearchType.Shortest));
+        }
+
+        class WaveListener : ISubscriberDataOnly<WaveGenerator.Event>, ISubscriberDataOnly<UnitEnemy>
+        {
+            public List<float> spawns = new List<float>();
+            public bool over;
+            void ISubscriberDataOnly<WaveGenerator.Event>.Event(WaveGenerator.Event eventData) { over |= eventData == WaveGenerator.Event.WaveGroupEnded; }
+            void ISubscriberDataOnly<UnitEnemy>.Event(UnitEnemy unit) { spawns.Add(Time.time); }
+        }
+
+        [Fact]
+        public void EnemiesComeAtTheirWavesTimesAndTheQuestIsWonOnlyOnceTheWavesAreOverAndNoEnemyIsLeft()
+        {
+            QuestSetup.Start(4);
+            float start = Time.time;
+            WaveListener waves = new WaveListener();
+            WaveGenerator.SubscriberAdd(waves);
+            ConflictSideEnemy.SubscriberAdd((ISubscriberDataOnly<UnitEnemy>)waves);
+
+            // Every enemy but the newest is beaten as the waves go on: the last one is left when they are over.
+            RunUntil(() => waves.over, 120f, () =>
+            {
+                UnitEnemy[] field = ConflictSideEnemy.GetAllOnField();
+                for (int i = 0; i < field.Length - 1; i++) field[i].TakeDamage(Blow);
+            });
+            Frames.Run(1f);
+            Assert.False(Shown<Battle.Effect.BattleClearAnim>());
+            ConflictSideEnemy.GetAllOnField()[0].TakeDamage(Blow);
+            PlayerLoop.Step(Frames.Delta);
+            Assert.True(Shown<Battle.Effect.BattleClearAnim>());
+
+            List<float> expected = new List<float>();
+            foreach (EldeVio.Battle.Wave wave in InitBattle.BattleSettings.stageSettings.waveGroups[0].waves)
+                for (int i = 1; i <= wave.enemyID.Length; i++) expected.Add(start + wave.seconds_delay + i * wave.seconds_between);
+            expected.Sort();
+            waves.spawns.Sort();
+            Assert.Equal(expected.Count, waves.spawns.Count);
+            for (int i = 0; i < expected.Count; i++) Assert.InRange(waves.spawns[i], expected[i] - 0.1f, expected[i] + 0.1f);
+        }
+
+        class PointsListener : ISubscriberDataOnly<int>, ISubscriberDataOnly<SummonPointsGenerator.Level>
+        {
+            public int points;
+            public List<SummonPointsGenerator.Level> levels = new List<SummonPointsGenerator.Level>();
+            void ISubscriberDataOnly<int>.Event(int eventData) { points = eventData; }
+            void ISubscriberDataOnly<SummonPointsGenerator.Level>.Event(SummonPointsGenerator.Level level) { levels.Add(level); }
+        }
+
+        [Fact]
+        public void SummonPointsRefillAtTheirLevelsPaceAndUpgradeByTheLevelTable()
+        {
+            QuestSetup.Start(5);
+            PointsListener points = new PointsListener();
+            SummonPointsGenerator.Subscribe(points);
+            SummonPointsGenerator.SubscribeToLevelChange(points);
+
+            // The house's 50 points, refilled one each 0.05 s; upgrading costs half the maximum.
+            Assert.Equal(new SummonPointsGenerator.Level(0, 50, 25), SummonPointsGenerator.CurrentLevel);
+            Frames.Run(1f);
+            Assert.InRange(points.points, 19, 21);
+            Frames.Run(2f);
+            Assert.Equal(50, points.points);
+
+            // Each level: the maximum times 1.25, refilled twice as fast.
+            while (SummonPointsGenerator.UpgradeSummonPoints()) Frames.Run(3f);
+            Assert.Equal(new[] { new SummonPointsGenerator.Level(1, 62, 31), new SummonPointsGenerator.Level(2, 78, 39),
+                new SummonPointsGenerator.Level(3, 98, 49), new SummonPointsGenerator.Level(4, 122, 61) }, points.levels);
+            Assert.True(SummonPointsGenerator.IsMaximum());
+            SummonPointsGenerator.SpendPoints(122);
+            for (int i = 0; i < 6; i++) PlayerLoop.Step(Frames.Delta);
+            Assert.InRange(points.points, 63, 64);   // 0.2 s at 0.05 / 2^4 s a point
         }
     }
 }
