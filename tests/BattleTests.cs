@@ -44,6 +44,7 @@ namespace Tests
         public static void Start(int seed)
         {
             Ready();
+            PoolManager.ClearAll();   // as leaving a battle does, for the tests that leave theirs midway
             UnityEngine.Random.seed = seed;
             House.InitHouse.SetDefaultWindow(MaisonGUI.WindowID.None);
             Started started = new Started();
@@ -241,7 +242,7 @@ namespace Tests
             WaveGenerator.SubscriberAdd(waves);
             ConflictSideEnemy.SubscriberAdd((ISubscriberDataOnly<UnitEnemy>)waves);
 
-            // Every enemy but the newest is beaten as the waves go on: the last one is left when they are over.
+            // Every enemy but one is beaten as the waves go on: one is left when they are over.
             RunUntil(() => waves.over, 120f, () =>
             {
                 UnitEnemy[] field = ConflictSideEnemy.GetAllOnField();
