@@ -71,7 +71,11 @@ namespace Play
 
         static void BattleEndless()
         {
-            PlayerLoop.Spawn<Wave>("Wave");
+            PlayerLoop.Spawn<Wave>("Wave", w =>
+            {
+                Set(w, "numbers", Serializables(w, "numbers", 10));
+                Set(w, "num", Serializables(w, "num", 2));
+            });
             PlayerLoop.Spawn<PopupQuestClear_Endless>("PopupQuestClear_Endless");
         }
 
@@ -99,6 +103,21 @@ namespace Play
             Sprite[] sprites = new Sprite[count];
             for (int i = 0; i < count; i++) sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             return sprites;
+        }
+
+        // The items of an array field of serializable objects, their sprites blank, their renderers on child objects.
+        static System.Array Serializables(Component owner, string field, int count)
+        {
+            System.Type type = Field(owner, field).FieldType.GetElementType();
+            System.Array items = System.Array.CreateInstance(type, count);
+            for (int i = 0; i < count; i++)
+            {
+                object item = System.Activator.CreateInstance(type, true);
+                foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                    f.SetValue(item, f.FieldType == typeof(Sprite) ? (object)Sprites(1)[0] : Blanks<SpriteRenderer>(owner, 1)[0]);
+                items.SetValue(item, i);
+            }
+            return items;
         }
 
         // Child objects of the owner holding the components.
