@@ -65,7 +65,7 @@ namespace Tests
             // The downloaded data (unit textures, stage bundles) where the game keeps it.
             foreach (string folder in new[] { "units", "stage" })
                 Copy(Path.Combine(PlayerLoop.ResourcesPath, folder), Path.Combine(Application.persistentDataPath, folder));
-            // The local server, connected (the server setting and the connect handshake are the boot's).
+            // The local server, connected: what Net.Connect does once the server setting and the OnConnected handler are in.
             var local = Net.Server<Connection.LocalServer.ServerLocal>.GetInstance();
             typeof(Net).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, local);
             typeof(Net).GetField("status", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ServerStatus.Connected);
@@ -100,7 +100,7 @@ namespace Tests
 
     public class BattleTests
     {
-        static readonly DamageInfo Blow = new DamageInfo(new EldeVio.Battle.Property.Attack(100000f), EldeVio.Battle.Property.Element.None, new DamageInfo.AttackerNone());
+        static readonly DamageInfo Blow = Hit(100000f, Element.None);
 
         static bool Shown<T>() where T : Component
         {
@@ -198,7 +198,7 @@ namespace Tests
             Assert.Equal(75f, unit.BattleProperty.d.h, 3);
             unit.TakeDamage(Hit(50f, Element.Wood));   // 1.3 from wood: 65, less the shield: 55
             Assert.Equal(20f, unit.BattleProperty.d.h, 3);
-            unit.TakeDamage(Hit(12f, Element.None));   // the shield takes no more than 70%: 3.6
+            unit.TakeDamage(Hit(12f, Element.None));   // the shield stops no more than 70%: 3.6
             Assert.Equal(16.4f, unit.BattleProperty.d.h, 3);
             Assert.False(listener.died);
             unit.TakeDamage(Hit(33.43f, Element.Water));   // water on water: 33.43, less the shield: 23.43

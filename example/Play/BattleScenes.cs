@@ -126,8 +126,9 @@ namespace Play
             GameObject[] objects = new GameObject[count];
             for (int i = 0; i < count; i++)
             {
-                objects[i] = new GameObject("object" + i, components);
+                objects[i] = new GameObject(components[0].Name + i);
                 objects[i].transform.SetParent(owner.transform, false);
+                foreach (System.Type component in components) objects[i].AddComponent(component);
             }
             return objects;
         }
@@ -135,14 +136,7 @@ namespace Play
         // Components on child objects of the owner, one each.
         static T[] Blanks<T>(Component owner, int count) where T : Component
         {
-            T[] blanks = new T[count];
-            for (int i = 0; i < count; i++)
-            {
-                GameObject child = new GameObject(typeof(T).Name + i);
-                child.transform.SetParent(owner.transform, false);
-                blanks[i] = child.AddComponent<T>();
-            }
-            return blanks;
+            return System.Array.ConvertAll(Objects(owner, count, typeof(T)), o => o.GetComponent<T>());
         }
     }
 }
