@@ -1,8 +1,13 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
+using Xunit.Abstractions;
 
-// The engine stand-in and the game keep static state: the tests run one at a time.
+// The engine stand-in and the game keep static state: the tests run one at a time, the tests of single classes before
+// those that play the game (which may leave popups open and game time paused).
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: TestCollectionOrderer("Tests.UnitsFirst", "Tests")]
 
 namespace Tests
 {
@@ -17,6 +22,16 @@ namespace Tests
             {
                 PlayerLoop.Step(Delta);
             }
+        }
+    }
+
+    public class UnitsFirst : ITestCollectionOrderer
+    {
+        static readonly string[] units = { "FrameworkTests", "PresentTests" };
+
+        public IEnumerable<ITestCollection> OrderTestCollections(IEnumerable<ITestCollection> collections)
+        {
+            return collections.OrderBy(c => units.Any(u => c.DisplayName.EndsWith("." + u)) ? 0 : 1).ThenBy(c => c.DisplayName);
         }
     }
 }

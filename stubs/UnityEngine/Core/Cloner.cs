@@ -2,11 +2,18 @@
 // components (public or [SerializeField], as Unity serializes them); references inside the tree point at the clones.
 // A blank asset is what Resources hands out where the project ships no file: an object of the asked type whose
 // serialized engine-object fields hold blank objects of their declared types (components on child objects).
+// A prefab placeholder (a NAME.prefab file) is a blank prefab in its plainest form, one line a component:
+// "path/of/child: Type {values}" — the child objects on the path are made (an empty path, or no "path:", is the root), the
+// values (JSON, optional) are those of the component's serialized fields, e.g. ": Battle.WeaponPool {"key": "Shuriken"}";
+// an array of engine objects is written as that many {} and holds blank objects; "path: Type, Type" lists components without values.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -30,7 +37,8 @@ namespace UnityEngine
             Component component = original as Component;
             if (go == null && component == null)
             {
-                Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
+                ConstructorInfo copier = original.GetType().GetConstructor(new[] { original.GetType() });
+                Object copy = copier != null ? (Object)copier.Invoke(new object[] { original }) : (Object)Activator.CreateInstance(original.GetType(), true);
                 CopyFields(original, copy, new Dictionary<Object, Object>());
                 copy.name = original.name + "(Clone)";
                 return copy;
@@ -141,23 +149,48 @@ namespace UnityEngine
             return blank;
         }
 
-        // A prefab file (NAME.prefab) is the prefab in its plainest form, one line an object: "path/of/child: Type, Type"
-        // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
-        // component of the root.
-        internal static Object Prefab(string file, Type type, string name)
+        static readonly JsonSerializerOptions PrefabValues = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+        internal static GameObject Prefab(string file, string name)
         {
             GameObject root = new GameObject(name);
             root.isAsset = true;
             foreach (string raw in File.ReadAllLines(file))
             {
                 string line = raw.Trim();
+                int brace = line.IndexOf('{'), colon = line.IndexOf(':');
                 if (line.Length == 0) continue;
-                int colon = line.IndexOf(':');
-                GameObject go = colon < 0 ? root : Child(root, line.Substring(0, colon).Trim());
-                foreach (string typeName in (colon < 0 ? line : line.Substring(colon + 1)).Split(','))
-                    if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
+                GameObject go = colon >= 0 && (brace < 0 || colon < brace) ? Child(root, line.Substring(0, colon).Trim()) : root;
+                string components = go == root && colon >= 0 && (brace < 0 || colon < brace) || go != root ? line.Substring(colon + 1).Trim() : line;
+                if (brace < 0)
+                {
+                    foreach (string typeName in components.Split(','))
+                        if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
+                    continue;
+                }
+                int open = components.IndexOf('{');
+                Type type = FindType(components.Substring(0, open).Trim());
+                using (JsonDocument values = JsonDocument.Parse(components.Substring(open)))
+                    SetValues(go, Fill(go, type, 0, values.RootElement.EnumerateObject().Select(value => value.Name).ToList()), values.RootElement);
             }
-            return type == typeof(GameObject) ? root : (Object)root.GetComponent(type);
+            return root;
+        }
+
+        static void SetValues(GameObject go, Component c, JsonElement values)
+        {
+            foreach (JsonProperty value in values.EnumerateObject())
+            {
+                FieldInfo f = SerializedFields(c.GetType()).First(field => field.Name == value.Name);
+                Type element = f.FieldType.GetElementType();
+                if (element == null || !typeof(Object).IsAssignableFrom(element))
+                {
+                    f.SetValue(c, JsonSerializer.Deserialize(value.Value.GetRawText(), f.FieldType, PrefabValues));
+                    continue;
+                }
+                Array blanks = Array.CreateInstance(element, value.Value.GetArrayLength());
+                for (int i = 0; i < blanks.Length; i++) blanks.SetValue(BlankFor(go, element, f.Name + i, 0), i);
+                f.SetValue(c, blanks);
+            }
         }
 
         static GameObject Child(GameObject root, string path)
@@ -192,54 +225,77 @@ namespace UnityEngine
             throw new ArgumentException("No component type named " + name);
         }
 
-        // Adds a component of the type to go and gives its serialized fields what Unity's serializer would: blank objects
-        // for engine-object fields (components on child objects), empty strings, arrays and lists, and new serializable classes.
-        internal static Component Fill(GameObject go, Type type, int depth)
+        // The asset of the asked type that a file stands for: a prefab placeholder's object or component, or the file's text.
+        internal static Object FromFile(string file, Type type, string name)
+        {
+            if (file.EndsWith(".prefab"))
+            {
+                GameObject go = Prefab(file, name);
+                return type == typeof(Object) || type == typeof(GameObject) ? go : (Object)go.GetComponent(type);
+            }
+            return !IsImage(file) && (type == typeof(TextAsset) || type == typeof(Object)) ? new TextAsset(File.ReadAllBytes(file)) : Blank(type, name);
+        }
+
+        static bool IsImage(string file)
+        {
+            string extension = Path.GetExtension(file).ToLowerInvariant();
+            return extension == ".png" || extension == ".tif" || extension == ".tga" || extension == ".jpg";
+        }
+
+        // As Unity's serializer leaves a serialized value: no string, array, list or serializable class null, inside structs
+        // too; engine objects inside a serializable class or struct are blank objects on children of go.
+        static object Serialized(object value, Type type, int depth, GameObject go)
+        {
+            if (type == typeof(string)) return value ?? "";
+            if (type.IsArray) return value ?? Array.CreateInstance(type.GetElementType(), 0);
+            if (depth > 3 || type.IsPrimitive || type.IsEnum || (type.IsGenericType && type.GetGenericTypeDefinition() != typeof(List<>))
+                || !(type.IsValueType || type.IsDefined(typeof(SerializableAttribute), false))) return value;
+            if (value == null)
+            {
+                if (type.GetConstructor(Type.EmptyTypes) == null) return null;
+                value = Activator.CreateInstance(type);
+            }
+            foreach (FieldInfo f in SerializedFields(type))
+                if (!typeof(Object).IsAssignableFrom(f.FieldType)) f.SetValue(value, Serialized(f.GetValue(value), f.FieldType, depth + 1, go));
+                else if (ReferenceEquals(f.GetValue(value), null) && !f.FieldType.IsAbstract) f.SetValue(value, BlankFor(go, f.FieldType, f.Name, depth + 1));
+            return value;
+        }
+
+        // Adds a component of the type (and those it requires) to go and gives its serialized engine-object fields blank objects
+        // (but those whose values are given).
+        internal static Component Fill(GameObject go, Type type, int depth, ICollection<string> given = null)
         {
             if (type.IsAbstract) return null;
+            foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
+                    if (required != null && go.GetComponent(required) == null) Fill(go, required, depth);
             Component c = go.GetComponent(type) ?? go.AddComponent(type);
-            if (depth <= 3) FillFields(c, go, depth);
+            if (depth > 3) return c;
+            foreach (FieldInfo f in SerializedFields(type))
+            {
+                Type fieldType = f.FieldType;
+                if (given != null && given.Contains(f.Name)) continue;
+                if (!typeof(Object).IsAssignableFrom(fieldType))
+                {
+                    f.SetValue(c, Serialized(f.GetValue(c), fieldType, 0, go));
+                    continue;
+                }
+                if (ReferenceEquals(f.GetValue(c), null) && (!fieldType.IsAbstract || fieldType == typeof(Texture))) f.SetValue(c, BlankFor(go, fieldType, f.Name, depth));
+            }
             return c;
         }
 
-        static void FillFields(object target, GameObject go, int depth)
+        // A blank object for a serialized field of an engine-object type: a component or game object on a child of go.
+        static Object BlankFor(GameObject go, Type type, string name, int depth)
         {
-            foreach (FieldInfo f in SerializedFields(target.GetType()))
-            {
-                Type type = f.FieldType;
-                object value = f.GetValue(target);
-                if (type.IsValueType && !type.IsPrimitive && !type.IsEnum && type.IsDefined(typeof(SerializableAttribute), false))
-                {
-                    FillFields(value, go, depth);
-                    f.SetValue(target, value);
-                    continue;
-                }
-                if (!ReferenceEquals(value, null)) continue;
-                if (type == typeof(string)) value = "";
-                else if (type.IsArray) value = Array.CreateInstance(type.GetElementType(), 0);
-                else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) value = Activator.CreateInstance(type);
-                else if (typeof(Object).IsAssignableFrom(type)) value = BlankField(go, f.Name, type, depth);
-                else if (type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-                {
-                    value = Activator.CreateInstance(type, true);
-                    FillFields(value, go, depth + 1);
-                }
-                if (value != null) f.SetValue(target, value);
-            }
-        }
-
-        static object BlankField(GameObject go, string name, Type type, int depth)
-        {
-            if (type == typeof(Texture)) type = typeof(Texture2D);
-            if (type.IsAbstract) return null;
-            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type, name);
+            if (type != typeof(GameObject) && !typeof(Component).IsAssignableFrom(type)) return Blank(type == typeof(Texture) ? typeof(Texture2D) : type, name);
             GameObject child = new GameObject(name);
             child.isAsset = go.isAsset;
             child.transform.parentTransform = go.transform;
             go.transform.children.Add(child.transform);
-            if (type == typeof(GameObject)) return child;
-            if (type == typeof(Transform) || type == typeof(RectTransform)) return child.transform;
-            return Fill(child, type, depth + 1);
+            return type == typeof(GameObject) ? child
+                : type == typeof(Transform) || type == typeof(RectTransform) ? child.transform
+                : Fill(child, type, depth + 1);
         }
     }
 }

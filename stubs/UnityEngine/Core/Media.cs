@@ -77,7 +77,7 @@ namespace UnityEngine
         {
             get
             {
-                if (clip != null && !states.Exists(s => s.clip == clip)) states.Insert(0, new AnimationState { clip = clip, name = clip.name });
+                if (clip != null && !states.Exists(s => s.clip == clip)) states.Add(new AnimationState { clip = clip, name = clip.name });
                 return states;
             }
         }
@@ -112,8 +112,6 @@ namespace UnityEngine
         public bool Play(string animation, PlayMode mode)
         {
             AnimationState state = this[animation];
-            if (state == null && clip != null && clip.name == animation) AddClip(clip, animation);
-            state = this[animation];
             if (state == null) return false;
             playing = state;
             state.startedAt = Time.time;
