@@ -11,6 +11,8 @@ namespace Connection.LocalServer
     {
 		public override object Handle(EldeVio.Request.UserData request)
 		{
+			// today's present is in the mailbox the player reads
+			HandlerDailyPresent.Receive();
 			return request.BuildResponseData(LocalData.User);
 		}
 
@@ -30,7 +32,7 @@ namespace Connection.LocalServer
 			};
 			Item[] items = new Item[]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4),new Item(Item.UniqKey.TenantLevelUp,3),new Item(Item.UniqKey.EndlessTickets,2),new Item(Item.UniqKey.GachaTicket,1)};
 
-			FriendData[] friends = new FriendData[2]{ LocalData.Players[0], LocalData.Players[1] };
+			FriendData[] friends = (FriendData[])LocalData.Players.Clone();
 			friends[0].isFriend = true;
 			EldeVio.Battle.Magic[] magics = System.Array.ConvertAll(System.Array.FindAll(LocalData.Master.magic, m => m.level == 1), m => new EldeVio.Battle.Magic(m.id, new Property.Attack(m.damage)));
 			EldeVio.House.PresentData[] presents = new EldeVio.House.PresentData[] {
