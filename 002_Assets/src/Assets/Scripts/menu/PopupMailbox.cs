@@ -129,6 +129,12 @@ namespace MaisonGUI
                         var itemdata = DataBase.Item.GetItem(item.typeId);
                         present = new Present(item.id.ToString(), itemdata.name, PresentData.PresentType.Item, itemdata.description, item.desc, DataBase.Item.GetSprite(itemdata.id));
                         break;
+                    case PresentData.PresentType.EndlessTicket:
+                    case PresentData.PresentType.SpecialGachTicket:
+                        m_ItemList.Add(item.id.ToString());
+                        var ticketdata = DataBase.Item.GetItem(item.t == PresentData.PresentType.EndlessTicket ? Item.UniqKey.EndlessTickets : Item.UniqKey.GachaTicket);
+                        present = new Present(item.id.ToString(), item.q + ticketdata.name, PresentData.PresentType.Item, ticketdata.description, item.desc, DataBase.Item.GetSprite(ticketdata.id));
+                        break;
                     case PresentData.PresentType.Furniture:
                         m_FurnitureList.Add(item.id.ToString());
                         var furnituredata = DataBase.Furniture.GetFurniture(item.typeId);

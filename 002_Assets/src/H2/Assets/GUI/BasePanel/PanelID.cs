@@ -5,5 +5,7 @@ namespace MaisonGUI
 	{
 		NONE,
 		RoomEdit,
+		Friends,
+		FriendRequests,
 	}
 }
