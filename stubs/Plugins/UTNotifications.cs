@@ -1,5 +1,5 @@
 // Stand-in for the UTNotifications plug-in (UTNotifications.Manager): only what PushNoticeManager calls.
-// Nothing is shown: scheduled and cancelled notifications are only kept in memory, where tests can read them.
+// Nothing is shown: scheduled and cancelled notifications are kept in memory, where tests can read them, and logged to stdout.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -56,11 +56,12 @@ namespace UTNotifications
         {
             if (!NotificationsEnabled) return;
             scheduled[id] = new ScheduledNotification(id, title, text, triggerInSeconds, userData, notificationProfile);
+            Console.WriteLine("notification " + id + " scheduled in " + triggerInSeconds + " s: " + title + ": " + text);
         }
 
         public void CancelNotification(int id)
         {
-            scheduled.Remove(id);
+            if (scheduled.Remove(id)) Console.WriteLine("notification " + id + " cancelled");
             cancelled.Add(id);
         }
     }

@@ -24,6 +24,7 @@ namespace Welcome
 		public static void Boot()
 		{
 			Root.SceneManager.HideLoadingScreen();
+			PushNoticeManager.Init();
 			House.InitHouse.Reset();
 			Root.UserSettings.ApplySettings();
 			LocalManager.Clear();

@@ -301,8 +301,8 @@ namespace UnityEngine
             Object asset;
             if (loaded.TryGetValue(key, out asset) && asset) return asset;
             string file = FileFor(path);
-            if (file != null && file.EndsWith(".prefab") && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type)))
-                asset = Cloner.Prefab(file, type, Path.GetFileName(path));
+            if (file != null && file.EndsWith(".prefab") && (type == typeof(GameObject) || type == typeof(Object) || typeof(Component).IsAssignableFrom(type)))
+                asset = Cloner.Prefab(file, type == typeof(Object) ? typeof(GameObject) : type, Path.GetFileName(path));
             else if (file != null && (type == typeof(Object) || type == typeof(TextAsset)))
                 asset = new TextAsset(File.ReadAllBytes(file));
             else if (file == null && type == typeof(TextAsset))

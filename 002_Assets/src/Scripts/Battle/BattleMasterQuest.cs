@@ -166,7 +166,7 @@ namespace Battle
 
                 SendStats((QuestFinished.Response data) =>
                 {
-                    MaisonGUI.PopupQuestClear.Show(reward, oldExp, oldMaou, data, ShowCollectedItemPopup);
+                    MaisonGUI.PopupQuestClear.Show(reward, oldExp, oldMaou, data, () => House.UserDataRateUs.ShowRateUsPopup(stageId, ShowCollectedItemPopup));
                 });
             });
         }

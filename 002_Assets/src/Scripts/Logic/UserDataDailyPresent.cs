@@ -59,6 +59,7 @@ namespace House
             void ISubscriberDataOnly<bool>.Event(bool eventData) {
                 InitHouse.UnSubscribe(this);
 
+                UserDataDailyData.ShowNewNews();
                 PopupDailyPresent.Show(curData.presentData);
             }
         }
