@@ -11,7 +11,9 @@ namespace Tests
         public static void ToHouse()
         {
             PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player");
-            if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
+            // A new player: the files go; the folders stay, as the game made them once (LoaderWWWToFile's Downloads).
+            if (Directory.Exists(PlayerLoop.DataPath))
+                foreach (string file in Directory.GetFiles(PlayerLoop.DataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
             PlayerPrefs.Reload();
             Scenes.Register();
             Application.LoadLevel("Welcome");
