@@ -44,7 +44,7 @@ namespace Play
             PlayerLoop.Spawn<RouletteRewardPopup>("RouletteRewardPopup");
 
             // The ad button.
-            PlayerLoop.Spawn<MenuButtonTV>("MenuButtonTV");
+            PlayerLoop.Spawn<MenuButtonTV>("MenuButtonTV", tv => Label(Child<Transform>(tv, "btnAdClick"), "Watch an ad"));
         }
 
         // A friend tab: its panel (a tenant panel with one or two buttons) with the three element icons.
