@@ -60,7 +60,7 @@ namespace Play
             });
         }
 
-        // The text an image of the scene shows (a "new" mark).
+        // The text an image or button of the scene shows (a "new" mark, a label).
         static void Label(Transform image, string text)
         {
             image.gameObject.AddComponent<Text>().text = text;
