@@ -16,6 +16,9 @@ namespace Tests
     {
         public const float Delta = 1f / 30f;
 
+        // This test run's own folder for the files the tests write (other runs may go on beside it).
+        public static readonly string TempFolder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "maison_tests_" + System.Environment.ProcessId)).FullName;
+
         public static void Run(float seconds)
         {
             for (float t = 0f; t < seconds; t += Delta)

@@ -119,7 +119,7 @@ namespace Tests
         [Fact]
         public void TgaHandlerSavesAndLoadsAnImage()
         {
-            string path = Path.Combine(Path.GetTempPath(), "maison_test_saved.tga");
+            string path = Path.Combine(Frames.TempFolder, "maison_test_saved.tga");
             byte[] pixels = { 1, 2, 3, 4, 5, 6, 7, 8 };
             TGAHandler.Save(path, 2, 1, 32, 2, pixels);
             TGAHandler.TGA tga = TGAHandler.Load(path);
@@ -131,13 +131,13 @@ namespace Tests
         [Fact]
         public void LoaderManagerReadsThirtyTwoAndEightBitTgaFiles()
         {
-            string path32 = Path.Combine(Path.GetTempPath(), "maison_test_32.tga");
+            string path32 = Path.Combine(Frames.TempFolder, "maison_test_32.tga");
             TGAHandler.Save(path32, 1, 1, 32, 2, new byte[] { 10, 20, 30, 40 });
             Texture2D colour = LoaderManager.LoadTGATexture(path32);
             Assert.Equal(TextureFormat.ARGB32, colour.format);
             Assert.Equal(new Color32(30, 20, 10, 40), colour.GetPixels32()[0]);
 
-            string path8 = Path.Combine(Path.GetTempPath(), "maison_test_8.tga");
+            string path8 = Path.Combine(Frames.TempFolder, "maison_test_8.tga");
             TGAHandler.Save(path8, 2, 1, 8, 3, new byte[] { 0, 200 });
             Texture2D alpha = LoaderManager.LoadTGATexture(path8);
             Assert.Equal(TextureFormat.Alpha8, alpha.format);
@@ -149,7 +149,7 @@ namespace Tests
         [Fact]
         public void LocalManagerGivesTheTextOfTheChosenLanguage()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "maison_test_local") + "/";
+            string folder = Path.Combine(Frames.TempFolder, "maison_test_local") + "/";
             Directory.CreateDirectory(folder);
             File.WriteAllText(folder + "localization.json",
                 "{\"lang\":[{\"enumName\":\"jp\",\"display\":\"日本語\"},{\"enumName\":\"en\",\"display\":\"English\"}],\"separDigit\":\"#\",\"separName\":\"$\"," +
