@@ -1,6 +1,7 @@
 // The host's part of the game: what the Unity player would do. It hands the engine stand-in the scene table,
 // loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps:
-//   tap NAME          taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it)
+//   tap NAME [N]      taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it);
+//                     with N, the N-th of that name placed under another object, in the hierarchy's order (an item of a list)
 //   type NAME TEXT    types the text into the input field of that name and ends the edit
 //   wait SECONDS      runs the game for that long
 //   show              prints the screen: each active object that holds a text, with its text
@@ -44,7 +45,7 @@ namespace Play
             switch (parts[0])
             {
                 case "tap":
-                    Tap(parts[1]);
+                    Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : 0);
                     Run(0.5f);
                     break;
                 case "type":
@@ -76,10 +77,17 @@ namespace Play
                 .Where(go => go.activeInHierarchy && go.name == name).Reverse();
         }
 
-        // What Unity's event system does when the player taps the object.
-        public static void Tap(string name)
+        // The active objects in the hierarchy's order: the object, then its children, in sibling order.
+        static IEnumerable<GameObject> InOrder(Transform t)
         {
-            GameObject go = Find(name).FirstOrDefault();
+            return t.gameObject.activeInHierarchy ? new[] { t.gameObject }.Concat(t.Cast<Transform>().SelectMany(InOrder)) : Enumerable.Empty<GameObject>();
+        }
+
+        // What Unity's event system does when the player taps the object (if n > 0, the n-th of that name under the roots).
+        public static void Tap(string name, int n = 0)
+        {
+            GameObject go = n < 1 ? Find(name).FirstOrDefault() : Resources.FindObjectsOfTypeAll<Transform>().Where(t => t.parent == null && t.gameObject.activeInHierarchy)
+                .SelectMany(t => t.Cast<Transform>().SelectMany(InOrder)).Where(g => g.name == name).ElementAtOrDefault(n - 1);
             if (go == null)
             {
                 Console.WriteLine("nothing to tap: " + name);
@@ -89,6 +97,7 @@ namespace Play
             EventTrigger trigger = go.GetComponent<EventTrigger>();
             ScreenButton screenButton = go.GetComponent<ScreenButton>();
             Toggle toggle = go.GetComponent<Toggle>();
+            bool onScreen = button == null && trigger == null && screenButton == null && toggle == null;
             if (button != null) button.Press();
             if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
             if (trigger != null)
@@ -99,7 +108,7 @@ namespace Play
                 trigger.Execute(EventTriggerType.PointerClick, data);
             }
             if (screenButton != null) screenButton.Click();
-            if (button == null && trigger == null && screenButton == null && toggle == null) Input.Press(ScreenPoint(go));
+            if (onScreen) Input.Press(ScreenPoint(go));
         }
 
         // Where the object stands on the screen, seen by the camera that draws its layer.
