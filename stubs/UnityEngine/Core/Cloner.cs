@@ -6,7 +6,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -143,7 +146,10 @@ namespace UnityEngine
 
         // A prefab file (NAME.prefab) is the prefab in its plainest form, one line an object: "path/of/child: Type, Type"
         // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
-        // component of the root.
+        // component of the root. A line may end with serialized values of its last component, as JSON: a field's value, the
+        // values inside a serializable class or struct, the path of an object of the prefab for an engine-object field (its
+        // component of the field's type), and for an array of engine objects a count (that many blank objects) or paths,
+        // e.g. "House.HouseSceneFusion {\"tenantImages\": 6, \"buttonBack\": \"back\"}".
         internal static Object Prefab(string file, Type type, string name)
         {
             GameObject root = new GameObject(name);
@@ -151,13 +157,50 @@ namespace UnityEngine
             foreach (string raw in File.ReadAllLines(file))
             {
                 string line = raw.Trim();
+                int brace = line.IndexOf('{');
+                string values = brace < 0 ? null : line.Substring(brace);
+                if (brace >= 0) line = line.Substring(0, brace).Trim();
                 if (line.Length == 0) continue;
                 int colon = line.IndexOf(':');
                 GameObject go = colon < 0 ? root : Child(root, line.Substring(0, colon).Trim());
+                Component last = null;
                 foreach (string typeName in (colon < 0 ? line : line.Substring(colon + 1)).Split(','))
-                    if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
+                    if (typeName.Trim().Length > 0) last = Fill(go, FindType(typeName.Trim()), 0);
+                if (values != null)
+                    using (JsonDocument json = JsonDocument.Parse(values)) SetValues(last, json.RootElement, go, root);
             }
             return type == typeof(GameObject) ? root : (Object)root.GetComponent(type);
+        }
+
+        static readonly JsonSerializerOptions ValueOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+        static void SetValues(object target, JsonElement values, GameObject go, GameObject root)
+        {
+            foreach (JsonProperty value in values.EnumerateObject())
+            {
+                FieldInfo f = SerializedFields(target.GetType()).First(field => field.Name == value.Name);
+                Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                object set;
+                if (value.Value.ValueKind == JsonValueKind.Object) SetValues(set = f.GetValue(target), value.Value, go, root);
+                else if (value.Value.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(f.FieldType)) set = Find(root, value.Value.GetString(), f.FieldType);
+                else if (element != null && typeof(Object).IsAssignableFrom(element) && value.Value.ValueKind != JsonValueKind.Null)
+                {
+                    bool count = value.Value.ValueKind == JsonValueKind.Number;
+                    Array items = Array.CreateInstance(element, count ? value.Value.GetInt32() : value.Value.GetArrayLength());
+                    for (int i = 0; i < items.Length; i++)
+                        items.SetValue(count ? BlankField(go, f.Name + i, element, 0) : Find(root, value.Value[i].GetString(), element), i);
+                    set = items;
+                }
+                else set = JsonSerializer.Deserialize(value.Value.GetRawText(), f.FieldType, ValueOptions);
+                f.SetValue(target, set);
+            }
+        }
+
+        // The prefab's object on the path, or its component of the type (added if it has none).
+        static Object Find(GameObject root, string path, Type type)
+        {
+            GameObject go = Child(root, path);
+            return type == typeof(GameObject) ? go : type == typeof(Transform) || type == typeof(RectTransform) ? (Object)go.transform : Fill(go, type, 0);
         }
 
         static GameObject Child(GameObject root, string path)
