@@ -17,5 +17,6 @@ namespace MaisonGUI
 		Mao,
 		DiamondShop,
 		RoomEdit,
+		Shop,
 	}
 }

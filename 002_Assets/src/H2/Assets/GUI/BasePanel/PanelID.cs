@@ -5,5 +5,9 @@ namespace MaisonGUI
 	{
 		NONE,
 		RoomEdit,
+		Lounge,
+		Room,
+		Sell,
+		Fusion,
 	}
 }
