@@ -153,6 +153,7 @@ namespace MaisonGUI
 
             for (int i = 0; i < monsterID.Length; i++)
             {
+                if (monsterID[i] != null)
                 selectionSet.Add(House.UserDataTenants.GetIndexById(monsterID[i]));
             }
 
