@@ -98,17 +98,25 @@ namespace Play
             ScreenButton screenButton = go.GetComponent<ScreenButton>();
             Toggle toggle = go.GetComponent<Toggle>();
             bool onScreen = button == null && trigger == null && screenButton == null && toggle == null;
-            if (button != null) button.Press();
-            if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
-            if (trigger != null)
+            try
             {
-                BaseEventData data = new PointerEventData(EventSystem.current);
-                trigger.Execute(EventTriggerType.PointerDown, data);
-                trigger.Execute(EventTriggerType.PointerUp, data);
-                trigger.Execute(EventTriggerType.PointerClick, data);
+                if (button != null) button.Press();
+                if (toggle != null && toggle.interactable) toggle.isOn = !toggle.isOn;
+                if (trigger != null)
+                {
+                    BaseEventData data = new PointerEventData(EventSystem.current);
+                    trigger.Execute(EventTriggerType.PointerDown, data);
+                    trigger.Execute(EventTriggerType.PointerUp, data);
+                    trigger.Execute(EventTriggerType.PointerClick, data);
+                }
+                if (screenButton != null) screenButton.Click();
+                if (onScreen) Input.Press(ScreenPoint(go));
             }
-            if (screenButton != null) screenButton.Click();
-            if (onScreen) Input.Press(ScreenPoint(go));
+            catch (Exception e)
+            {
+                // As Unity's event system does, a handler's exception is logged and the game goes on.
+                Debug.LogException(e);
+            }
         }
 
         // Where the object stands on the screen, seen by the camera that draws its layer.
