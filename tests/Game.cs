@@ -10,8 +10,10 @@ namespace Tests
     {
         public static void ToHouse()
         {
-            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player");
+            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player" + System.Environment.ProcessId);
             if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
+            // The download folder, which the game makes once a run (LoaderWWWToFile), stays.
+            Directory.CreateDirectory(Path.Combine(PlayerLoop.DataPath, "Downloads"));
             PlayerPrefs.Reload();
             Scenes.Register();
             Application.LoadLevel("Welcome");
