@@ -10,7 +10,7 @@ namespace Tests
     {
         public static void ToHouse()
         {
-            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player" + System.Environment.ProcessId);
+            PlayerLoop.DataPath = Path.Combine(System.AppContext.BaseDirectory, "maison_test_player");
             if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
             // The download folder, which the game makes once a run (LoaderWWWToFile), stays.
             Directory.CreateDirectory(Path.Combine(PlayerLoop.DataPath, "Downloads"));
