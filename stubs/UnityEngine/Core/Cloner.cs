@@ -149,8 +149,12 @@ namespace UnityEngine
             return blank;
         }
 
-        static readonly JsonSerializerOptions PrefabValues = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
-
+        // A prefab file (NAME.prefab) is the prefab in its plainest form, one line an object: "path/of/child: Type, Type"
+        // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
+        // component of the root. A line may end with serialized values of its last component, as JSON: a field's value, the
+        // values inside a serializable class or struct, the path of an object of the prefab for an engine-object field (its
+        // component of the field's type), and for an array of engine objects a count (that many blank objects) or paths,
+        // e.g. "House.HouseSceneFusion {\"tenantImages\": 6, \"buttonBack\": \"back\"}".
         internal static GameObject Prefab(string file, string name)
         {
             GameObject root = new GameObject(name);
@@ -158,39 +162,53 @@ namespace UnityEngine
             foreach (string raw in File.ReadAllLines(file))
             {
                 string line = raw.Trim();
-                int brace = line.IndexOf('{'), colon = line.IndexOf(':');
+                int brace = line.IndexOf('{');
+                string values = brace < 0 ? null : line.Substring(brace);
+                if (brace >= 0) line = line.Substring(0, brace).Trim();
                 if (line.Length == 0) continue;
-                GameObject go = colon >= 0 && (brace < 0 || colon < brace) ? Child(root, line.Substring(0, colon).Trim()) : root;
-                string components = go == root && colon >= 0 && (brace < 0 || colon < brace) || go != root ? line.Substring(colon + 1).Trim() : line;
-                if (brace < 0)
-                {
-                    foreach (string typeName in components.Split(','))
-                        if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
-                    continue;
-                }
-                int open = components.IndexOf('{');
-                Type type = FindType(components.Substring(0, open).Trim());
-                using (JsonDocument values = JsonDocument.Parse(components.Substring(open)))
-                    SetValues(go, Fill(go, type, 0, values.RootElement.EnumerateObject().Select(value => value.Name).ToList()), values.RootElement);
+                int colon = line.IndexOf(':');
+                GameObject go = colon < 0 ? root : Child(root, line.Substring(0, colon).Trim());
+                string[] typeNames = (colon < 0 ? line : line.Substring(colon + 1)).Split(',').Select(t => t.Trim()).Where(t => t.Length > 0).ToArray();
+                using (JsonDocument json = values == null ? null : JsonDocument.Parse(values))
+                    for (int i = 0; i < typeNames.Length; i++)
+                    {
+                        bool last = i == typeNames.Length - 1 && json != null;
+                        Component c = Fill(go, FindType(typeNames[i]), 0, last ? json.RootElement.EnumerateObject().Select(v => v.Name).ToList() : null);
+                        if (last) SetValues(c, json.RootElement, go, root);
+                    }
             }
             return root;
         }
 
-        static void SetValues(GameObject go, Component c, JsonElement values)
+        static readonly JsonSerializerOptions ValueOptions = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
+
+        static void SetValues(object target, JsonElement values, GameObject go, GameObject root)
         {
             foreach (JsonProperty value in values.EnumerateObject())
             {
-                FieldInfo f = SerializedFields(c.GetType()).First(field => field.Name == value.Name);
-                Type element = f.FieldType.GetElementType();
-                if (element == null || !typeof(Object).IsAssignableFrom(element))
+                FieldInfo f = SerializedFields(target.GetType()).First(field => field.Name == value.Name);
+                Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
+                object set;
+                if (value.Value.ValueKind == JsonValueKind.Object) SetValues(set = Serialized(f.GetValue(target), f.FieldType, 0, go), value.Value, go, root);
+                else if (value.Value.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(f.FieldType)) set = Find(root, value.Value.GetString(), f.FieldType);
+                else if (element != null && typeof(Object).IsAssignableFrom(element) && value.Value.ValueKind != JsonValueKind.Null)
                 {
-                    f.SetValue(c, JsonSerializer.Deserialize(value.Value.GetRawText(), f.FieldType, PrefabValues));
-                    continue;
+                    bool count = value.Value.ValueKind == JsonValueKind.Number;
+                    Array items = Array.CreateInstance(element, count ? value.Value.GetInt32() : value.Value.GetArrayLength());
+                    for (int i = 0; i < items.Length; i++)
+                        items.SetValue(count ? BlankFor(go, element, f.Name + i, 0) : Find(root, value.Value[i].GetString(), element), i);
+                    set = items;
                 }
-                Array blanks = Array.CreateInstance(element, value.Value.GetArrayLength());
-                for (int i = 0; i < blanks.Length; i++) blanks.SetValue(BlankFor(go, element, f.Name + i, 0), i);
-                f.SetValue(c, blanks);
+                else set = JsonSerializer.Deserialize(value.Value.GetRawText(), f.FieldType, ValueOptions);
+                f.SetValue(target, set);
             }
+        }
+
+        // The prefab's object on the path, or its component of the type (added if it has none).
+        static Object Find(GameObject root, string path, Type type)
+        {
+            GameObject go = Child(root, path);
+            return type == typeof(GameObject) ? go : type == typeof(Transform) || type == typeof(RectTransform) ? (Object)go.transform : Fill(go, type, 0);
         }
 
         static GameObject Child(GameObject root, string path)

@@ -7,5 +7,9 @@ namespace MaisonGUI
 		RoomEdit,
 		Friends,
 		FriendRequests,
+		Lounge,
+		Room,
+		Sell,
+		Fusion,
 	}
 }
