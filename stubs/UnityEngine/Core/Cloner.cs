@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -143,7 +144,8 @@ namespace UnityEngine
 
         // A prefab file (NAME.prefab) is the prefab in its plainest form, one line an object: "path/of/child: Type, Type"
         // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
-        // component of the root.
+        // component of the root. "path/of/child#field = N" gives an array field of a component there (or of a serializable
+        // class it holds: "#field.inner") N items, as a scene's array is filled: components on child objects, or blank assets.
         internal static Object Prefab(string file, Type type, string name)
         {
             GameObject root = new GameObject(name);
@@ -152,12 +154,40 @@ namespace UnityEngine
             {
                 string line = raw.Trim();
                 if (line.Length == 0) continue;
+                int equals = line.IndexOf('=');
+                if (equals > 0)
+                {
+                    string[] spec = line.Substring(0, equals).Trim().Split('#');
+                    Items(Child(root, spec[0]), spec[1].Split('.'), int.Parse(line.Substring(equals + 1).Trim()));
+                    continue;
+                }
                 int colon = line.IndexOf(':');
                 GameObject go = colon < 0 ? root : Child(root, line.Substring(0, colon).Trim());
                 foreach (string typeName in (colon < 0 ? line : line.Substring(colon + 1)).Split(','))
                     if (typeName.Trim().Length > 0) Fill(go, FindType(typeName.Trim()), 0);
             }
             return type == typeof(GameObject) ? root : (Object)root.GetComponent(type);
+        }
+
+        static void Items(GameObject go, string[] path, int count)
+        {
+            foreach (Component c in go.components)
+            {
+                object owner = c;
+                FieldInfo field = null;
+                for (int i = 0; i < path.Length && owner != null; i++)
+                {
+                    field = SerializedFields(owner.GetType()).FirstOrDefault(f => f.Name == path[i]);
+                    if (field == null) break;
+                    if (i < path.Length - 1) owner = field.GetValue(owner);
+                }
+                if (field == null || !field.FieldType.IsArray) continue;
+                Array items = Array.CreateInstance(field.FieldType.GetElementType(), count);
+                for (int i = 0; i < count; i++) items.SetValue(BlankField(go, path[path.Length - 1] + i, items.GetType().GetElementType(), 0), i);
+                field.SetValue(owner, items);
+                return;
+            }
+            throw new ArgumentException(go.name + " has no array field " + string.Join(".", path));
         }
 
         static GameObject Child(GameObject root, string path)

@@ -59,6 +59,7 @@ namespace MaisonGUI
                                                if (itemQuantity < 1)
                                                {
                                                    // チケットがなくなったので、ダイヤモンド仕様に切り替え.
+                                                   this.Type = EldeVio.House.Gacha.Type.Diamond;
                                                    gachaType = EldeVio.House.Gacha.Type.Diamond;
                                                    resourceType = EldeVio.House.UserResourceType.Diamond;
                                                    resourceCost = DataBase.Gacha.GetGacha(

@@ -16,6 +16,7 @@ namespace MaisonGUI
 		FriendSelection,
 		Mao,
 		DiamondShop,
+		Gacha,
 		RoomEdit,
 	}
 }
