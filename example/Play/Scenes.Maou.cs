@@ -1,7 +1,9 @@
 // The house scene's part for the maou's jobs: gacha, diamond shop, stamina, magic, items, settings and language.
+using System.Reflection;
 using EldeVio.House;
 using MaisonGUI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Play
 {
@@ -9,9 +11,10 @@ namespace Play
     {
         static partial void HouseMaou()
         {
-            // The hall's buttons: the gacha room and the diamond shop.
+            // The hall's buttons: the gacha room, the diamond shop, the stamina refill.
             PlayerLoop.Spawn<MainMenuButton>("GachaButton", button => Set(button, "windowId", WindowID.Gacha));
             PlayerLoop.Spawn<MainMenuButton>("DiamondShopButton", button => Set(button, "windowId", WindowID.DiamondShop));
+            PlayerLoop.Spawn<StaminaRefillButton>("StaminaRefillButton");
 
             // The gacha window: the friend gacha, and the special one (diamonds, or a gacha ticket while the player holds one).
             PlayerLoop.Spawn<GachaMain>("GachaMain", window =>
@@ -21,6 +24,28 @@ namespace Play
                 GachaPlate special = PlayerLoop.Spawn<GachaPlateSpecial>("gachaPlateSpecial", plate => plate.Type = Gacha.Type.Diamond, window.transform);
                 Set(window, "gachaPlates", new[] { friend, special });
             });
+
+            // The maou's window (opened by the hall's maou button): the maou's data, and the three magics to choose or level up.
+            PlayerLoop.Spawn<MaouWindow>("MaouWindow", window =>
+            {
+                Set(window, "id", WindowID.Mao);
+                LevelNumbers(Child<LevelProgressBar>(window, "expBar"));
+                foreach (string texts in new[] { "magicNameText", "magicLevelText", "magicInfoText" }) Items<Text>(window, texts, 3);
+                Items<Button>(window, "SettingButton", 3);
+                Items<Button>(window, "ReinforceButton", 3);
+                foreach (string reinforce in new[] { "ReinforceButton0", "ReinforceButton1", "ReinforceButton2" }) PlayerLoop.Spawn<Text>("label", null, window.transform.Find(reinforce));
+                Items<GameObject>(window, "SettingNowObject", 3, typeof(Text));
+                foreach (Text inUse in window.GetComponentsInChildren<Text>(true)) if (inUse.name.StartsWith("SettingNowObject")) inUse.text = "In use";
+            });
+            PlayerLoop.Spawn<PopupMagicLvUp>("PopupMagicLvUp");
+        }
+
+        // A button's call to a link of the HTML links component, as the scene file wires it (Unity's persistent calls reach
+        // non-public methods too).
+        static void Link(Button button, HTMLButton links, string method)
+        {
+            MethodInfo open = typeof(HTMLButton).GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            button.onClick.AddListener(() => open.Invoke(links, null));
         }
     }
 }

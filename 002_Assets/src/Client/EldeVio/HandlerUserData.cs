@@ -46,7 +46,7 @@ namespace Connection.LocalServer
 				new QuestProgress[] {new QuestProgress(HandlerGameData.questIDs[0],100,2,12.213f)},new EndlessBattleProgress[]{},
 				new EldeVio.House.Resources(234235,102340,2343,new EldeVio.House.Resources.Stamina(5,3005)),new FurnitureItem[] {new FurnitureItem ("edwdas",HandlerGameData.furnitureID[0]),new FurnitureItem("ert",HandlerGameData.furnitureID[1]),new FurnitureItem("yiy",HandlerGameData.furnitureID[2]) },new Room[]{
 					new Room(new string[4]),new Room(new string[4]),new Room(new string[4]),new Room(new string[4]),new Room(new string[4])
-				},friends,items,HandlerTutorialComplete.Tutorial.Length > 0 ? HandlerTutorialComplete.Tutorial[0].id : null,new UserMagic(magics,magics[0].id,30,0),
+				},friends,items,HandlerTutorialComplete.Tutorial.Length > 0 ? HandlerTutorialComplete.Tutorial[0].id : null,new UserMagic(magics,magics[0].id,50,0),
 				presents,
 				new AdClick[]{new AdClick(0, 50), new AdClick(0, 20)},default(EldeVio.House.SocialShare));
 			return data;

@@ -130,7 +130,7 @@ namespace Connection.LocalServer
 
 			Tips[] tips = new Tips[] { new Tips(1, "Fuse tenants to level them up.", "t1"), new Tips(2, "Furniture in a room helps its tenant in battle.", "t2") };
 
-			return new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 100, 50, new EldeVio.Client.GameData.SummonPoint(5, 0.5f, 1.25f, 0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, magics, itemMasters, tips);
+			return new EldeVio.Client.GameData(maps, new DataUnits(allyUnitsA), 300000, 50, new EldeVio.Client.GameData.SummonPoint(5, 0.5f, 1.25f, 0.5f), gachas, weapons, tenantLevels, furnitures, HandlerTutorialComplete.Tutorial, magics, itemMasters, tips);
         }
 
 		public static string MagicId(Property.Element element, int level)
