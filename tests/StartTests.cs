@@ -23,7 +23,7 @@ namespace Tests
             Scenes.Register();
             Application.LoadLevel("Welcome");
 
-            Assert.Contains("Download now?", Run("wait 6"));
+            Assert.Contains("Download now?", Run("wait 1", "tap okButton", "wait 6"));
             Assert.Contains("Terms of use", Run("tap button", "wait 6", "tap WelcomeScreen_en(Clone)", "wait 2"));
             Assert.DoesNotContain("Is this your name?", Run("tap toggle", "tap btnOK", "type inputField", "tap confirmBtn"));
             Assert.Contains("textField: Maou", Run("type inputField Maou", "tap confirmBtn"));

@@ -20,6 +20,7 @@ namespace MaisonGUI
 
 		private int selectedLanguage;
 		private PopupLanguageSelectionCountryButton[] languageButtons;
+		private Action<EldeVio.Client.Language> callback;
 
 
 		protected override PopupID Key { get { return PopupID.LanguageSelection; } }
@@ -44,6 +45,11 @@ namespace MaisonGUI
 					});
 			}
 			languageButton.gameObject.SetActive(false);
+			okButton.onClick.AddListener(() =>
+				{
+					Close();
+					callback(languages[selectedLanguage].language);
+				});
 		}
 
 		private void Selectlanguage(int index)
@@ -86,8 +92,7 @@ namespace MaisonGUI
 			Selectlanguage(Array.FindIndex(languages, (obj) => {
 				return obj.language == data.defaultLanguage;
 			}));
-			Close();
-			data.callback(languages[selectedLanguage].language);
+			callback = data.callback;
 		}
 	}
 }
