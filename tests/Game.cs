@@ -10,8 +10,11 @@ namespace Tests
     {
         public static void ToHouse()
         {
-            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player");
+            // beside the tests' build (a folder of /tmp would be shared with the other worktrees' test runs)
+            PlayerLoop.DataPath = Path.Combine(System.AppContext.BaseDirectory, "test_player");
             if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
+            // the game's downloader makes its folder once a run (LoaderWWWToFile): a second new player needs it again
+            Directory.CreateDirectory(Path.Combine(PlayerLoop.DataPath, "Downloads"));
             PlayerPrefs.Reload();
             Scenes.Register();
             Application.LoadLevel("Welcome");

@@ -17,7 +17,7 @@ namespace Tests
         [Fact]
         public void ANewPlayerReachesTheHouseAndAKnownOneSkipsTheNewUserSteps()
         {
-            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_start");
+            PlayerLoop.DataPath = Path.Combine(System.AppContext.BaseDirectory, "test_start");
             if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
             PlayerPrefs.Reload();
             Scenes.Register();

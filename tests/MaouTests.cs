@@ -1,0 +1,179 @@
+using System.IO;
+using System.Linq;
+using BriteVel;
+using Connection.LocalServer;
+using EldeVio.House;
+using House;
+using MaisonGUI;
+using Play;
+using UnityEngine;
+using Xunit;
+using Resources = EldeVio.House.Resources;
+
+namespace Tests
+{
+    // The maou's jobs in the house, played as the host plays them: gacha, diamond shop, stamina, magic, items, settings,
+    // language and the tutorial.
+    public class MaouTests
+    {
+        // A new player in the house, past the tutorial and the daily present.
+        static void ToHall()
+        {
+            Game.ToHouse();
+            Game.Run("tap textField", "tap textField", "tap CloseButton");
+        }
+
+        static int Diamonds { get { return UserDataResources.GetResource(UserResourceType.Diamond); } }
+
+        [Fact]
+        public void TwoGachaDrawsBringTenantsForTheTicketThenForDiamonds()
+        {
+            ToHall();
+            int tenants = UserDataTenants.GetAllTenants().Length, diamonds = Diamonds;
+            Assert.Contains("tenantName: ", Game.Run("tap GachaButton", "wait 2", "tap confirm 2", "tap btnOK", "wait 3"));
+            Assert.Equal(0, UserDataItem.GetItemCount(Item.UniqKey.GachaTicket));
+            Assert.Equal(diamonds, Diamonds);
+            // the window shown again: the special plate is a diamond gacha now
+            Game.Run("tap buttonBack", "tap GachaButton", "wait 1", "tap confirm 2", "tap btnOK", "wait 3");
+            Assert.Equal(tenants + 2, UserDataTenants.GetAllTenants().Length);
+            Assert.Equal(tenants + 2, LocalData.User.tenats.Length);
+            Assert.Equal(diamonds - 5, Diamonds);
+        }
+
+        [Fact]
+        public void AGachaWithTooFewDiamondsOffersTheDiamondShop()
+        {
+            ToHall();
+            UserDataItem.SetItem(Item.UniqKey.GachaTicket, 0);
+            UserDataResources.UpdateResource(UserResourceType.Diamond, 2);
+            Assert.Contains("Not enough diamonds. Go to the diamond shop?", Game.Run("tap GachaButton", "wait 2", "tap confirm 2"));
+            Assert.Contains("m_Price: $0.99", Game.Run("tap btnOK", "wait 2"));
+        }
+
+        [Fact]
+        public void ADiamondPackAddsDiamondsOnlyWhenTheStoreAnswersPaid()
+        {
+            ToHall();
+            int diamonds = Diamonds;
+            Game.Run("tap DiamondShopButton", "wait 2", "tap m_DiamondButton(Clone) 2", "tap m_BuyButton", "wait 5");
+            Assert.Equal(diamonds, Diamonds);
+            Unibiller.PayForTests(true);
+            try
+            {
+                Game.Run("tap m_DiamondButton(Clone) 2", "tap m_BuyButton", "wait 5");
+            }
+            finally
+            {
+                Unibiller.PayForTests(false);
+            }
+            Assert.Equal(diamonds + 12, Diamonds);
+            Assert.Equal(diamonds + 12, LocalData.User.resources.diamonds);
+        }
+
+        [Fact]
+        public void StaminaIsRefilledByAnItemThenByADiamond()
+        {
+            ToHall();
+            Assert.Contains("itemCount: 11", Game.Run("tap StaminaRefillButton", "wait 1"));
+            Assert.Contains("stamina: 11/11", Game.Run("tap item", "wait 1"));
+            Assert.Equal(10, UserDataItem.GetItemCount(Item.UniqKey.StaminaRefill));
+            UserDataResources.SetStamina(new Resources.Stamina(3, 0));
+            int diamonds = Diamonds;
+            Assert.Contains("stamina: 11/11", Game.Run("tap StaminaRefillButton", "wait 1", "tap diamond", "wait 1"));
+            Assert.Equal(diamonds - 1, Diamonds);
+        }
+
+        [Fact]
+        public void WithoutDiamondsTheStaminaRefillOpensTheDiamondShop()
+        {
+            ToHall();
+            UserDataResources.UpdateResource(UserResourceType.Diamond, 0);
+            Assert.Contains("m_Price: $0.99", Game.Run("tap StaminaRefillButton", "wait 1", "tap diamond", "wait 2"));
+            Assert.False(UserDataResources.HasMaxStamina());
+        }
+
+        [Fact]
+        public void TheMaouChoosesItsMagicAndLevelsMagicsUpWhileItsPointsLast()
+        {
+            ToHall();
+            Game.Run("tap btn", "wait 2", "tap SettingButton1", "wait 1");
+            string screen = Game.Run("tap ReinforceButton0", "wait 1", "tap OKButton", "wait 1", "tap ReinforceButton1", "wait 1", "tap OKButton", "wait 1");
+            Assert.Contains("magicLevelText0: Lv.2/5", screen);
+            Assert.Contains("magicLevelText1: Lv.2/5", screen);
+            Assert.Equal(EldeVio.Battle.Property.Element.Water, DataBase.Magic.GetMagic(UserDataMagic.GetSelectedMagicId()).element);
+            Assert.Equal(LocalData.User.userMagic.selectedId, UserDataMagic.GetSelectedMagicId());
+            Assert.Equal(10, UserDataMagic.GetMagicPts());
+
+            screen = Game.Run("tap ReinforceButton2", "wait 1", "tap OKButton", "wait 1");
+            Assert.Contains("MaouMPText: 10", screen);
+            Assert.Contains("magicLevelText2: Lv.1/5", screen);
+            Game.Run("tap CancelButton");
+        }
+
+        [Fact]
+        public void TheItemBoardsLevelATenantUpDrawATenantAndOpenTheirScreens()
+        {
+            ToHall();
+            UserDataItem.SetItem(Item.UniqKey.Candy, 1);
+            Tenant first = UserDataTenants.GetAllTenants()[0];
+            Assert.Contains("itemCount: 11", Game.Run("tap btn", "wait 2", "tap button 1", "wait 1"));
+            Game.Run("tap CloseButton", "tap button 2", "tap btnOK", "tap OKButton", "wait 1");
+            Assert.Equal(first.lvl + 1, UserDataTenants.GetTenantById(first.ally.unit.id).lvl);
+            Assert.Equal(2, UserDataItem.GetItemCount(Item.UniqKey.TenantLevelUp));
+            Assert.Contains("This item is used in battle.", Game.Run("tap button 5"));
+            Assert.Contains("tenantName: ", Game.Run("tap button 1", "tap button 6", "wait 4"));
+            Assert.Equal(0, LocalData.ItemCount(Item.UniqKey.GachaTicket));
+            Game.Run("tap buttonBack", "tap btn", "wait 2", "tap button 3", "tap btnOK", "wait 2");
+            Assert.True(UnityEngine.Resources.FindObjectsOfTypeAll<WindowSpecialstages>()[0].gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void TheSettingsChangeAndSaveTheVolumesAndOpenTheLinks()
+        {
+            ToHall();
+            Game.Run("tap GameSettingsButton", "wait 1", "type sliderSound 0.3", "type sliderMusic 0.6", "tap btnSave");
+            Assert.Equal(0.6f, MusicPlayer.Volume);
+            Assert.Equal("{\"volumeSound\":0.3,\"volumeMusic\":0.6}", PlayerPrefs.GetString("gameSettings"));
+            Game.Run("tap GameSettingsButton", "wait 1", "type sliderSound 0", "tap CustomerSupportButton");
+            Assert.Equal(0f, SoundPlayer.Volume);
+            Assert.Equal("https://example.com/maison/support?id=" + UserDataUser.Id.Substring(1), Application.openedURLs.Last());
+            Assert.Contains("sliderSound: 0.3", Game.Run("tap btnCancel", "tap GameSettingsButton", "wait 1"));
+            Assert.Equal(0.3f, SoundPlayer.Volume);
+            Game.Run("tap btnCancel");
+            Root.UserSettings.SaveSoundSettings(1f, 1f);
+            Root.UserSettings.ApplySettings();
+        }
+
+        [Fact]
+        public void TheLanguageChosenAtTheFirstStartIsKeptAndShowsItsTexts()
+        {
+            PlayerLoop.DataPath = Path.Combine(System.AppContext.BaseDirectory, "test_language");
+            if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
+            PlayerPrefs.Reload();
+            Scenes.Register();
+            Application.LoadLevel("Welcome");
+            Assert.Contains("warningMessage: 日本語", Game.Run("wait 1", "tap button 1"));
+            Assert.Contains("ダウンロードしますか", Game.Run("tap okButton", "wait 6"));
+            Assert.Equal(EldeVio.Client.Language.Japanese, Root.UserSettings.GetLanguage());
+            Game.Run("tap button", "wait 6");
+            Application.LoadLevel("Empty");
+            Program.Run(0.1f);
+        }
+
+        [Fact]
+        public void TheFirstTutorialPlaysOnceAndTellsTheServerWhenItIsDone()
+        {
+            Game.ToHouse();
+            Assert.Contains("textField: Welcome to the Maison!", Game.Run("tap CloseButton"));
+            Assert.DoesNotContain("textField: Welcome", Game.Run("tap textField", "tap textField", "wait 1"));
+            Assert.Equal("0002", LocalData.User.tutorialId);
+
+            PlayerLoop.Quit();
+            PlayerPrefs.Reload();
+            Application.LoadLevel("Welcome");
+            string again = Game.Run("wait 6", "tap WelcomeScreen_en(Clone)", "wait 12");
+            Assert.DoesNotContain("Welcome to the Maison!", again);
+            Assert.Contains("Furnish the rooms", again);
+        }
+    }
+}
