@@ -15,11 +15,20 @@ namespace Tests
             if (Directory.Exists(PlayerLoop.DataPath))
                 foreach (string file in Directory.GetFiles(PlayerLoop.DataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
             PlayerPrefs.Reload();
+            // what the game keeps of its player beyond the files goes as the game drops a player
+            Root.User.DeleteUser();
             Scenes.Register();
             Application.LoadLevel("Welcome");
             Program.Run(1f);
             foreach (string line in File.ReadAllLines("start.txt"))
                 if (line.Trim().Length > 0 && !line.StartsWith("#")) Program.Command(line.Trim());
+        }
+
+        // A new player in the hall: past the tutorial, today's present and the news.
+        public static void ToHall()
+        {
+            ToHouse();
+            Run("tap textField", "tap textField", "tap CloseButton", "tap btnClose");
         }
 
         // Runs the commands, then reads the screen.

@@ -15,13 +15,6 @@ namespace Tests
     {
         static readonly string Tenant = "MonsterFrame(Clone)(Clone)";
 
-        // A new player in the house, the daily present and the news closed.
-        static void ToHouse()
-        {
-            Game.ToHouse();
-            Game.Run("tap CloseButton", "tap btnClose");
-        }
-
         static int Gold { get { return UserDataResources.GetResource(UserResourceType.Gold); } }
 
         // Empties the rooms from the first one on, in the hotel's room edit panel.
@@ -34,7 +27,7 @@ namespace Tests
         [Fact]
         public void TheHallShowsTheTeamsRoomsAndItsMenuOpensAndClosesTheHotel()
         {
-            ToHouse();
+            Game.ToHall();
             HouseTenantRoom[] rooms = Resources.FindObjectsOfTypeAll<HouseTenantRoom>();
             Assert.Equal(new[] { true, true, false }, rooms.Take(3).Select(r => r.transform.Find("tenantRenderer").gameObject.activeSelf));
             Assert.Contains("labelMonsterLoungeCapacity: 2 / 15", Game.Run("tap HotelButton", "wait 1"));
@@ -45,7 +38,7 @@ namespace Tests
         [Fact]
         public void APotionLevelsATenantUpAndADiamondMakesTheBoxBigger()
         {
-            ToHouse();
+            Game.ToHall();
             int diamonds = UserDataResources.GetResource(UserResourceType.Diamond);
             string screen = Game.Run("tap HotelButton", "wait 1", "tap " + Tenant + " 1", "tap PotionButton", "wait 1");
             Assert.Contains("potionNum: 2", screen);
@@ -58,7 +51,7 @@ namespace Tests
         [Fact]
         public void TooFewDiamondsForABiggerBoxLeadToTheDiamondShop()
         {
-            ToHouse();
+            Game.ToHall();
             Game.Run("tap HotelButton", "wait 1");
             UserDataResources.UpdateResource(UserResourceType.Diamond, 0);
             Game.Run("tap expandButton", "tap btnOK", "wait 1");
@@ -69,7 +62,7 @@ namespace Tests
         [Fact]
         public void SellingTwoTenantsTakesThemOutAndPaysTheirPrice()
         {
-            ToHouse();
+            Game.ToHall();
             int gold = Gold;
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(1, 2);
@@ -83,7 +76,7 @@ namespace Tests
         [Fact]
         public void TheRoomsTenantsCannotBeSold()
         {
-            ToHouse();
+            Game.ToHall();
             string screen = Game.Run("tap HotelButton", "wait 1", "tap tabSell", "tap materialTenantButton0", "tap " + Tenant + " 2", "tap OKButton 2");
             Assert.Contains("priceText: ---", screen);
         }
@@ -91,7 +84,7 @@ namespace Tests
         [Fact]
         public void FusionLevelsTheBaseWithTheMaterialsExperienceAndTakesThem()
         {
-            ToHouse();
+            Game.ToHall();
             Game.Run("tap HotelButton", "wait 1", "tap " + Tenant + " 2", "tap PotionButton", "tap CloseButton");
             EmptyRooms(2, 1);
             Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 2", "tap OKButton 2");
@@ -106,7 +99,7 @@ namespace Tests
         [Fact]
         public void FusionWithTooLittleGoldIsRefused()
         {
-            ToHouse();
+            Game.ToHall();
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(2, 1);
             Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 2", "tap OKButton 2", "tap materialTenantButton0", "tap " + Tenant + " 3", "tap OKButton 2");
@@ -118,7 +111,7 @@ namespace Tests
         [Fact]
         public void ARoomTakesANewTenantAndTwoFurnitureWithTheirBonus()
         {
-            ToHouse();
+            Game.ToHall();
             Game.Run("tap HotelButton", "wait 1", "tap tabRoom", "tap editButton 3", "tap " + Tenant + " 3", "wait 1");
             Game.Run("tap furnitureButton 1", "tap furBtn(Clone) 1", "tap OKButton", "wait 1");
             Game.Run("tap furnitureButton(Clone) 1", "tap furBtn(Clone) 1", "tap furBtn(Clone) 2", "tap OKButton", "wait 1");
@@ -134,7 +127,7 @@ namespace Tests
         [Fact]
         public void ThePlayerBuysTwoFurnitureAndSellsOne()
         {
-            ToHouse();
+            Game.ToHall();
             int gold = Gold;
             Game.Run("tap ShopButton", "wait 1", "tap m_ShopItem0 1", "tap btnPurchase", "wait 1", "tap btnOK");
             string screen = Game.Run("tap m_ShopItem1 1", "tap btnPurchase", "wait 1");
@@ -148,7 +141,7 @@ namespace Tests
         [Fact]
         public void FurnitureCannotBeBoughtWithTooLittleGoldNorSoldWhenNoneIsFree()
         {
-            ToHouse();
+            Game.ToHall();
             UserDataResources.UpdateResource(UserResourceType.Gold, 50);
             Game.Run("tap ShopButton", "wait 1", "tap m_ShopItem1 2");
             Transform popup = Resources.FindObjectsOfTypeAll<PopupFurnitureStats>()[0].transform;

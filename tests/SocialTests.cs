@@ -17,7 +17,6 @@ namespace Tests
         // A new player in the house, today's present and the news shown and closed.
         static void House()
         {
-            UserDataDailyPresent.ClearPrefs();
             Game.ToHouse();
             Assert.Contains("message: The quest of the day", Game.Run("tap CloseButton", "wait 1"));
             Game.Run("tap btnClose");
@@ -46,7 +45,6 @@ namespace Tests
         [Fact]
         public void TheDailyPresentWaitsInTheMailboxWhosePresentsAreAcceptedOneByOneOrAll()
         {
-            UserDataDailyPresent.ClearPrefs();
             Game.ToHouse();
             int gold = Gold, tenants = UserDataTenants.GetAllTenants().Length;
             string mailbox = Game.Run("tap PostButton", "tap btnClose");

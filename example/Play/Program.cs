@@ -2,9 +2,9 @@
 // loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps:
 //   tap NAME [N]      taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it);
 //                     with N, the N-th of that name placed under another object, in the hierarchy's order (an item of a list)
-//   type NAME TEXT    types the text into the input field of that name and ends the edit
+//   type NAME TEXT    types the text into the input field of that name and ends the edit, or moves the slider of that name to it
 //   wait SECONDS      runs the game for that long
-//   show              prints the screen: each active object that holds a text, with its text
+//   show              prints the screen: each active object that holds a text, with its text, and each active slider, with its value
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -50,6 +50,12 @@ namespace Play
                     break;
                 case "type":
                     InputField field = Find(parts[1]).Select(go => go.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+                    Slider slider = Find(parts[1]).Select(go => go.GetComponent<Slider>()).FirstOrDefault(s => s != null);
+                    if (field == null && slider != null && parts.Length > 2)
+                    {
+                        slider.value = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    }
                     if (field == null)
                     {
                         Console.WriteLine("no input field: " + parts[1]);
@@ -133,6 +139,8 @@ namespace Play
                 if (text.isActiveAndEnabled && text.text.Length > 0) lines.Add(text.name + ": " + text.text);
             foreach (BriteVel.FontGenerator text in Resources.FindObjectsOfTypeAll<BriteVel.FontGenerator>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.Text)) lines.Add(text.name + ": " + text.Text);
+            foreach (Slider slider in Resources.FindObjectsOfTypeAll<Slider>())
+                if (slider.isActiveAndEnabled) lines.Add(slider.name + ": " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             return string.Join(Environment.NewLine, lines);
         }
     }

@@ -10,11 +10,6 @@ namespace Play
     {
         static partial void HouseHotel()
         {
-            // The canvas follows the UI camera; the navigation panel's back button goes back a window.
-            Resources.FindObjectsOfTypeAll<CanvasLayers>()[0].gameObject.AddComponent<CanvasManager>();
-            Button back = Child<Button>(Resources.FindObjectsOfTypeAll<WindowNaviPanel>()[0], "backButton");
-            back.onClick.AddListener(back.gameObject.AddComponent<BackButton>().Click);
-
             // The hall: a room a team place, and the menu buttons of the hotel and the furniture shop.
             PlayerLoop.Spawn<HouseTenantRoomManager>("HouseTenantRooms", manager => Items<HouseTenantRoom>(manager, "rooms", 7));
             PlayerLoop.Spawn<MainMenuButton>("HotelButton", button => Set(button, "windowId", WindowID.Hotel));
