@@ -140,7 +140,7 @@ namespace Tests
         [Fact]
         public void TheLanguageChosenAtTheFirstStartIsKeptAndShowsItsTexts()
         {
-            PlayerLoop.DataPath = Path.Combine(System.AppContext.BaseDirectory, "test_language");
+            PlayerLoop.DataPath = Path.Combine(Frames.TempFolder, "maison_test_language");
             if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
             PlayerPrefs.Reload();
             Scenes.Register();
