@@ -8,10 +8,11 @@ namespace Tests
     // to the house, then a test gives the player's commands and reads the screen.
     public static class Game
     {
-        public static void ToHouse()
+        // A new player at the title, the player's data in that folder of the test run.
+        public static void NewPlayer(string folder)
         {
-            PlayerLoop.DataPath = Path.Combine(Frames.TempFolder, "maison_test_player");
-            // A new player: the files go; the folders stay, as the game made them once (LoaderWWWToFile's Downloads).
+            PlayerLoop.DataPath = Path.Combine(Frames.TempFolder, folder);
+            // the files go; the folders stay, as the game made them once (LoaderWWWToFile's Downloads)
             if (Directory.Exists(PlayerLoop.DataPath))
                 foreach (string file in Directory.GetFiles(PlayerLoop.DataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
             PlayerPrefs.Reload();
@@ -19,6 +20,11 @@ namespace Tests
             Root.User.DeleteUser();
             Scenes.Register();
             Application.LoadLevel("Welcome");
+        }
+
+        public static void ToHouse()
+        {
+            NewPlayer("maison_test_player");
             Program.Run(1f);
             foreach (string line in File.ReadAllLines("start.txt"))
                 if (line.Trim().Length > 0 && !line.StartsWith("#")) Program.Command(line.Trim());

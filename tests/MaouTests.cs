@@ -140,11 +140,7 @@ namespace Tests
         [Fact]
         public void TheLanguageChosenAtTheFirstStartIsKeptAndShowsItsTexts()
         {
-            PlayerLoop.DataPath = Path.Combine(Frames.TempFolder, "maison_test_language");
-            if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
-            PlayerPrefs.Reload();
-            Scenes.Register();
-            Application.LoadLevel("Welcome");
+            Game.NewPlayer("maison_test_language");
             Assert.Contains("warningMessage: 日本語", Game.Run("wait 1", "tap button 1"));
             Assert.Contains("ダウンロードしますか", Game.Run("tap okButton", "wait 6"));
             Assert.Equal(EldeVio.Client.Language.Japanese, Root.UserSettings.GetLanguage());

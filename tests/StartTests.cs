@@ -17,11 +17,7 @@ namespace Tests
         [Fact]
         public void ANewPlayerReachesTheHouseAndAKnownOneSkipsTheNewUserSteps()
         {
-            PlayerLoop.DataPath = Path.Combine(Frames.TempFolder, "maison_test_start");
-            if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
-            PlayerPrefs.Reload();
-            Scenes.Register();
-            Application.LoadLevel("Welcome");
+            Game.NewPlayer("maison_test_start");
 
             Assert.Contains("Download now?", Run("wait 1", "tap okButton", "wait 6"));
             Assert.Contains("Terms of use", Run("tap button", "wait 6", "tap WelcomeScreen_en(Clone)", "wait 2"));
