@@ -157,7 +157,7 @@ namespace Connection.LocalServer
 				EldeVio.Battle.Unit.Type.LongRange 
 			};
 
-            Array elements = Enum.GetValues(typeof(EldeVio.Battle.Property.Element));
+            Array elements = new[] { Property.Element.Fire, Property.Element.Wood, Property.Element.Water };
 
             EldeVio.Battle.Unit unit = new EldeVio.Battle.Unit(
                                  id.ToString(),
