@@ -1,5 +1,8 @@
 // The house scene's part for the way to the battles: the map, stage confirmation, helper selection, daily and endless battles.
+using BriteVel;
+using MaisonGUI;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Play
 {
@@ -7,6 +10,40 @@ namespace Play
     {
         static partial void HouseQuest()
         {
+            // The hall's button to the map, and the map's window (the map itself is the core's Minimap).
+            PlayerLoop.Spawn<MainMenuButton>("QuestButton", button => Set(button, "windowId", WindowID.Quest));
+            PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
+            PlayerLoop.Spawn<SpecialResource>("SpecialResource", label => Add<InterpolatorRectPosition>(label, "root"));
+
+            // A stage's confirmation: its rewards, cost and enemies, the team, the battle items; then the helper.
+            PlayerLoop.Spawn<StageConfirmQuest>("StageConfirmQuest", window =>
+            {
+                Set(window.GetComponent<Window>(), "id", WindowID.QuestConfirm);
+                Items<GameObject>(window, "GoodStar", 3);
+                Items<GameObject>(window, "BadStar", 3);
+                Items<Sprite>(window, "WeekDaysSprite", 7);
+                QuestEnemyInfo enemies = Child<QuestEnemyInfo>(window, "questEnemyInfo");
+                Items<Sprite>(enemies, "NumberMesh", 10);
+                foreach (string element in new[] { "FireNumberObject", "WaterNumberObject", "WoodNumberObject" })
+                    Items<GameObject>(enemies, element, 2, typeof(RectTransform), typeof(Image));
+            });
+            PlayerLoop.Spawn<FriendSelectionWindow>("FriendSelectionWindow", window =>
+            {
+                Set(window, "id", WindowID.FriendSelection);
+                Child<Transform>(window, "BattleStartButton").gameObject.AddComponent<Button>();
+                Add<HorizontalLayoutGroup>(window, "m_FriendScrollGroup");
+                Add<LayoutElement>(window, "m_FriendPanel");
+                FriendSelectionPanel panel = Child<FriendSelectionPanel>(window, "m_FriendPanel");
+                Refer(panel, "m_FriendSelectWindow", window);
+                Items<GameObject>(panel, "FriendGoldIcons", 2);
+            });
+        }
+
+        // A serialized field that refers to another object of the scene, or to none (not to a blank object of its own).
+        static void Refer(Component owner, string field, Object target)
+        {
+            Object.DestroyImmediate(owner.transform.Find(field).gameObject);
+            Set(owner, field, target);
         }
     }
 }
