@@ -29,6 +29,8 @@ namespace Play
                 Set(m, "unitClassIcons", Sprites(3));
                 Set(m, "unitElementFrame", Sprites(3));
                 Set(m, "unitRaretyStar", Sprites(5));
+                // The labels the button builds in its Awake (hidden fields the scene leaves empty).
+                foreach (string label in new[] { "textLevel", "raretyLabel" }) Refer(Child<ButtonUnitVisual>(m, "btnVisual"), label, null);
             });
             PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Set(m, "btnIcon", Sprites(3)));
             PlayerLoop.Spawn<SummonPoinstIndicator>("SummonPoinstIndicator", s =>
