@@ -1,38 +1,18 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Reflection;
 using Battle;
-using BriteVel;
 using Battle.GUI;
-using Connection;
+using BriteVel;
 using EldeVio.Battle.Property;
-using EldeVio.Request;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
-    // A player in the house with the game's data, as the boot and the house leave it, sending a quest battle.
-    static class QuestSetup
+    // The battle as the player reaches it: from the house, the map, a stage, its confirmation and a helper.
+    public static class Battles
     {
-        static bool ready;
-
-        class Answer<T> : IRequestSubscriber<T>
-        {
-            public T data;
-            public bool done;
-            void IRequestSubscriber<T>.Callback(T data) { this.data = data; done = true; }
-        }
-
-        static T Ask<T>(Func<IRequestSubscriber<T>, IRequest> request)
-        {
-            Answer<T> answer = new Answer<T>();
-            Net.Request(request(answer));
-            for (int i = 0; i < 300 && !answer.done; i++) PlayerLoop.Step(Frames.Delta);
-            Assert.True(answer.done);
-            return answer.data;
-        }
+        static readonly DamageInfo Blow = Hit(100000f, Element.None);
 
         class Started : ISubscriberDataOnly<InitBattle.IniFlags>
         {
@@ -40,76 +20,33 @@ namespace Tests
             void ISubscriberDataOnly<InitBattle.IniFlags>.Event(InitBattle.IniFlags flag) { all |= flag == InitBattle.IniFlags.All; }
         }
 
-        // Sends the local server's first quest, its waves drawn from the seed, and runs until everything is loaded and the battle starts.
-        public static void Start(int seed)
+        // The player goes from the house to the stage's battle, and it runs until everything is loaded.
+        public static void FromTheMap(string stage)
         {
-            Ready();
-            PoolManager.ClearAll();   // as leaving a battle does, for the tests that leave theirs midway
-            UnityEngine.Random.seed = seed;
-            House.InitHouse.SetDefaultWindow(MaisonGUI.WindowID.None);
             Started started = new Started();
             InitBattle.SubscriberAdd(started);
-            InitBattle.StartQuest("0101", null, new EldeVio.House.Item[0]);
-            for (int i = 0; i < 300 && !started.all; i++) PlayerLoop.Step(Frames.Delta);
-            Assert.True(started.all);
+            Game.Run("tap CloseButton", "tap QuestButton", "tap stage" + stage, "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton");
+            RunUntil(() => started.all, 10f);
         }
 
-        static void Ready()
+        public static DamageInfo Hit(float attack, Element element)
         {
-            if (ready) return;
-            ready = true;
-            UnityEngine.Random.seed = 0;
-            Play.Scenes.Register();
-            LocalManager.SetLanguage(LocalFile.Language.en);
-            LocalManager.AddLocalFile(new LocalFile { lang = new[] { new LocalFile.LanguageData { enumName = "en", display = "English" } }, data = new LocalFile.Text[0] });
-            // The downloaded data (unit textures, stage bundles) where the game keeps it.
-            foreach (string folder in new[] { "units", "stage" })
-                Copy(Path.Combine(PlayerLoop.ResourcesPath, "gamedata", folder), Path.Combine(Application.persistentDataPath, folder));
-            // The local server, connected: what Net.Connect does once the server setting and the OnConnected handler are in.
-            var local = Net.Server<Connection.LocalServer.ServerLocal>.GetInstance();
-            typeof(Net).GetField("server", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, local);
-            typeof(Net).GetField("status", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, ServerStatus.Connected);
-            typeof(Net.Server<Connection.LocalServer.ServerLocal>).GetField("curStatus", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(local, ServerStatus.Connected);
-
-            EldeVio.Client.GameData master = Ask<GameData.GameDataZip>(a => new GameData(a)).DecompressGameData();
-            DataBase.World.SetData(master.map);
-            DataBase.Weapons.SetData(master.weapons);
-            DataBase.Magic.SetData(master.magic);
-            DataBase.Item.SetData(master.item);
-            DataBase.Units<ConflictSideEnemy>.SetData(master.enemies.enemy);
-            SummonPointsGenerator.SetSettings(master.summonPointsSet);
-
-            EldeVio.House.UserData user = Ask<EldeVio.House.UserData>(a => new UserData(a));
-            House.UserDataMaou.SetData(user.maou);
-            House.UserDataUser.SetData(user.id, user.name, user.exp);
-            House.UserDataQuestProgress.SetProgress(user.questsProgress);
-            House.UserDataResources.InitResources(user.resources);
-            House.UserDataItem.SetData(user.items);
+            return new DamageInfo(new Attack(attack), element, new DamageInfo.AttackerNone());
         }
 
-        static void Copy(string from, string to)
+        public static void Beat(UnitBase unit)
         {
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-            {
-                string target = Path.Combine(to, Path.GetRelativePath(from, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target, true);
-            }
+            unit.TakeDamage(Blow);
         }
-    }
 
-    public class BattleTests
-    {
-        static readonly DamageInfo Blow = Hit(100000f, Element.None);
-
-        static bool Shown<T>() where T : Component
+        public static bool Shown<T>() where T : Component
         {
             foreach (T screen in Resources.FindObjectsOfTypeAll<T>()) if (screen.gameObject.activeInHierarchy) return true;
             return false;
         }
 
         // Runs frames until the condition holds (at most the game seconds given), doing the step each frame.
-        static void RunUntil(Func<bool> condition, float seconds, Action step = null)
+        public static void RunUntil(Func<bool> condition, float seconds, Action step = null)
         {
             for (float t = 0f; t < seconds && !condition(); t += Frames.Delta)
             {
@@ -118,75 +55,91 @@ namespace Tests
             }
             Assert.True(condition());
         }
+    }
 
-        // The battle has handed over to the house (InitHouse.Load), asking for the quest window.
-        static bool BackToTheHouse()
-        {
-            return (MaisonGUI.WindowID)typeof(House.InitHouse).GetField("windowId", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null) == MaisonGUI.WindowID.Quest;
-        }
-
+    public class BattleTests
+    {
         [Fact]
-        public void AQuestIsWonByBeatingEveryEnemyOfItsWaves()
+        public void AQuestFromTheMapIsLostWhenTheMaouIsTakenThenTheHouseShowsTheMap()
         {
-            QuestSetup.Start(1);
-            int drops = House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.StaminaRefill);
-            int beaten = 0;
+            Game.ToHouse();
+            int stamina = Connection.LocalServer.LocalData.User.resources.stamina.stamina;
+            Battles.FromTheMap("0101");
+            Assert.Equal(stamina - 1, Connection.LocalServer.LocalData.User.resources.stamina.stamina);   // less the stage's cost
 
-            RunUntil(Shown<MaisonGUI.PopupQuestClear>, 120f, () =>
-            {
-                foreach (UnitEnemy enemy in ConflictSideEnemy.GetAllOnField())
-                {
-                    enemy.TakeDamage(Blow);
-                    beaten++;
-                }
-            });
-            Assert.Equal(InitBattle.EnemyNumber, beaten);
-            Assert.Equal(drops + 1, House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.StaminaRefill));
-
-            Play.Program.Tap("OKButton");
-            RunUntil(Shown<MaisonGUI.PopupReward>, 5f);
-            RunUntil(() => Array.Exists(Resources.FindObjectsOfTypeAll<UnityEngine.UI.Button>(), b => b.name == "OKButton" && b.gameObject.activeInHierarchy), 10f);
-            Play.Program.Tap("OKButton");
-            RunUntil(BackToTheHouse, 5f);
-        }
-
-        [Fact]
-        public void AQuestIsLostWhenAnEnemyCarriesTheMaouOff()
-        {
-            QuestSetup.Start(2);
-
-            RunUntil(Shown<PopupBattleContinue>, 300f);
+            Battles.RunUntil(Battles.Shown<PopupBattleContinue>, 300f);
+            Assert.Contains("Continue the battle?", Game.Run());
             Assert.True(UnityEngine.Object.FindObjectOfType<BattleHouse>().PropDefense.h <= 0f);
 
-            Play.Program.Tap("btnCancel");
-            RunUntil(Shown<ResultScreenQuest>, 5f);
-            Play.Program.Tap("btnBack");
-            RunUntil(BackToTheHouse, 5f);
+            Game.Run("tap btnCancel", "wait 2");
+            Assert.True(Battles.Shown<ResultScreenQuest>());
+            string house = Game.Run("tap btnBack", "wait 15");
+            Assert.Contains("m_MaouName: Maou", house);
+            Assert.Contains("resourceCount: ", house);   // the map's stars: the map window is open
+            Assert.False(House.UserDataQuestProgress.IsQuestFinished("0102"));
+        }
+
+        class WaveListener : ISubscriberDataOnly<WaveGenerator.Event>, ISubscriberDataOnly<UnitEnemy>
+        {
+            public List<float> spawns = new List<float>();
+            public bool over;
+            void ISubscriberDataOnly<WaveGenerator.Event>.Event(WaveGenerator.Event eventData) { over |= eventData == WaveGenerator.Event.WaveGroupEnded; }
+            void ISubscriberDataOnly<UnitEnemy>.Event(UnitEnemy unit) { spawns.Add(Time.time); }
+        }
+
+        [Fact]
+        public void EnemiesComeAtTheirWavesTimesAndTheQuestIsWonOnceTheWavesAreOverAndNoEnemyIsLeft()
+        {
+            Game.ToHouse();
+            Battles.FromTheMap("0102");
+            int gold = House.UserDataResources.GetResource(EldeVio.House.UserResourceType.Gold);
+            int drops = House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.StaminaRefill);
+            float start = Time.time;
+            WaveListener waves = new WaveListener();
+            WaveGenerator.SubscriberAdd(waves);
+            ConflictSideEnemy.SubscriberAdd((ISubscriberDataOnly<UnitEnemy>)waves);
+
+            // Every enemy but one is beaten as the waves go on: one is left when they are over.
+            Battles.RunUntil(() => waves.over, 120f, () =>
+            {
+                UnitEnemy[] field = ConflictSideEnemy.GetAllOnField();
+                for (int i = 0; i < field.Length - 1; i++) Battles.Beat(field[i]);
+            });
+            Frames.Run(1f);
+            Assert.False(Battles.Shown<Battle.Effect.BattleClearAnim>());
+            Battles.Beat(ConflictSideEnemy.GetAllOnField()[0]);
+            PlayerLoop.Step(Frames.Delta);
+            Assert.True(Battles.Shown<Battle.Effect.BattleClearAnim>());
+
+            List<float> expected = new List<float>();
+            foreach (EldeVio.Battle.Wave wave in InitBattle.BattleSettings.stageSettings.waveGroups[0].waves)
+                for (int i = 1; i <= wave.enemyID.Length; i++) expected.Add(start + wave.seconds_delay + i * wave.seconds_between);
+            expected.Sort();
+            waves.spawns.Sort();
+            Assert.Equal(expected.Count, waves.spawns.Count);
+            for (int i = 0; i < expected.Count; i++) Assert.InRange(waves.spawns[i], expected[i] - 0.1f, expected[i] + 0.1f);
+
+            // The clear: the stage's first-clear reward, its progress kept, the dropped item given; then the house.
+            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 10f);
+            Assert.Equal(gold + 150, House.UserDataResources.GetResource(EldeVio.House.UserResourceType.Gold));
+            Assert.True(House.UserDataQuestProgress.IsQuestFinished("0102"));
+            Assert.Equal(drops + 1, House.UserDataItem.GetItemCount(EldeVio.House.Item.UniqKey.StaminaRefill));
+            Assert.Contains("friendName: ", Game.Run("tap OKButton", "wait 3", "tap OKButton", "wait 3"));   // the helper: a friend request
+            Assert.Contains("resourceCount: ", Game.Run("tap btnOK", "wait 15"));
         }
 
         class Listener : ISubscriberDataOnly<ObjectEvent>
         {
             public bool died;
-            void ISubscriberDataOnly<ObjectEvent>.Event(ObjectEvent eventData)
-            {
-                switch (eventData)
-                {
-                    case ObjectEvent.Died:
-                        died = true;
-                        break;
-                }
-            }
-        }
-
-        static DamageInfo Hit(float attack, Element element)
-        {
-            return new DamageInfo(new Attack(attack), element, new DamageInfo.AttackerNone());
+            void ISubscriberDataOnly<ObjectEvent>.Event(ObjectEvent eventData) { died |= eventData == ObjectEvent.Died; }
         }
 
         [Fact]
         public void AUnitTakesDamageByTheElementWheelAndItsShieldAndDiesAtZeroHealth()
         {
-            QuestSetup.Start(3);
+            // A unit of the player's team on the field, made a water defender with 100 health and a shield of 10.
+            Game.ToHouse();
+            Battles.FromTheMap("0101");
             string id = InitBattle.BattleSettings.ally[0].unit.id;
             UnitAlly unit = ConflictSideAlly.FetchUnit(id);
             unit.SetUnitProperty(new EldeVio.Battle.Unit(id, "m0171", "001", EldeVio.Battle.Unit.Type.Defender,
@@ -194,14 +147,14 @@ namespace Tests
             Listener listener = new Listener();
             unit.SubscriberBattleAdd(listener);
 
-            unit.TakeDamage(Hit(50f, Element.Fire));   // water takes 0.7 from fire: 35, less the shield: 25
+            unit.TakeDamage(Battles.Hit(50f, Element.Fire));   // water takes 0.7 from fire: 35, less the shield: 25
             Assert.Equal(75f, unit.BattleProperty.d.h, 3);
-            unit.TakeDamage(Hit(50f, Element.Wood));   // 1.3 from wood: 65, less the shield: 55
+            unit.TakeDamage(Battles.Hit(50f, Element.Wood));   // 1.3 from wood: 65, less the shield: 55
             Assert.Equal(20f, unit.BattleProperty.d.h, 3);
-            unit.TakeDamage(Hit(12f, Element.None));   // the shield stops no more than 70%: 3.6
+            unit.TakeDamage(Battles.Hit(12f, Element.None));   // the shield stops no more than 70%: 3.6
             Assert.Equal(16.4f, unit.BattleProperty.d.h, 3);
             Assert.False(listener.died);
-            unit.TakeDamage(Hit(33.43f, Element.Water));   // water on water: 33.43, less the shield: 23.43
+            unit.TakeDamage(Battles.Hit(33.43f, Element.Water));   // water on water: 33.43, less the shield: 23.43
             Assert.True(listener.died);
             Assert.DoesNotContain(unit, ConflictSideAlly.GetAllOnField());
         }
@@ -225,44 +178,6 @@ namespace Tests
             Assert.Equal(new Vector3[] { new Vector3(0f, 0f), new Vector3(10f, 0f), new Vector3(20f, 0f) }, field.BuildRoute(0, 2, Field.SearchType.Shortest));
         }
 
-        class WaveListener : ISubscriberDataOnly<WaveGenerator.Event>, ISubscriberDataOnly<UnitEnemy>
-        {
-            public List<float> spawns = new List<float>();
-            public bool over;
-            void ISubscriberDataOnly<WaveGenerator.Event>.Event(WaveGenerator.Event eventData) { over |= eventData == WaveGenerator.Event.WaveGroupEnded; }
-            void ISubscriberDataOnly<UnitEnemy>.Event(UnitEnemy unit) { spawns.Add(Time.time); }
-        }
-
-        [Fact]
-        public void EnemiesComeAtTheirWavesTimesAndTheQuestIsWonOnlyOnceTheWavesAreOverAndNoEnemyIsLeft()
-        {
-            QuestSetup.Start(4);
-            float start = Time.time;
-            WaveListener waves = new WaveListener();
-            WaveGenerator.SubscriberAdd(waves);
-            ConflictSideEnemy.SubscriberAdd((ISubscriberDataOnly<UnitEnemy>)waves);
-
-            // Every enemy but one is beaten as the waves go on: one is left when they are over.
-            RunUntil(() => waves.over, 120f, () =>
-            {
-                UnitEnemy[] field = ConflictSideEnemy.GetAllOnField();
-                for (int i = 0; i < field.Length - 1; i++) field[i].TakeDamage(Blow);
-            });
-            Frames.Run(1f);
-            Assert.False(Shown<Battle.Effect.BattleClearAnim>());
-            ConflictSideEnemy.GetAllOnField()[0].TakeDamage(Blow);
-            PlayerLoop.Step(Frames.Delta);
-            Assert.True(Shown<Battle.Effect.BattleClearAnim>());
-
-            List<float> expected = new List<float>();
-            foreach (EldeVio.Battle.Wave wave in InitBattle.BattleSettings.stageSettings.waveGroups[0].waves)
-                for (int i = 1; i <= wave.enemyID.Length; i++) expected.Add(start + wave.seconds_delay + i * wave.seconds_between);
-            expected.Sort();
-            waves.spawns.Sort();
-            Assert.Equal(expected.Count, waves.spawns.Count);
-            for (int i = 0; i < expected.Count; i++) Assert.InRange(waves.spawns[i], expected[i] - 0.1f, expected[i] + 0.1f);
-        }
-
         class PointsListener : ISubscriberDataOnly<int>, ISubscriberDataOnly<SummonPointsGenerator.Level>
         {
             public int points;
@@ -275,18 +190,19 @@ namespace Tests
         public void SummonPointsRefillAtTheirLevelsPaceAndUpgradeByTheLevelTable()
         {
             // A maou whose house holds 50 summon points, refilled one each 0.05 s.
+            Game.ToHouse();
             EldeVio.Battle.House house = Connection.LocalServer.LocalData.User.maou.house;
             Connection.LocalServer.LocalData.User.maou.house = new EldeVio.Battle.House(house.defence, 50, 0.05f);
-            QuestSetup.Start(5);
-            Connection.LocalServer.LocalData.User.maou.house = house;
+            Battles.FromTheMap("0101");
             PointsListener points = new PointsListener();
             SummonPointsGenerator.Subscribe(points);
             SummonPointsGenerator.SubscribeToLevelChange(points);
 
             // The house's 50 points, refilled one each 0.05 s; upgrading costs half the maximum.
+            Battles.RunUntil(() => points.points > 0, 10f);
             Assert.Equal(new SummonPointsGenerator.Level(0, 50, 25), SummonPointsGenerator.CurrentLevel);
             Frames.Run(1f);
-            Assert.InRange(points.points, 19, 21);
+            Assert.InRange(points.points, 20, 22);
             Frames.Run(2f);
             Assert.Equal(50, points.points);
 

@@ -10,8 +10,9 @@ namespace Tests
     {
         public static void ToHouse()
         {
-            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player");
-            if (Directory.Exists(PlayerLoop.DataPath)) Directory.Delete(PlayerLoop.DataPath, true);
+            PlayerLoop.DataPath = Path.Combine(Path.GetTempPath(), "maison_test_player" + System.Environment.ProcessId);   // one a test run: runs may go on side by side
+            // A new player: the data folder's files deleted (its folders stay, as the game made them once a run).
+            if (Directory.Exists(PlayerLoop.DataPath)) foreach (string file in Directory.GetFiles(PlayerLoop.DataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
             PlayerPrefs.Reload();
             Scenes.Register();
             Application.LoadLevel("Welcome");
