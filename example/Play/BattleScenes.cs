@@ -35,16 +35,16 @@ namespace Play
             PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Set(m, "btnIcon", Sprites(3)));
             PlayerLoop.Spawn<SummonPoinstIndicator>("SummonPoinstIndicator", s =>
             {
-                Set(s, "SummonPointValue", Blanks<SpriteRenderer>(s, 2));
-                Set(s, "SummonPointMax", Blanks<SpriteRenderer>(s, 2));
-                Set(s, "SummonPointNumberSprite", Sprites(10));
+                Set(s, "SummonPointValue", Digits(s, "summonPoints", 2));
+                Set(s, "SummonPointMax", Digits(s, "summonPointsMax", 2));
+                Set(s, "SummonPointNumberSprite", Numbers());
                 Set(s, "ButtonBackSprite", Sprites(2));
                 Set(s, "UpInfoSprite", Sprites(2));
             });
             PlayerLoop.Spawn<EnemyCounter>("EnemyCounter", c =>
             {
-                Set(c, "EnemyCountValue", Blanks<SpriteRenderer>(c, 3));
-                Set(c, "EnemyCountSprite", Sprites(10));
+                Set(c, "EnemyCountValue", Digits(c, "enemies", 3));
+                Set(c, "EnemyCountSprite", Numbers());
             });
             PlayerLoop.Spawn<PauseButton>("PauseButton", p => new GameObject("icon").transform.SetParent(p.transform, false));
             PlayerLoop.Spawn<CollectedDropItemIndicator>("CollectedDropItemIndicator");
@@ -99,6 +99,25 @@ namespace Play
             Sprite[] sprites = new Sprite[count];
             for (int i = 0; i < count; i++) sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             return sprites;
+        }
+
+        // The ten digit sprites, named after their digits.
+        static Sprite[] Numbers()
+        {
+            Sprite[] digits = Sprites(10);
+            for (int i = 0; i < digits.Length; i++) digits[i].name = i.ToString();
+            return digits;
+        }
+
+        // A number's digit renderers on a child object of that name, the highest place first as the player reads them;
+        // given ones first, as the code indexes them.
+        static SpriteRenderer[] Digits(Component owner, string name, int places)
+        {
+            Transform number = new GameObject(name).transform;
+            number.SetParent(owner.transform, false);
+            SpriteRenderer[] digits = Blanks<SpriteRenderer>(number, places);
+            System.Array.Reverse(digits);
+            return digits;
         }
 
         // The items of an array field of serializable objects, their sprites blank, their renderers on child objects.

@@ -3,7 +3,8 @@
 //   tap NAME          taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it)
 //   type NAME TEXT    types the text into the input field of that name and ends the edit
 //   wait SECONDS      runs the game for that long
-//   show              prints the screen: each active object that holds a text, with its text
+//   show              prints the screen: each active object that holds a text, with its text; each active number drawn
+//                     with digit sprites (its children's sprites named 0 to 9), with the number
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -116,7 +117,21 @@ namespace Play
                 if (text.isActiveAndEnabled && text.text.Length > 0) lines.Add(text.name + ": " + text.text);
             foreach (BriteVel.FontGenerator text in Resources.FindObjectsOfTypeAll<BriteVel.FontGenerator>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.Text)) lines.Add(text.name + ": " + text.Text);
+            foreach (Transform number in Resources.FindObjectsOfTypeAll<Transform>())
+                if (number.gameObject.activeInHierarchy && Digits(number).Length > 0) lines.Add(number.name + ": " + Digits(number));
             return string.Join(Environment.NewLine, lines);
+        }
+
+        // A number drawn with digit sprites (sprites named 0 to 9): the digits its active children show, in their order.
+        static string Digits(Transform number)
+        {
+            string digits = "";
+            for (int i = 0; i < number.childCount; i++)
+            {
+                SpriteRenderer digit = number.GetChild(i).GetComponent<SpriteRenderer>();
+                if (digit != null && digit.gameObject.activeSelf && digit.enabled && digit.sprite != null && digit.sprite.name.Length == 1 && char.IsDigit(digit.sprite.name[0])) digits += digit.sprite.name;
+            }
+            return digits;
         }
     }
 }
