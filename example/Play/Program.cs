@@ -1,10 +1,11 @@
 // The host's part of the game: what the Unity player would do. It hands the engine stand-in the scene table,
 // loads the first scene, runs frames and turns the player's input (stdin, one command a line) into taps:
-//   tap NAME          taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it)
-//   type NAME TEXT    types the text into the input field of that name and ends the edit
+//   tap NAME [N]      taps the active object of that name (its button, toggle, event trigger or screen button; else the screen at it);
+//                     N: the Nth of that name in the order built (objects of a list share a name), else the last built
+//   type NAME TEXT    types the text into the input field of that name and ends the edit, or moves the slider of that name to it
 //   wait SECONDS      runs the game for that long
-//   show              prints the screen: each active object that holds a text, with its text; each active number drawn
-//                     with digit sprites (its children's sprites named 0 to 9), with the number
+//   show              prints the screen: each active object that holds a text, with its text, and each active slider, with its value;
+//                     each active number drawn with digit sprites (its children's sprites named 0 to 9), with the number
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,11 +46,17 @@ namespace Play
             switch (parts[0])
             {
                 case "tap":
-                    Tap(parts[1]);
+                    Tap(parts[1], parts.Length > 2 ? int.Parse(parts[2]) : 0);
                     Run(0.5f);
                     break;
                 case "type":
                     InputField field = Find(parts[1]).Select(go => go.GetComponent<InputField>()).FirstOrDefault(f => f != null);
+                    Slider slider = Find(parts[1]).Select(go => go.GetComponent<Slider>()).FirstOrDefault(s => s != null);
+                    if (field == null && slider != null && parts.Length > 2)
+                    {
+                        slider.value = float.Parse(parts[2], System.Globalization.CultureInfo.InvariantCulture);
+                        break;
+                    }
                     if (field == null)
                     {
                         Console.WriteLine("no input field: " + parts[1]);
@@ -78,9 +85,9 @@ namespace Play
         }
 
         // What Unity's event system does when the player taps the object.
-        public static void Tap(string name)
+        public static void Tap(string name, int nth = 0)
         {
-            GameObject go = Find(name).FirstOrDefault();
+            GameObject go = nth > 0 ? Find(name).Reverse().ElementAtOrDefault(nth - 1) : Find(name).FirstOrDefault();
             if (go == null)
             {
                 Console.WriteLine("nothing to tap: " + name);
@@ -117,6 +124,8 @@ namespace Play
                 if (text.isActiveAndEnabled && text.text.Length > 0) lines.Add(text.name + ": " + text.text);
             foreach (BriteVel.FontGenerator text in Resources.FindObjectsOfTypeAll<BriteVel.FontGenerator>())
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.Text)) lines.Add(text.name + ": " + text.Text);
+            foreach (Slider slider in Resources.FindObjectsOfTypeAll<Slider>())
+                if (slider.isActiveAndEnabled) lines.Add(slider.name + ": " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             foreach (Transform number in Resources.FindObjectsOfTypeAll<Transform>())
                 if (number.gameObject.activeInHierarchy && Digits(number).Length > 0) lines.Add(number.name + ": " + Digits(number));
             return string.Join(Environment.NewLine, lines);
