@@ -20,8 +20,9 @@ public class ViewUI : ViewGeneric<ViewUI>
         isOrtho = true;
         OrthoSize = (25.6f / ((float)Screen.width / (float)Screen.height));
 
-        // camera culling mask: the UI layer only, drawn over the game view
+        // camera culling mask: the UI layer only, drawn over the game view; the objects of this view are on that layer
         cullingMask = 1 << (Layer.Index(Layer.Type.UI) & 31);
+        viewLayer = Layer.Index(Layer.Type.UI) & 31;
 
         depth = 1;
 
