@@ -22,6 +22,7 @@ namespace Play
         {
             PlayerLoop.Spawn<WeaponManager>("WeaponManager");
             PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 4)));
+            PlayerLoop.Spawn<ParticleBurstElement>("ParticleBurstElement", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
             PlayerLoop.Spawn<ButtonPanelBackground>("ButtonPanelBackground");
             PlayerLoop.Spawn<ItemPanel>("ItemPanel");
             PlayerLoop.Spawn<ButtonUnitManager>("ButtonUnitManager", m =>
