@@ -41,6 +41,8 @@ namespace Play
                 Set(s, "SummonPointNumberSprite", Numbers());
                 Set(s, "ButtonBackSprite", Sprites(2));
                 Set(s, "UpInfoSprite", Sprites(2));
+                Animation anim = Get<Animation>(s, "summonPointAnim");
+                foreach (string clip in new[] { "SummonPointUpgradeReady", "SummonPointsPressed", "SummonIdle" }) anim.AddClip(new AnimationClip { name = clip }, clip);
             });
             PlayerLoop.Spawn<EnemyCounter>("EnemyCounter", c =>
             {
@@ -52,7 +54,7 @@ namespace Play
             PlayerLoop.Spawn<BattleStartCountdown>("BattleStartCountdown");
             PlayerLoop.Spawn<BattleClearAnim>("BattleClearAnim");
             PlayerLoop.Spawn<WarningBoss>("WarningBoss");
-            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK");
+            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK", p => { foreach (string button in new[] { "btnOK", "btnCancel" }) Objects(Child<Transform>(p, button), 1, typeof(UnityEngine.UI.Text))[0].name = "label"; });
             PlayerLoop.Spawn<PopupReward>("PopupReward");
             PlayerLoop.Spawn<PopupFriendRequest>("PopupFriendRequest");
         }
