@@ -28,7 +28,7 @@ namespace Connection.LocalServer
 					2, 10, HandlerGameData.BuildUnit(HandlerGameData.allyString[1], HandlerGameData.unitAllySkins, HandlerGameData.weaponsID),
 						HandlerGameData.rarety[0]), 1, 0, 50, "Ability description", LocalData.MaxLevel(HandlerGameData.rarety[0]))
 			};
-			Item[] items = new Item[]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4),new Item(Item.UniqKey.TenantLevelUp,3),new Item(Item.UniqKey.EndlessTickets,2),new Item(Item.UniqKey.GachaTicket,1)};
+			Item[] items = new Item[]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4),new Item(Item.UniqKey.TenantLevelUp,3),new Item(Item.UniqKey.EndlessTickets,2),new Item(Item.UniqKey.GachaTicket,1),new Item(Item.UniqKey.Thunderbolt,2),new Item(Item.UniqKey.Candy,2)};
 
 			FriendData[] friends = new FriendData[2]{ LocalData.Players[0], LocalData.Players[1] };
 			friends[0].isFriend = true;

@@ -86,7 +86,7 @@ namespace Connection.LocalServer
 	public class HandlerDownloadableResources : HandlerGeneric<DownloadableResources>
 	{
 		// Raised when the served files change.
-		public const int VERSION = 1;
+		public const int VERSION = 2;
 
 		public override object Handle(DownloadableResources request)
 		{

@@ -61,11 +61,19 @@ namespace Connection.LocalServer
             EldeVio.Battle.StageSettings stageSettings = new EldeVio.Battle.StageSettings(stageId, "japan03", 0, groups);
             EldeVio.House.Magic magic = Array.Find(LocalData.Master.magic, m => m.id == user.userMagic.selectedId);
             BattleItem[] battleItems = Array.ConvertAll(Array.FindAll(items ?? new EldeVio.House.Item[0], i => LocalData.ItemCount(i.k) >= i.q && i.q > 0),
-                i => new BattleItem(i.k, i.q, new BattleProperty(), 10f, 0));
+                i => new BattleItem(i.k, i.q, ItemProperty(i.k), 10f, 0));
             BattleSettings battleSettings = new BattleSettings(allyUnits.ToArray(), stageSettings, user.maou.house, new EldeVio.Battle.Magic(magic.id, new EldeVio.Battle.Property.Attack(magic.damage)), new EldeVio.Battle.ItemDrop[]{
 				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1)
 			}, battleItems);
             return battleSettings;
+        }
+
+        // What a battle item does for its 10 s: lightning strikes 200 within 2 of the tap, a strike each 0.5 s; candy doubles the allies' attack and defence.
+        static BattleProperty ItemProperty(EldeVio.House.Item.UniqKey key)
+        {
+            return key == EldeVio.House.Item.UniqKey.Thunderbolt
+                ? new BattleProperty(new EldeVio.Battle.Property.Attack(200f), new EldeVio.Battle.Property.Defense(1f, 1f), EldeVio.Battle.Property.Element.None, new Unit.Performance(0.5f, 1f, 2f))
+                : new BattleProperty(new EldeVio.Battle.Property.Attack(2f), new EldeVio.Battle.Property.Defense(2f, 2f), EldeVio.Battle.Property.Element.None, new Unit.Performance(1f, 1f, 1f));
         }
 
         private static Wave BuildWave(int entrance, string[] unitID, float prevWaveDelay)
