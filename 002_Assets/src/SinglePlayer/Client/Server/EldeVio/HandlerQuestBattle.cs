@@ -63,7 +63,7 @@ namespace Connection.LocalServer
             BattleItem[] battleItems = Array.ConvertAll(Array.FindAll(items ?? new EldeVio.House.Item[0], i => LocalData.ItemCount(i.k) >= i.q && i.q > 0),
                 i => new BattleItem(i.k, i.q, ItemProperty(i.k), 10f, 0));
             BattleSettings battleSettings = new BattleSettings(allyUnits.ToArray(), stageSettings, user.maou.house, new EldeVio.Battle.Magic(magic.id, new EldeVio.Battle.Property.Attack(magic.damage)), new EldeVio.Battle.ItemDrop[]{
-				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1)
+				new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.StaminaRefill,1,0,1,1), new EldeVio.Battle.ItemDrop(EldeVio.House.Item.UniqKey.Thunderbolt,1,0,3,0)
 			}, battleItems);
             return battleSettings;
         }
