@@ -76,10 +76,17 @@ namespace Play
 
         static void BattleEndless()
         {
+            // The wave banner shows for its clip's 2 s; its two digits (tens first) are named after theirs.
             PlayerLoop.Spawn<Wave>("Wave", w =>
             {
-                Set(w, "numbers", Serializables(w, "numbers", 10));
-                Set(w, "num", Serializables(w, "num", 2));
+                w.GetComponent<Animation>().clip = new AnimationClip { name = "wave", length = 2f };
+                System.Array numbers = Serializables(w, "numbers", 10), num = Serializables(w, "num", 2);
+                Sprite[] digits = Numbers();
+                for (int i = 0; i < digits.Length; i++) Set(numbers.GetValue(i), "num", digits[i]);
+                SpriteRenderer[] places = Digits(w, "wave", 2);
+                for (int i = 0; i < places.Length; i++) Set(num.GetValue(i), "num", places[places.Length - 1 - i]);
+                Set(w, "numbers", numbers);
+                Set(w, "num", num);
             });
             PlayerLoop.Spawn<PopupQuestClear_Endless>("PopupQuestClear_Endless");
         }

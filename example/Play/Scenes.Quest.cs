@@ -12,7 +12,10 @@ namespace Play
         {
             // The hall's button to the map, and the map's window (the map itself is the core's Minimap).
             PlayerLoop.Spawn<MainMenuButton>("QuestButton", button => Set(button, "windowId", WindowID.Quest));
-            PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
+            WindowMap map = PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
+            // On the map: today's daily quest and the endless battle.
+            PlayerLoop.Spawn<DailyQuestButton>("DailyQuestButton", null, map.transform);
+            PlayerLoop.Spawn<EndlessStartButton>("EndlessStartButton", null, map.transform);
             PlayerLoop.Spawn<SpecialResource>("SpecialResource", label => Add<InterpolatorRectPosition>(label, "root"));
 
             // A stage's confirmation: its rewards, cost and enemies, the team, the battle items; then the helper.
@@ -27,7 +30,8 @@ namespace Play
                 foreach (string element in new[] { "FireNumberObject", "WaterNumberObject", "WoodNumberObject" })
                     Items<GameObject>(enemies, element, 2, typeof(RectTransform), typeof(Image));
             });
-            PlayerLoop.Spawn<FriendSelectionWindow>("FriendSelectionWindow", window =>
+            PlayerLoop.Spawn<StageConfirmEndless>("StageConfirmEndless", window => Set(window.GetComponent<Window>(), "id", WindowID.EndlessBattleConfirm));
+                        PlayerLoop.Spawn<FriendSelectionWindow>("FriendSelectionWindow", window =>
             {
                 Set(window, "id", WindowID.FriendSelection);
                 Child<Transform>(window, "BattleStartButton").gameObject.AddComponent<Button>();
