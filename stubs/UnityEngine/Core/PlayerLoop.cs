@@ -185,6 +185,7 @@ namespace UnityEngine
                     if (b.enabled) Send(b, "OnDisable");
                 }
             }
+            if (active && !go.activeInHierarchy) return;   // it went inactive in its Awake: its children wake when it is activated, as in Unity
             foreach (Transform child in t.children.ToArray()) Propagate(child, active);
         }
 
