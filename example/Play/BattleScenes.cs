@@ -20,6 +20,7 @@ namespace Play
 
         static void Battle()
         {
+            PlayerLoop.Spawn<CanvasLayers>("Canvas");
             PlayerLoop.Spawn<WeaponManager>("WeaponManager");
             PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 4)));
             PlayerLoop.Spawn<ParticleBurstElement>("ParticleBurstElement", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
@@ -54,7 +55,7 @@ namespace Play
             PlayerLoop.Spawn<BattleStartCountdown>("BattleStartCountdown");
             PlayerLoop.Spawn<BattleClearAnim>("BattleClearAnim");
             PlayerLoop.Spawn<WarningBoss>("WarningBoss");
-            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK", p => { foreach (string button in new[] { "btnOK", "btnCancel" }) Objects(Child<Transform>(p, button), 1, typeof(UnityEngine.UI.Text))[0].name = "label"; });
+            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK", p => Add<UnityEngine.UI.Text>(p, "btnOK", "btnCancel"));
             PlayerLoop.Spawn<PopupReward>("PopupReward");
             PlayerLoop.Spawn<PopupFriendRequest>("PopupFriendRequest");
         }
