@@ -106,7 +106,7 @@ namespace Play
                 trigger.Execute(EventTriggerType.PointerUp, data);
                 trigger.Execute(EventTriggerType.PointerClick, data);
             }
-            if (screenButton != null) screenButton.Click();
+            if (screenButton != null && screenButton.GetComponent<BoxCollider>().enabled) screenButton.Click();   // a switched-off one is not hit
             if (button == null && trigger == null && screenButton == null && toggle == null) Input.Press(ScreenPoint(go));
         }
 
