@@ -20,12 +20,15 @@ namespace Tests
             void ISubscriberDataOnly<InitBattle.IniFlags>.Event(InitBattle.IniFlags flag) { all |= flag == InitBattle.IniFlags.All; }
         }
 
-        // The player goes from the house to the stage's battle, and it runs until everything is loaded.
-        public static void FromTheMap(string stage)
+        // The player goes from the house to the stage's battle (the confirmation's taps given), and it runs until everything is loaded.
+        public static void FromTheMap(string stage, params string[] confirmation)
         {
+            PoolManager.ClearAll();   // as leaving a battle does, for a test that left its battle midway
             Started started = new Started();
             InitBattle.SubscriberAdd(started);
-            Game.Run("tap CloseButton", "tap QuestButton", "tap stage" + stage, "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton");
+            Game.Run("tap CloseButton", "tap QuestButton", "tap stage" + stage);
+            Game.Run(confirmation);
+            Game.Run("tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton");
             RunUntil(() => started.all, 10f);
         }
 
