@@ -67,7 +67,7 @@ namespace Tests
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(1, 2);
             Assert.DoesNotContain("Sell these tenants", Game.Run("tap tabSell", "tap OKButton"));
-            Game.Run("tap materialTenantButton0", "tap " + Tenant + " 2", "tap " + Tenant + " 3", "tap OKButton 2");
+            Game.Run("tap materialTenantButton0", "tap " + Tenant + " 1", "tap " + Tenant + " 2", "tap OKButton 2");
             Assert.Contains("Sell these tenants", Game.Run("tap OKButton"));
             Assert.Contains("labelMonsterLoungeCapacity: 0 / 15", Game.Run("tap btnOK", "wait 1", "tap tabLounge"));
             Assert.Equal(gold + 100, Gold);
@@ -77,7 +77,7 @@ namespace Tests
         public void TheRoomsTenantsCannotBeSold()
         {
             Game.ToHall();
-            string screen = Game.Run("tap HotelButton", "wait 1", "tap tabSell", "tap materialTenantButton0", "tap " + Tenant + " 2", "tap OKButton 2");
+            string screen = Game.Run("tap HotelButton", "wait 1", "tap tabSell", "tap materialTenantButton0", "tap " + Tenant + " 1", "tap OKButton 2");
             Assert.Contains("priceText: ---", screen);
         }
 
@@ -87,8 +87,8 @@ namespace Tests
             Game.ToHall();
             Game.Run("tap HotelButton", "wait 1", "tap " + Tenant + " 2", "tap PotionButton", "tap CloseButton");
             EmptyRooms(2, 1);
-            Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 2", "tap OKButton 2");
-            Game.Run("tap materialTenantButton0", "tap " + Tenant + " 3", "tap OKButton 2", "tap OKButton", "tap btnOK", "wait 2");
+            Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 1", "tap OKButton 2");
+            Game.Run("tap materialTenantButton0", "tap " + Tenant + " 2", "tap OKButton 2", "tap OKButton", "tap btnOK", "wait 2");
             Assert.NotNull(Object.FindObjectOfType<HouseSceneFusion>());
             string screen = Game.Run("tap buttonBack", "wait 1", "tap tabLounge");
             Assert.Contains("labelMonsterLoungeCapacity: 1 / 15", screen);
@@ -102,7 +102,7 @@ namespace Tests
             Game.ToHall();
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(2, 1);
-            Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 2", "tap OKButton 2", "tap materialTenantButton0", "tap " + Tenant + " 3", "tap OKButton 2");
+            Game.Run("tap tabFusion", "tap baseTenantButton", "tap " + Tenant + " 1", "tap OKButton 2", "tap materialTenantButton0", "tap " + Tenant + " 2", "tap OKButton 2");
             UserDataResources.UpdateResource(UserResourceType.Gold, 0);
             Assert.Contains("Not enough gold.", Game.Run("tap OKButton"));
             Assert.Equal(2, UserDataTenants.GetAllTenants().Length);

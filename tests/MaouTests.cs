@@ -107,14 +107,13 @@ namespace Tests
         public void TheItemBoardsLevelATenantUpDrawATenantAndOpenTheirScreens()
         {
             Game.ToHall();
-            UserDataItem.SetItem(Item.UniqKey.Candy, 1);
             Tenant first = UserDataTenants.GetAllTenants()[0];
             Assert.Contains("itemCount: 11", Game.Run("tap btn", "wait 2", "tap button 1", "wait 1"));
             Game.Run("tap CloseButton", "tap button 2", "tap btnOK", "tap OKButton", "wait 1");
             Assert.Equal(first.lvl + 1, UserDataTenants.GetTenantById(first.ally.unit.id).lvl);
             Assert.Equal(2, UserDataItem.GetItemCount(Item.UniqKey.TenantLevelUp));
             Assert.Contains("This item is used in battle.", Game.Run("tap button 5"));
-            Assert.Contains("tenantName: ", Game.Run("tap button 7", "tap button 6", "wait 4"));
+            Assert.Contains("tenantName: ", Game.Run("tap button 8", "tap button 7", "wait 4"));
             Assert.Equal(0, LocalData.ItemCount(Item.UniqKey.GachaTicket));
             Game.Run("tap buttonBack", "tap btn", "wait 2", "tap button 3", "tap btnOK", "wait 2");
             Assert.True(UnityEngine.Resources.FindObjectsOfTypeAll<WindowSpecialstages>()[0].gameObject.activeSelf);

@@ -20,8 +20,10 @@ namespace Play
 
         static void Battle()
         {
+            PlayerLoop.Spawn<CanvasLayers>("Canvas");
             PlayerLoop.Spawn<WeaponManager>("WeaponManager");
             PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 4)));
+            PlayerLoop.Spawn<ParticleBurstElement>("ParticleBurstElement", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
             PlayerLoop.Spawn<ButtonPanelBackground>("ButtonPanelBackground");
             PlayerLoop.Spawn<ItemPanel>("ItemPanel");
             PlayerLoop.Spawn<ButtonUnitManager>("ButtonUnitManager", m =>
@@ -29,27 +31,31 @@ namespace Play
                 Set(m, "unitClassIcons", Sprites(3));
                 Set(m, "unitElementFrame", Sprites(3));
                 Set(m, "unitRaretyStar", Sprites(5));
+                // The labels the button builds in its Awake (hidden fields the scene leaves empty).
+                foreach (string label in new[] { "textLevel", "raretyLabel" }) Refer(Child<ButtonUnitVisual>(m, "btnVisual"), label, null);
             });
             PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Set(m, "btnIcon", Sprites(3)));
             PlayerLoop.Spawn<SummonPoinstIndicator>("SummonPoinstIndicator", s =>
             {
-                Set(s, "SummonPointValue", Blanks<SpriteRenderer>(s, 2));
-                Set(s, "SummonPointMax", Blanks<SpriteRenderer>(s, 2));
-                Set(s, "SummonPointNumberSprite", Sprites(10));
+                Set(s, "SummonPointValue", Digits(s, "summonPoints", 2));
+                Set(s, "SummonPointMax", Digits(s, "summonPointsMax", 2));
+                Set(s, "SummonPointNumberSprite", Numbers());
                 Set(s, "ButtonBackSprite", Sprites(2));
                 Set(s, "UpInfoSprite", Sprites(2));
+                Animation anim = Get<Animation>(s, "summonPointAnim");
+                foreach (string clip in new[] { "SummonPointUpgradeReady", "SummonPointsPressed", "SummonIdle" }) anim.AddClip(new AnimationClip { name = clip }, clip);
             });
             PlayerLoop.Spawn<EnemyCounter>("EnemyCounter", c =>
             {
-                Set(c, "EnemyCountValue", Blanks<SpriteRenderer>(c, 3));
-                Set(c, "EnemyCountSprite", Sprites(10));
+                Set(c, "EnemyCountValue", Digits(c, "enemies", 3));
+                Set(c, "EnemyCountSprite", Numbers());
             });
             PlayerLoop.Spawn<PauseButton>("PauseButton", p => new GameObject("icon").transform.SetParent(p.transform, false));
             PlayerLoop.Spawn<CollectedDropItemIndicator>("CollectedDropItemIndicator");
             PlayerLoop.Spawn<BattleStartCountdown>("BattleStartCountdown");
             PlayerLoop.Spawn<BattleClearAnim>("BattleClearAnim");
             PlayerLoop.Spawn<WarningBoss>("WarningBoss");
-            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK");
+            PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK", p => Add<UnityEngine.UI.Text>(p, "btnOK", "btnCancel"));
             PlayerLoop.Spawn<PopupReward>("PopupReward");
             PlayerLoop.Spawn<PopupFriendRequest>("PopupFriendRequest");
         }
@@ -71,10 +77,17 @@ namespace Play
 
         static void BattleEndless()
         {
+            // The wave banner shows for its clip's 2 s; its two digits (tens first) are named after theirs.
             PlayerLoop.Spawn<Wave>("Wave", w =>
             {
-                Set(w, "numbers", Serializables(w, "numbers", 10));
-                Set(w, "num", Serializables(w, "num", 2));
+                w.GetComponent<Animation>().clip = new AnimationClip { name = "wave", length = 2f };
+                System.Array numbers = Serializables(w, "numbers", 10), num = Serializables(w, "num", 2);
+                Sprite[] digits = Numbers();
+                for (int i = 0; i < digits.Length; i++) Set(numbers.GetValue(i), "num", digits[i]);
+                SpriteRenderer[] places = Digits(w, "wave", 2);
+                for (int i = 0; i < places.Length; i++) Set(num.GetValue(i), "num", places[places.Length - 1 - i]);
+                Set(w, "numbers", numbers);
+                Set(w, "num", num);
             });
             PlayerLoop.Spawn<PopupQuestClear_Endless>("PopupQuestClear_Endless");
         }
@@ -97,6 +110,25 @@ namespace Play
             Sprite[] sprites = new Sprite[count];
             for (int i = 0; i < count; i++) sprites[i] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 0.5f));
             return sprites;
+        }
+
+        // The ten digit sprites, named after their digits.
+        static Sprite[] Numbers()
+        {
+            Sprite[] digits = Sprites(10);
+            for (int i = 0; i < digits.Length; i++) digits[i].name = i.ToString();
+            return digits;
+        }
+
+        // A number's digit renderers on a child object of that name, the highest place first as the player reads them;
+        // given ones first, as the code indexes them.
+        static SpriteRenderer[] Digits(Component owner, string name, int places)
+        {
+            Transform number = new GameObject(name).transform;
+            number.SetParent(owner.transform, false);
+            SpriteRenderer[] digits = Blanks<SpriteRenderer>(number, places);
+            System.Array.Reverse(digits);
+            return digits;
         }
 
         // The items of an array field of serializable objects, their sprites blank, their renderers on child objects.

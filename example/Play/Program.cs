@@ -4,7 +4,8 @@
 //                     with N, the N-th of that name placed under another object, in the hierarchy's order (an item of a list)
 //   type NAME TEXT    types the text into the input field of that name and ends the edit, or moves the slider of that name to it
 //   wait SECONDS      runs the game for that long
-//   show              prints the screen: each active object that holds a text, with its text, and each active slider, with its value
+//   show              prints the screen: each active object that holds a text, with its text, and each active slider, with its value;
+//                     each active number drawn with digit sprites (its children's sprites named 0 to 9), with the number
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -115,7 +116,7 @@ namespace Play
                     trigger.Execute(EventTriggerType.PointerUp, data);
                     trigger.Execute(EventTriggerType.PointerClick, data);
                 }
-                if (screenButton != null) screenButton.Click();
+                if (screenButton != null && screenButton.GetComponent<BoxCollider>().enabled) screenButton.Click();   // a switched-off one is not hit
                 if (onScreen) Input.Press(ScreenPoint(go));
             }
             catch (Exception e)
@@ -141,7 +142,21 @@ namespace Play
                 if (text.isActiveAndEnabled && !string.IsNullOrEmpty(text.Text)) lines.Add(text.name + ": " + text.Text);
             foreach (Slider slider in Resources.FindObjectsOfTypeAll<Slider>())
                 if (slider.isActiveAndEnabled) lines.Add(slider.name + ": " + slider.value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            foreach (Transform number in Resources.FindObjectsOfTypeAll<Transform>())
+                if (number.gameObject.activeInHierarchy && Digits(number).Length > 0) lines.Add(number.name + ": " + Digits(number));
             return string.Join(Environment.NewLine, lines);
+        }
+
+        // A number drawn with digit sprites (sprites named 0 to 9): the digits its active children show, in their order.
+        static string Digits(Transform number)
+        {
+            string digits = "";
+            for (int i = 0; i < number.childCount; i++)
+            {
+                SpriteRenderer digit = number.GetChild(i).GetComponent<SpriteRenderer>();
+                if (digit != null && digit.gameObject.activeSelf && digit.enabled && digit.sprite != null && digit.sprite.name.Length == 1 && char.IsDigit(digit.sprite.name[0])) digits += digit.sprite.name;
+            }
+            return digits;
         }
     }
 }

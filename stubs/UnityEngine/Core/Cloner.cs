@@ -189,7 +189,7 @@ namespace UnityEngine
                 FieldInfo f = SerializedFields(target.GetType()).First(field => field.Name == value.Name);
                 Type element = f.FieldType.IsArray ? f.FieldType.GetElementType() : null;
                 object set;
-                if (value.Value.ValueKind == JsonValueKind.Object) SetValues(set = Serialized(f.GetValue(target), f.FieldType, 0, go), value.Value, go, root);
+                if (value.Value.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(f.FieldType)) SetValues(set = Serialized(f.GetValue(target), f.FieldType, 0, go), value.Value, go, root);
                 else if (value.Value.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(f.FieldType)) set = Find(root, value.Value.GetString(), f.FieldType);
                 else if (element != null && typeof(Object).IsAssignableFrom(element) && value.Value.ValueKind != JsonValueKind.Null)
                 {

@@ -30,9 +30,10 @@ namespace Connection.LocalServer
 					2, 10, HandlerGameData.BuildUnit(HandlerGameData.allyString[1], HandlerGameData.unitAllySkins, HandlerGameData.weaponsID),
 						HandlerGameData.rarety[0]), 1, 0, 50, "Ability description", LocalData.MaxLevel(HandlerGameData.rarety[0]))
 			};
-			Item[] items = new Item[]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4),new Item(Item.UniqKey.TenantLevelUp,3),new Item(Item.UniqKey.EndlessTickets,2),new Item(Item.UniqKey.GachaTicket,1)};
+			Item[] items = new Item[]{ new Item(Item.UniqKey.StaminaRefill,11),new Item(Item.UniqKey.Gold,4),new Item(Item.UniqKey.TenantLevelUp,3),new Item(Item.UniqKey.EndlessTickets,2),new Item(Item.UniqKey.GachaTicket,1),new Item(Item.UniqKey.Thunderbolt,2),new Item(Item.UniqKey.Candy,2)};
 
-			FriendData[] friends = (FriendData[])LocalData.Players.Clone();
+			// a friend and two requests; the last player is a stranger whose leader may help in battle
+			FriendData[] friends = new FriendData[] { LocalData.Players[0], LocalData.Players[1], LocalData.Players[2] };
 			friends[0].isFriend = true;
 			EldeVio.Battle.Magic[] magics = System.Array.ConvertAll(System.Array.FindAll(LocalData.Master.magic, m => m.level == 1), m => new EldeVio.Battle.Magic(m.id, new Property.Attack(m.damage)));
 			EldeVio.House.PresentData[] presents = new EldeVio.House.PresentData[] {

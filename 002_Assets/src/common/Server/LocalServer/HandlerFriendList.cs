@@ -21,7 +21,7 @@ namespace Connection.LocalServer
 		// The other players of the local server, whose leaders help in battle.
 		public static FriendData[] BuildPlayers()
 		{
-			FriendData[] players = new FriendData[3];
+			FriendData[] players = new FriendData[4];
 			for (int i = 0; i < players.Length; i++)
 			{
 				string rare = HandlerGameData.rarety[i % HandlerGameData.rarety.Length];
