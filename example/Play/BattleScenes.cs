@@ -22,27 +22,27 @@ namespace Play
         {
             PlayerLoop.Spawn<CanvasLayers>("Canvas");
             PlayerLoop.Spawn<WeaponManager>("WeaponManager");
-            PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Set(p, "systems", Blanks<ParticleSystem>(p, 4)));
-            PlayerLoop.Spawn<ParticleBurstElement>("ParticleBurstElement", p => Set(p, "systems", Blanks<ParticleSystem>(p, 3)));
+            PlayerLoop.Spawn<ParticleBurstAttack>("ParticleBurstAttack", p => Items<ParticleSystem>(p, "systems", 4));
+            PlayerLoop.Spawn<ParticleBurstElement>("ParticleBurstElement", p => Items<ParticleSystem>(p, "systems", 3));
             PlayerLoop.Spawn<ButtonPanelBackground>("ButtonPanelBackground");
             PlayerLoop.Spawn<ItemPanel>("ItemPanel");
             PlayerLoop.Spawn<ButtonUnitManager>("ButtonUnitManager", m =>
             {
-                Set(m, "unitClassIcons", Sprites(3));
-                Set(m, "unitElementFrame", Sprites(3));
-                Set(m, "unitRaretyStar", Sprites(5));
+                Items<Sprite>(m, "unitClassIcons", 3);
+                Items<Sprite>(m, "unitElementFrame", 3);
+                Items<Sprite>(m, "unitRaretyStar", 5);
                 // The labels the button builds in its Awake (hidden fields the scene leaves empty).
                 foreach (string label in new[] { "textLevel", "raretyLabel" }) Refer(Child<ButtonUnitVisual>(m, "btnVisual"), label, null);
             });
-            PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Set(m, "btnIcon", Sprites(3)));
+            PlayerLoop.Spawn<MagicButtonManager>("MagicButtonManager", m => Items<Sprite>(m, "btnIcon", 3));
             PlayerLoop.Spawn<SummonPoinstIndicator>("SummonPoinstIndicator", s =>
             {
                 Set(s, "SummonPointValue", Digits(s, "summonPoints", 2));
                 Set(s, "SummonPointMax", Digits(s, "summonPointsMax", 2));
                 Set(s, "SummonPointNumberSprite", Numbers());
-                Set(s, "ButtonBackSprite", Sprites(2));
-                Set(s, "UpInfoSprite", Sprites(2));
-                Animation anim = Get<Animation>(s, "summonPointAnim");
+                Items<Sprite>(s, "ButtonBackSprite", 2);
+                Items<Sprite>(s, "UpInfoSprite", 2);
+                Animation anim = Child<Animation>(s, "summonPointAnim");
                 foreach (string clip in new[] { "SummonPointUpgradeReady", "SummonPointsPressed", "SummonIdle" }) anim.AddClip(new AnimationClip { name = clip }, clip);
             });
             PlayerLoop.Spawn<EnemyCounter>("EnemyCounter", c =>
@@ -66,12 +66,10 @@ namespace Play
             PlayerLoop.Spawn<PopupBattleContinue>("PopupBattleContinue");
             PlayerLoop.Spawn<PopupQuestClear>("PopupQuestClear", p =>
             {
-                Set(p, "StarObject", Objects(p, 3, typeof(UnityEngine.UI.Image)));
-                Set(p, "GlowAnim", Blanks<Animation>(p, 1));
-                foreach (Animation a in new[] { Get<Animation>(p, "LvUpAnim"), Get<Animation[]>(p, "GlowAnim")[0] }) a.gameObject.AddComponent<UnityEngine.UI.Image>();
-                LevelProgressBar bar = Get<LevelProgressBar>(p, "progressBar");
-                Set(bar, "NumberMesh", Sprites(10));
-                Set(bar, "NumberObject", Objects(bar, 3, typeof(UnityEngine.UI.Image)));
+                Items<GameObject>(p, "StarObject", 3, typeof(UnityEngine.UI.Image));
+                Items<Animation>(p, "GlowAnim", 1);
+                Add<UnityEngine.UI.Image>(p, "LvUpAnim", "GlowAnim0");
+                LevelNumbers(Child<LevelProgressBar>(p, "progressBar"));
             });
         }
 
@@ -90,19 +88,6 @@ namespace Play
                 Set(w, "num", num);
             });
             PlayerLoop.Spawn<PopupQuestClear_Endless>("PopupQuestClear_Endless");
-        }
-
-        static T Get<T>(object target, string field)
-        {
-            return (T)Field(target, field).GetValue(target);
-        }
-
-        static FieldInfo Field(object target, string field)
-        {
-            FieldInfo f = null;
-            for (System.Type t = target.GetType(); f == null; t = t.BaseType)
-                f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            return f;
         }
 
         static Sprite[] Sprites(int count)
@@ -146,23 +131,12 @@ namespace Play
             return items;
         }
 
-        // Child objects of the owner holding the components.
-        static GameObject[] Objects(Component owner, int count, params System.Type[] components)
-        {
-            GameObject[] objects = new GameObject[count];
-            for (int i = 0; i < count; i++)
-            {
-                objects[i] = new GameObject(components[0].Name + i);
-                objects[i].transform.SetParent(owner.transform, false);
-                foreach (System.Type component in components) objects[i].AddComponent(component);
-            }
-            return objects;
-        }
-
         // Components on child objects of the owner, one each.
         static T[] Blanks<T>(Component owner, int count) where T : Component
         {
-            return System.Array.ConvertAll(Objects(owner, count, typeof(T)), o => o.GetComponent<T>());
+            T[] blanks = new T[count];
+            for (int i = 0; i < count; i++) blanks[i] = PlayerLoop.Spawn<T>(typeof(T).Name + i, null, owner.transform);
+            return blanks;
         }
     }
 }

@@ -50,9 +50,8 @@ namespace Play
                     Link(PlayerLoop.Spawn<Button>(link.Substring(4) + "Button", null, popup.transform), links, link);
             });
 
-            // The special battles, which the item board's survival ticket opens, with their resource label.
+            // The special battles, which the item board's survival ticket opens.
             PlayerLoop.Spawn<WindowSpecialstages>("WindowSpecialstages", window => Set(window, "id", WindowID.SpecialBattleView));
-            PlayerLoop.Spawn<SpecialResource>("SpecialResource", label => Add<InterpolatorRectPosition>(label, "root"));
         }
 
         // A button's call to a link of the HTML links component, as the scene file wires it (Unity's persistent calls reach

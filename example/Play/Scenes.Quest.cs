@@ -16,7 +16,6 @@ namespace Play
             // On the map: today's daily quest and the endless battle.
             PlayerLoop.Spawn<DailyQuestButton>("DailyQuestButton", null, map.transform);
             PlayerLoop.Spawn<EndlessStartButton>("EndlessStartButton", null, map.transform);
-            PlayerLoop.Spawn<SpecialResource>("SpecialResource", label => Add<InterpolatorRectPosition>(label, "root"));
 
             // A stage's confirmation: its rewards, cost and enemies, the team, the battle items; then the helper.
             PlayerLoop.Spawn<StageConfirmQuest>("StageConfirmQuest", window =>
@@ -31,7 +30,7 @@ namespace Play
                     Items<GameObject>(enemies, element, 2, typeof(RectTransform), typeof(Image));
             });
             PlayerLoop.Spawn<StageConfirmEndless>("StageConfirmEndless", window => Set(window.GetComponent<Window>(), "id", WindowID.EndlessBattleConfirm));
-                        PlayerLoop.Spawn<FriendSelectionWindow>("FriendSelectionWindow", window =>
+            PlayerLoop.Spawn<FriendSelectionWindow>("FriendSelectionWindow", window =>
             {
                 Set(window, "id", WindowID.FriendSelection);
                 Child<Transform>(window, "BattleStartButton").gameObject.AddComponent<Button>();
