@@ -121,7 +121,7 @@ namespace Tests
             Battles.RunUntil(() => (target = OnScreen()) != null, 5f);
             Hit[] hits = Listen(new[] { target });
             Program.Tap(target.name);   // a strike at the enemy the player taps
-            Frames.Run(0.5f);
+            Program.Run(0.5f);
             Assert.Contains(hits, h => h.hit);
         }
 

@@ -1,3 +1,4 @@
+using Play;
 using System;
 using System.Collections.Generic;
 using Battle;
@@ -51,9 +52,9 @@ namespace Tests
         // Runs frames until the condition holds (at most the game seconds given), doing the step each frame.
         public static void RunUntil(Func<bool> condition, float seconds, Action step = null)
         {
-            for (float t = 0f; t < seconds && !condition(); t += Frames.Delta)
+            for (float t = 0f; t < seconds && !condition(); t += Program.FrameTime)
             {
-                PlayerLoop.Step(Frames.Delta);
+                PlayerLoop.Step(Program.FrameTime);
                 if (step != null) step();
             }
             Assert.True(condition());
@@ -108,10 +109,10 @@ namespace Tests
                 UnitEnemy[] field = ConflictSideEnemy.GetAllOnField();
                 for (int i = 0; i < field.Length - 1; i++) Battles.Beat(field[i]);
             });
-            Frames.Run(1f);
+            Program.Run(1f);
             Assert.False(Battles.Shown<Battle.Effect.BattleClearAnim>());
             Battles.Beat(ConflictSideEnemy.GetAllOnField()[0]);
-            PlayerLoop.Step(Frames.Delta);
+            PlayerLoop.Step(Program.FrameTime);
             Assert.True(Battles.Shown<Battle.Effect.BattleClearAnim>());
 
             List<float> expected = new List<float>();
@@ -204,18 +205,18 @@ namespace Tests
             // The house's 50 points, refilled one each 0.05 s; upgrading costs half the maximum.
             Battles.RunUntil(() => points.points > 0, 10f);
             Assert.Equal(new SummonPointsGenerator.Level(0, 50, 25), SummonPointsGenerator.CurrentLevel);
-            Frames.Run(1f);
+            Program.Run(1f);
             Assert.InRange(points.points, 20, 22);
-            Frames.Run(2f);
+            Program.Run(2f);
             Assert.Equal(50, points.points);
 
             // Each level: the maximum times 1.25, refilled twice as fast.
-            while (SummonPointsGenerator.UpgradeSummonPoints()) Frames.Run(3f);
+            while (SummonPointsGenerator.UpgradeSummonPoints()) Program.Run(3f);
             Assert.Equal(new[] { new SummonPointsGenerator.Level(1, 62, 31), new SummonPointsGenerator.Level(2, 78, 39),
                 new SummonPointsGenerator.Level(3, 98, 49), new SummonPointsGenerator.Level(4, 122, 61) }, points.levels);
             Assert.True(SummonPointsGenerator.IsMaximum());
             SummonPointsGenerator.SpendPoints(122);
-            for (int i = 0; i < 6; i++) PlayerLoop.Step(Frames.Delta);
+            for (int i = 0; i < 6; i++) PlayerLoop.Step(Program.FrameTime);
             Assert.InRange(points.points, 63, 64);   // 0.2 s at 0.05 / 2^4 s a point
         }
     }

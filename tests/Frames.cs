@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 using Xunit;
 using Xunit.Abstractions;
 
@@ -11,21 +10,11 @@ using Xunit.Abstractions;
 
 namespace Tests
 {
-    // Runs the engine stand-in's frame loop, as the Unity player would.
+    // The frames are run by the host (Play.Program.Run); this is what the tests keep beside them.
     public static class Frames
     {
-        public const float Delta = 1f / 30f;
-
         // This test run's own folder for the files the tests write (other runs may go on beside it).
         public static readonly string TempFolder = System.IO.Directory.CreateDirectory(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "maison_tests_" + System.Environment.ProcessId)).FullName;
-
-        public static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += Delta)
-            {
-                PlayerLoop.Step(Delta);
-            }
-        }
     }
 
     public class UnitsFirst : ITestCollectionOrderer

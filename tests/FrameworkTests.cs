@@ -1,3 +1,4 @@
+using Play;
 using System.Collections.Generic;
 using System.IO;
 using BriteVel;
@@ -99,17 +100,17 @@ namespace Tests
         {
             TimerProbe probe = new GameObject("timer").AddComponent<TimerProbe>();
             object popup = new object(), battleItem = new object();
-            Frames.Run(2.05f);
+            Program.Run(2.05f);
             Assert.Equal(2, probe.fired);
 
             TimeManager.Pause(popup);
             TimeManager.Pause(battleItem);
             TimeManager.Resume(popup);
-            Frames.Run(2f);
+            Program.Run(2f);
             Assert.Equal(2, probe.fired);
 
             TimeManager.Resume(battleItem);
-            Frames.Run(1f);
+            Program.Run(1f);
             Assert.Equal(3, probe.fired);
             Object.Destroy(probe.gameObject);
         }

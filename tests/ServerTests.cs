@@ -1,3 +1,4 @@
+using Play;
 using System.IO;
 using System;
 using System.Linq;
@@ -30,7 +31,7 @@ namespace Tests
             T answer = default(T);
             request.SetSubscriber((T data) => { answer = data; answered = true; });
             Net.Request(request);
-            for (int i = 0; i < 300 && !answered; i++) Frames.Run(Frames.Delta);
+            for (int i = 0; i < 300 && !answered; i++) Program.Run(Program.FrameTime);
             Assert.True(answered, request.GetType().Name + " got no answer");
             return answer;
         }
