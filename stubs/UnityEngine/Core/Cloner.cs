@@ -153,8 +153,8 @@ namespace UnityEngine
         // (the child objects on the path are made; an empty path is the prefab's root); a line without ':' names a
         // component of the root. A line may end with serialized values of its last component, as JSON: a field's value, the
         // values inside a serializable class or struct, the path of an object of the prefab for an engine-object field (its
-        // component of the field's type), and for an array of engine objects a count (that many blank objects) or paths,
-        // e.g. "House.HouseSceneFusion {\"tenantImages\": 6, \"buttonBack\": \"back\"}".
+        // component of the field's type), an engine asset's properties (a clip's name and length), and for an array of
+        // engine objects a count (that many blank objects) or paths, e.g. "House.HouseSceneFusion {\"tenantImages\": 6, \"buttonBack\": \"back\"}".
         internal static GameObject Prefab(string file, string name)
         {
             GameObject root = new GameObject(name);
