@@ -143,7 +143,7 @@ namespace Tests
             Assert.Contains("btnCancel: Yes", Game.Run("tap PauseButton"));
             Assert.Contains("resourceCount: ", Game.Run("tap btnCancel", "wait 15"));
 
-            Game.Run("tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
+            Game.Run("tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
             Assert.Contains("waveText: 0", Game.Run("tap PauseButton", "tap btnCancel", "wait 3"));
         }
 
@@ -171,7 +171,7 @@ namespace Tests
         {
             Game.ToHall();
             string daily = DataBase.DailyQuest.GetCurrentQuest().quest.id;
-            Game.Run("tap QuestButton", "wait 2", "tap DailyQuestButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
+            Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap DailyQuestButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
             Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, BeatAll);
             Assert.True(UserDataDailyQuestProgress.IsFinished(daily));
         }
@@ -181,7 +181,7 @@ namespace Tests
         {
             Game.ToHall();
             string endless = DataBase.EndlessBattle.Data[0].id;
-            Game.Run("tap QuestButton", "wait 2", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
+            Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
             int presents = UserDataPresent.GetAllPresents().Length;
             Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear_Endless>, 300f, BeatAll);
             Game.Run("wait 5");   // the numbers count up
@@ -195,7 +195,7 @@ namespace Tests
             int tickets = UserDataItem.GetItemCount(Item.UniqKey.EndlessTickets);
             Game.Run("tap OKButton", "wait 3", "tap OKButton", "wait 3", "tap btnCancel", "wait 15");   // the bags, the helper's friend request
             Assert.True(UserDataEndlessProgress.IsOnCooldown(endless));
-            Game.Run("tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 5");
+            Game.Run("tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 5");
             Assert.Equal(tickets - 1, UserDataItem.GetItemCount(Item.UniqKey.EndlessTickets));   // on cooldown: a ticket
         }
     }

@@ -116,7 +116,7 @@ namespace Tests
             Assert.Contains("tenantName: ", Game.Run("tap button 8", "tap button 7", "wait 4"));
             Assert.Equal(0, LocalData.ItemCount(Item.UniqKey.GachaTicket));
             Game.Run("tap buttonBack", "tap btn", "wait 2", "tap button 3", "tap btnOK", "wait 2");
-            Assert.True(UnityEngine.Resources.FindObjectsOfTypeAll<WindowSpecialstages>()[0].gameObject.activeSelf);
+            Assert.Contains("title: " + DataBase.EndlessBattle.Data[0].title, Game.Run("tap EndlessStartButton", "wait 2"));
         }
 
         [Fact]

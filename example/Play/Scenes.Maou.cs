@@ -49,9 +49,6 @@ namespace Play
                 foreach (string link in new[] { "OpenInfo", "OpenFAQ", "OpenCustomerSupport", "OpenTermsOfUse", "OpenCredits" })
                     Link(PlayerLoop.Spawn<Button>(link.Substring(4) + "Button", null, popup.transform), links, link);
             });
-
-            // The special battles, which the item board's survival ticket opens.
-            PlayerLoop.Spawn<WindowSpecialstages>("WindowSpecialstages", window => Set(window, "id", WindowID.SpecialBattleView));
         }
 
         // A button's call to a link of the HTML links component, as the scene file wires it (Unity's persistent calls reach

@@ -12,10 +12,12 @@ namespace Play
         {
             // The hall's button to the map, and the map's window (the map itself is the core's Minimap).
             PlayerLoop.Spawn<MainMenuButton>("QuestButton", button => Set(button, "windowId", WindowID.Quest));
-            WindowMap map = PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
-            // On the map: today's daily quest and the endless battle.
-            PlayerLoop.Spawn<DailyQuestButton>("DailyQuestButton", null, map.transform);
-            PlayerLoop.Spawn<EndlessStartButton>("EndlessStartButton", null, map.transform);
+            PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
+            // The special battles, which the map's special button and the item board's survival ticket open: today's daily
+            // quest and the endless battle.
+            WindowSpecialstages special = PlayerLoop.Spawn<WindowSpecialstages>("WindowSpecialstages", window => Set(window, "id", WindowID.SpecialBattleView));
+            PlayerLoop.Spawn<DailyQuestButton>("DailyQuestButton", null, special.transform);
+            PlayerLoop.Spawn<EndlessStartButton>("EndlessStartButton", null, special.transform);
 
             // A stage's confirmation: its rewards, cost and enemies, the team, the battle items; then the helper.
             PlayerLoop.Spawn<StageConfirmQuest>("StageConfirmQuest", window =>
