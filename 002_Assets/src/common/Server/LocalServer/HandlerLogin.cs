@@ -71,6 +71,7 @@ namespace Connection.LocalServer
 
 			//Quests
 			Quest[] quests = new Quest[] {
+				new Quest(House.UserDataQuestProgress.TUTORIAL_QUEST_ID, null, 0, new string[] { allyUnitsA[0].id }, 0, 4, "tutorial", "blabla", "blabla", "blablaCleared", new Quest.Reward(0, 100, 50), new Quest.Reward(0, 50, 20)),   // the first tutorial's battle, on the map while it runs
 				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
 				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 2, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(1, 150, 60), new Quest.Reward(0, 70, 30)),
             };
