@@ -45,12 +45,17 @@ namespace House
 			}
 		}
 
+		// The next tutorial starts once the house is ready again (now, if it is).
 		public static void CommiteTutorialFinished(string id)
 		{
 			tutorialId = null;
 			Connection.Net.Request(new TutorialComplete(id, new Connection.Net.RequestListener<TutorialComplete.Result>(data =>
 			{
 				tutorialId = data.id;
+				if (tutorialId != null)
+				{
+					InitHouse.Subscribe(new HouseReady());
+				}
 			})));
 		}
 
