@@ -27,7 +27,7 @@ namespace Tests
             PoolManager.ClearAll();   // as leaving a battle does, for a test that left its battle midway
             Started started = new Started();
             InitBattle.SubscriberAdd(started);
-            Game.Run("tap QuestButton", "tap stage" + stage);
+            Game.Run("tap QuestButton", "wait 3", "tap stage" + stage);   // a newly opened stage shows after its unlock animation
             Game.Run(confirmation);
             Game.Run("tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton");
             RunUntil(() => started.all, 10f);

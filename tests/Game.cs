@@ -30,11 +30,12 @@ namespace Tests
                 if (line.Trim().Length > 0 && !line.StartsWith("#")) Program.Command(line.Trim());
         }
 
-        // A new player in the hall: past the tutorial, today's present and the news.
+        // A new player in the hall: past the tutorial's first texts (it then waits for a gacha draw; it closed today's
+        // present) and the news.
         public static void ToHall()
         {
             ToHouse();
-            Run("tap textField", "tap textField", "tap CloseButton", "tap btnClose");
+            Run("tap textField", "tap textField", "tap textField", "tap btnClose");
         }
 
         // Runs the commands, then reads the screen.

@@ -149,19 +149,32 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstTutorialPlaysOnceAndTellsTheServerWhenItIsDone()
+        public void TheFirstTutorialGoesThroughTheHotelAndTheGuidedFirstBattleThenTheNextOnePlaysInTheHouse()
         {
             Game.ToHouse();
-            Assert.Contains("textField: Welcome to the Maison!", Game.Run("tap CloseButton"));
-            Assert.DoesNotContain("textField: Welcome", Game.Run("tap textField", "tap textField", "wait 1"));
+            Assert.Contains("textField: Welcome to the Maison!", Game.Run());   // today's present closed by the tutorial
+            Assert.Contains("textField: Tap OK to call the tenant.", Game.Run("tap textField", "tap textField", "tap textField", "tap btnClose", "tap GachaButton", "wait 2", "tap confirm 2", "wait 1"));
+            Assert.Contains("textField: A new tenant has moved in!", Game.Run("tap textField", "tap btnOK", "wait 3", "tap buttonBack", "wait 1"));
+            Assert.Contains("Open the map", Game.Run("tap textField", "wait 1"));
+            Game.Run("tap textField", "tap QuestButton", "wait 2", "tap stage0001", "wait 1", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
+            Assert.Contains("Defend it.", Game.Run());
+            Game.Run("tap textField");
+            Battles.RunUntil(() => Game.Run().Contains("Here comes one!"), 30f);   // the first enemy comes into view, the others wait
+            Game.Run("tap btnVisual(Clone) 2", "tap " + Battle.ConflictSideEnemy.GetAllOnField()[0].name);
+            foreach (Battle.UnitEnemy enemy in Battle.ConflictSideEnemy.GetAllOnField()) Battles.Beat(enemy);
+            Assert.Contains("textField: Well done!", Game.Run("wait 2"));
+            Game.Run("tap textField", "wait 1");
             Assert.Equal("0002", LocalData.User.tutorialId);
 
-            PlayerLoop.Quit();
-            PlayerPrefs.Reload();
-            Application.LoadLevel("Welcome");
-            string again = Game.Run("wait 6", "tap WelcomeScreen_en(Clone)", "wait 12");
-            Assert.DoesNotContain("Welcome to the Maison!", again);
-            Assert.Contains("Furnish the rooms", again);
+            Assert.Contains("Furnish the rooms", Game.Run("tap PauseButton", "tap btnCancel", "wait 15"));
+        }
+
+        [Fact]
+        public void TheMaousTutorialPlaysOnTheFirstOpeningOfItsWindowOnly()
+        {
+            Game.ToHall();
+            Assert.Contains("textField: This is you, the maou", Game.Run("tap btn", "wait 2"));
+            Assert.DoesNotContain("This is you", Game.Run("tap textField", "tap buttonBack", "tap btn", "wait 2"));
         }
     }
 }

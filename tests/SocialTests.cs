@@ -47,7 +47,7 @@ namespace Tests
         {
             Game.ToHouse();
             int gold = Gold, tenants = UserDataTenants.GetAllTenants().Length;
-            string mailbox = Game.Run("tap PostButton", "tap btnClose");
+            string mailbox = Game.Run("tap btnClose", "tap MessageBoxButton");   // today's present closed by the first tutorial: the hall's mailbox
             Assert.Contains("m_PresentName: 100Gold", mailbox);
             Assert.Contains("m_PresentName: 3Diamonds", mailbox);
 
