@@ -174,7 +174,7 @@ namespace Tests
         {
             Game.ToHall();
             Assert.Contains("textField: This is you, the maou", Game.Run("tap btn", "wait 2"));
-            Assert.DoesNotContain("This is you", Game.Run("tap textField", "tap buttonBack", "tap btn", "wait 2"));
+            Assert.DoesNotContain("This is you", Game.Run("tap textField", "tap backButton", "tap btn", "wait 2"));
         }
     }
 }
