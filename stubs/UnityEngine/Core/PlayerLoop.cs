@@ -173,7 +173,6 @@ namespace UnityEngine
         static void Propagate(Transform t, bool active)
         {
             GameObject go = t.gameObject;
-            if (!go.activeSelf) return;
             foreach (Component c in go.components.ToArray())
             {
                 MonoBehaviour b = c as MonoBehaviour;
@@ -186,7 +185,8 @@ namespace UnityEngine
                 }
             }
             if (active && !go.activeInHierarchy) return;   // it went inactive in its Awake: its children wake when it is activated, as in Unity
-            foreach (Transform child in t.children.ToArray()) Propagate(child, active);
+            foreach (Transform child in t.children.ToArray())
+                if (child.gameObject.activeSelf) Propagate(child, active);   // a child inactive itself neither wakes nor is disabled, as in Unity
         }
 
         // --- destruction ---
