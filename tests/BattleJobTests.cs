@@ -81,6 +81,33 @@ namespace Tests
         }
 
         [Fact]
+        public void ASummonAfterASummonAndTheLightningLandsAndTheBattleGoesOn()
+        {
+            ToBattle("tap button(Clone) 1");
+            EldeVio.Battle.Ally second = InitBattle.BattleSettings.ally[1];
+            Battles.RunUntil(() => Enough(InitBattle.BattleSettings.ally[0].cost), 30f);
+            Game.Run("tap btnVisual(Clone) 2", "tap house", "wait 0.5", "tap Battle.GUI.ItemPanelButton 1", "tap house");   // the lightning while the summon's smoke plays
+            Battles.RunUntil(() => Enough(second.cost), 30f);
+            Summoned summoned = new Summoned();
+            ConflictSideAlly.SubscriberAdd(summoned);
+            string screen = Game.Run("tap btnVisual(Clone) 3", "tap house", "wait 0.2");
+            Assert.Equal(new[] { second.unit.id }, summoned.ids);
+            Assert.False(Enough(second.cost));   // its points taken
+            Assert.Contains(ConflictSideAlly.GetAllOnField(), a => a.Property.id == second.unit.id);
+
+            UnitEnemy[] enemies = ConflictSideEnemy.GetAllOnField();
+            Vector3[] at = enemies.Select(e => e.Position).ToArray();
+            Assert.True(Points(Game.Run("wait 2")) > Points(screen));
+            Assert.NotEqual(at, enemies.Select(e => e.Position));
+        }
+
+        // The summon points the screen shows.
+        static int Points(string screen)
+        {
+            return int.Parse(System.Text.RegularExpressions.Regex.Match(screen, "summonPoints: (\\d+)").Groups[1].Value);
+        }
+
+        [Fact]
         public void TheMagicHitsEveryEnemyOnTheFieldThenRecovers()
         {
             ToBattle();
