@@ -66,9 +66,9 @@ namespace Tests
             int gold = Gold;
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(1, 2);
-            Assert.DoesNotContain("Sell these tenants", Game.Run("tap tabSell", "tap OKButton"));
+            Assert.DoesNotContain("Sell the selected tenants?", Game.Run("tap tabSell", "tap OKButton"));
             Game.Run("tap materialTenantButton0", "tap " + Tenant + " 1", "tap " + Tenant + " 2", "tap OKButton 2");
-            Assert.Contains("Sell these tenants", Game.Run("tap OKButton"));
+            Assert.Contains("Sell the selected tenants?", Game.Run("tap OKButton"));
             Assert.Contains("labelMonsterLoungeCapacity: 0 / 15", Game.Run("tap btnOK", "wait 1", "tap tabLounge"));
             Assert.Equal(gold + 100, Gold);
         }
