@@ -90,7 +90,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnAdIsRewardedWithGoldOnceAndItsButtonGoes()
+        public void AnAdIsRewardedWithGoldOnceAndItsButtonStaysGoneAfterABattle()
         {
             House();
             int gold = Gold;
@@ -98,6 +98,11 @@ namespace Tests
             Assert.DoesNotContain("Watch an ad", Game.Run("tap btnAdClick"));
             Assert.Equal(gold + 50, Gold);
             Assert.Equal(gold + 50, LocalData.User.resources.gold);
+
+            Battles.FromTheMap("0101");
+            string house = Game.Run("tap PauseButton", "tap btnCancel", "wait 15");   // the house again after a battle: the ad's cooldown holds
+            Assert.Contains("resourceCount: ", house);
+            Assert.DoesNotContain("Watch an ad", house);
         }
 
         [Fact]

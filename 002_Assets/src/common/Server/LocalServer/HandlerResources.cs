@@ -45,10 +45,12 @@ namespace Connection.LocalServer
 	}
 
 	/// <summary>
-	/// The gold for watching an ad: the quest's reward again after a quest, else the ad's own award; the answer is the player's gold.
+	/// The gold for watching an ad: the quest's reward again after a quest, else the ad's own award, once: its cooldown is then set; the answer is the player's gold.
 	/// </summary>
 	public class HandlerRewardAdBonus : HandlerGeneric<RewardAdBonus>
 	{
+		const float AD_COOLDOWN = 3600f;
+
 		public override object Handle(RewardAdBonus request)
 		{
 			ref EldeVio.House.UserData user = ref LocalData.User;
@@ -60,6 +62,7 @@ namespace Connection.LocalServer
 				return request.BuildResponseData(new RewardAdBonus.Response(RewardAdBonus.Response.Result.ErrorOccured, user.resources.gold, request.bonusType, user.adClick));
 			}
 			user.resources.gold += index < 0 ? quest.r.c : user.adClick[index].AwardCoins;
+			if (index >= 0) user.adClick[index].Cooldown = AD_COOLDOWN;
 			return request.BuildResponseData(new RewardAdBonus.Response(RewardAdBonus.Response.Result.Success, user.resources.gold, request.bonusType, user.adClick));
 		}
 	}
