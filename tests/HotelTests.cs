@@ -125,14 +125,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ThePlayerBuysTwoFurnitureAndSellsOne()
+        public void ThePlayerBuysTwoFurnitureAndSellsOneBoughtInTheSameVisit()
         {
             Game.ToHall();
             int gold = Gold;
             Game.Run("tap ShopButton", "wait 1", "tap m_ShopItem0 1", "tap btnPurchase", "wait 1", "tap btnOK");
-            string screen = Game.Run("tap m_ShopItem1 1", "tap btnPurchase", "wait 1");
+            string screen = Game.Run("tap m_ShopItem1 2", "tap btnPurchase", "wait 1");   // a piece the player had none of
             Assert.Contains("furnitureName: ", screen);
-            Assert.Contains("Buy this furniture?", Game.Run("tap btnOK", "tap m_ShopItem0 1", "tap btnSell"));
+            Assert.Contains("Buy this furniture?", Game.Run("tap btnOK", "tap m_ShopItem1 2", "tap btnSell"));
             Game.Run("tap btnOK", "wait 1");
             Assert.Equal(4, UserDataFurniture.GetAllFurniture().Length);
             Assert.Equal(gold - 190, Gold);

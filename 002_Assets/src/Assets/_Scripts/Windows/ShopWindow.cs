@@ -64,6 +64,7 @@ namespace MaisonGUI {
         public void OnBuy() {
             ShopWindow.UpdateFurniture(m_ShopFurniture.furniture);            
             m_ShopFurniture.unUsedCount++;
+            m_ShopFurniture.id = ShopWindow.GetUserFurnituerId(m_ShopFurniture.furniture.id);
             m_UnUsedCount.text = (m_ShopFurniture.unUsedCount).ToString();
         }
 
