@@ -190,7 +190,10 @@ namespace Tests
             string screen = Game.Run();
             Assert.Contains("waveText: " + (best + 1), screen);
             Assert.Contains("presentText: " + (UserDataPresent.GetAllPresents().Length - presents), screen);
-            Assert.True(UserDataPresent.GetAllPresents().Length > presents);   // the waves' rewards, in the mailbox
+            EndlessBattle battle = DataBase.EndlessBattle.Data[0];
+            EndlessBattle.Reward[] due = battle.rArr.Where(r => r.wIndex <= best + 1).ToArray();   // the rewards up to the last wave shown, in the mailbox
+            Assert.Contains(due, r => r.wIndex == best + 1);
+            Assert.Equal(due.Sum(r => r.c), UserDataPresent.GetAllPresents().Where(p => p.sub == battle.title && p.t == PresentData.PresentType.Coins).Sum(p => p.q));
 
             int tickets = UserDataItem.GetItemCount(Item.UniqKey.EndlessTickets);
             Game.Run("tap OKButton", "wait 3", "tap OKButton", "wait 3", "tap btnCancel", "wait 15");   // the bags, the helper's friend request

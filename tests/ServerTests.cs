@@ -255,7 +255,7 @@ namespace Tests
         public void EndlessBattleFinishedSendsTheRewardsOfTheWavesReached()
         {
             EldeVio.House.EndlessBattle battle = LocalData.EndlessBattles[0];
-            int wave = battle.rArr[0].wIndex;
+            int wave = battle.rArr[0].wIndex - 1;   // the client's wave index counts from 0: the reward's wave is shown
             EndlessBattleFinished.Response answer = Send(new EndlessBattleFinished { stageId = battle.id, stats = new EndlessBattleFinished.Statistics(30f, wave) });
             Assert.Equal(wave * 100 + 30, answer.score);
             Assert.Equal(new[] { PresentData.PresentType.Coins, PresentData.PresentType.Item }, answer.presents.Select(p => p.t));

@@ -57,7 +57,7 @@ namespace Connection.LocalServer
             System.Collections.Generic.List<PresentData> presents = new System.Collections.Generic.List<PresentData>();
             foreach (EldeVio.House.EndlessBattle.Reward reward in battle.rArr ?? new EldeVio.House.EndlessBattle.Reward[0])
             {
-                if (reward.wIndex > request.stats.wave) continue;
+                if (reward.wIndex > request.stats.wave + 1) continue;   // stats.wave counts from 0: the player is shown one more
                 user.exp += reward.exp;
                 if (reward.c > 0) presents.Add(LocalData.Send(PresentData.PresentType.Coins, "0", reward.c, battle.title));
                 if (reward.d > 0) presents.Add(LocalData.Send(PresentData.PresentType.Diamonds, "0", reward.d, battle.title));
