@@ -129,6 +129,7 @@ namespace Tests
             Game.Run("tap GameSettingsButton", "wait 1", "type sliderSound 0", "tap CustomerSupportButton");
             Assert.Equal(0f, SoundPlayer.Volume);
             Assert.Equal("https://example.com/maison/support?id=" + UserDataUser.Id.Substring(1), Application.openedURLs.Last());
+            Assert.True(System.Guid.TryParseExact(UserDataUser.Id.Substring(1), "N", out System.Guid number));   // the link drops the id's letter only
             Assert.Contains("sliderSound: 0.3", Game.Run("tap btnCancel", "tap GameSettingsButton", "wait 1"));
             Assert.Equal(0.3f, SoundPlayer.Volume);
             Game.Run("tap btnCancel");

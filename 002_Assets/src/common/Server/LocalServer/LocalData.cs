@@ -19,7 +19,7 @@ namespace Connection.LocalServer
 		public static PresentData[] DailyPresents = HandlerDailyPresent.BuildDailyPresents();
 		public static FriendData[] Players = HandlerFriendList.BuildPlayers();
 
-		public static EldeVio.House.UserData User = HandlerUserData.BuildUserData(Guid.NewGuid().ToString("N"), "userName");
+		public static EldeVio.House.UserData User = HandlerUserData.BuildUserData("p" + Guid.NewGuid().ToString("N"), "userName");
 
 		// The player's record that the UserData answer does not carry.
 		public static int DailyDay;
