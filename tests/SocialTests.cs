@@ -62,21 +62,19 @@ namespace Tests
         }
 
         [Fact]
-        public void RatingTheGameAfterItsStagesSendsAThankYouPresentOnce()
+        public void RatingTheGameAfterAWinOfItsStageSendsAThankYouPresent()
         {
-            House();
-            UserDataRateUs.SetData(false);
-            int done = 0;
-            UserDataRateUs.ShowRateUsPopup("0101", () => done++);
-            Assert.Equal(1, done);
-
-            UserDataRateUs.ShowRateUsPopup("0105", () => done++);
-            Assert.Contains("Thank you for rating the game!", Game.Run("wait 1", "tap btnOK"));
+            Game.ToHall();
+            foreach (string stage in new[] { "0102", "0103", "0104", "0105" })   // each stage opened by the one before
+            {
+                Battles.FromTheMap(stage);
+                Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, () => System.Array.ForEach(Battle.ConflictSideEnemy.GetAllOnField(), Battles.Beat));
+                Game.Run("wait 5", "tap OKButton", "wait 3");
+                Assert.Equal(stage == "0105", Battles.Shown<MaisonGUI.PopupRateUs>());
+                if (stage != "0105") Game.Run("tap OKButton", "wait 3", "tap btnCancel", "wait 15");   // the bags, the helper's friend request
+            }
+            Assert.Contains("Thank you for rating the game!", Game.Run("tap btnOK", "wait 1"));
             Assert.Contains(UserDataPresent.GetAllPresents(), p => p.sub == "Thank you");
-            Game.Run("tap button");
-            Assert.Equal(2, done);
-            UserDataRateUs.ShowRateUsPopup("0110", () => done++);
-            Assert.Equal(3, done);
         }
 
         [Fact]

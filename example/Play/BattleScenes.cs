@@ -55,6 +55,7 @@ namespace Play
             PlayerLoop.Spawn<BattleStartCountdown>("BattleStartCountdown");
             PlayerLoop.Spawn<BattleClearAnim>("BattleClearAnim");
             PlayerLoop.Spawn<WarningBoss>("WarningBoss");
+            PlayerLoop.Spawn<PopupOK>("PopupOK");
             PlayerLoop.Spawn<PopupCancelOK>("PopupCancelOK", p => Add<UnityEngine.UI.Text>(p, "btnOK", "btnCancel"));
             PlayerLoop.Spawn<PopupReward>("PopupReward");
             PlayerLoop.Spawn<PopupFriendRequest>("PopupFriendRequest");

@@ -33,7 +33,7 @@ namespace Connection.LocalServer
 
         public static readonly string[] unitAllySkins = new string[] { "m0171", "m0160", "m0162", "m0171" };
 
-        public static readonly string[] questIDs = new string[] { "0101", "0102" };
+        public static readonly string[] questIDs = new string[] { "0101", "0102", "0103", "0104", "0105" };
 
 		public static readonly string[] rarety = new string[] { "1", "2" };
 
@@ -73,6 +73,9 @@ namespace Connection.LocalServer
 			Quest[] quests = new Quest[] {
 				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
 				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 2, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(1, 150, 60), new Quest.Reward(0, 70, 30)),
+				new Quest(questIDs[2], questIDs[1], 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
+				new Quest(questIDs[3], questIDs[2], 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
+				new Quest(questIDs[4], questIDs[3], 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
             };
 
 	        Country[] countries = new Country[] {
