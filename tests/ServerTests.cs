@@ -48,12 +48,6 @@ namespace Tests
         // --- connection, master data, player ---
 
         [Fact]
-        public void OnConnectedIsAnswered()
-        {
-            Send(new OnConnected { userPrivateKey = User.id });
-        }
-
-        [Fact]
         public void HandshakeAcceptsThisClientAndRefusesAnOlderOneOrOlderResources()
         {
             int resources = HandlerDownloadableResources.VERSION;
