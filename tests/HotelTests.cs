@@ -66,9 +66,9 @@ namespace Tests
             int gold = Gold;
             Game.Run("tap HotelButton", "wait 1");
             EmptyRooms(1, 2);
-            Assert.DoesNotContain("Sell these tenants", Game.Run("tap tabSell", "tap OKButton"));
+            Assert.DoesNotContain("Sell the selected tenants?", Game.Run("tap tabSell", "tap OKButton"));
             Game.Run("tap materialTenantButton0", "tap " + Tenant + " 1", "tap " + Tenant + " 2", "tap OKButton 2");
-            Assert.Contains("Sell these tenants", Game.Run("tap OKButton"));
+            Assert.Contains("Sell the selected tenants?", Game.Run("tap OKButton"));
             Assert.Contains("labelMonsterLoungeCapacity: 0 / 15", Game.Run("tap btnOK", "wait 1", "tap tabLounge"));
             Assert.Equal(gold + 100, Gold);
         }
@@ -125,14 +125,14 @@ namespace Tests
         }
 
         [Fact]
-        public void ThePlayerBuysTwoFurnitureAndSellsOne()
+        public void ThePlayerBuysTwoFurnitureAndSellsOneBoughtInTheSameVisit()
         {
             Game.ToHall();
             int gold = Gold;
             Game.Run("tap ShopButton", "wait 1", "tap m_ShopItem0 1", "tap btnPurchase", "wait 1", "tap btnOK");
-            string screen = Game.Run("tap m_ShopItem1 1", "tap btnPurchase", "wait 1");
+            string screen = Game.Run("tap m_ShopItem1 2", "tap btnPurchase", "wait 1");   // a piece the player had none of
             Assert.Contains("furnitureName: ", screen);
-            Assert.Contains("Buy this furniture?", Game.Run("tap btnOK", "tap m_ShopItem0 1", "tap btnSell"));
+            Assert.Contains("Buy this furniture?", Game.Run("tap btnOK", "tap m_ShopItem1 2", "tap btnSell"));
             Game.Run("tap btnOK", "wait 1");
             Assert.Equal(4, UserDataFurniture.GetAllFurniture().Length);
             Assert.Equal(gold - 190, Gold);
