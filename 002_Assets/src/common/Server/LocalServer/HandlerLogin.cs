@@ -69,9 +69,13 @@ namespace Connection.LocalServer
 				unitIDEnemy++;
 			}
 
+			// the tutorial quest's enemy: slow and weak, the same each run, so that the guided first battle can be won
+			Array.Resize(ref allyUnitsA, allyUnitsA.Length + 1);
+			Unit tutorialEnemy = allyUnitsA[allyUnitsA.Length - 1] = new Unit(unitIDEnemy.ToString(), unitEnemySkins[0], weaponsID[0], Unit.Type.Meele, new Unit.Performance(1, 0.5f, 1), new Property.Attack(10), new Property.Defense(50, 0), Property.Element.Fire, Unit.Rank.Normal);
+
 			//Quests
 			Quest[] quests = new Quest[] {
-				new Quest(House.UserDataQuestProgress.TUTORIAL_QUEST_ID, null, 0, new string[] { allyUnitsA[0].id }, 0, 4, "tutorial", "blabla", "blabla", "blablaCleared", new Quest.Reward(0, 100, 50), new Quest.Reward(0, 50, 20)),   // the first tutorial's battle, on the map while it runs
+				new Quest(House.UserDataQuestProgress.TUTORIAL_QUEST_ID, null, 0, new string[] { tutorialEnemy.id }, 0, 4, "tutorial", "blabla", "blabla", "blablaCleared", new Quest.Reward(0, 100, 50), new Quest.Reward(0, 50, 20)),   // the first tutorial's battle, on the map while it runs
 				new Quest(questIDs[0], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
 				new Quest(questIDs[1], null, 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 2, 4, "blalba2", "blabla2", "blabla2", "blablaCleared", new Quest.Reward(1, 150, 60), new Quest.Reward(0, 70, 30)),
 				new Quest(questIDs[2], questIDs[1], 0, new string[] { allyUnitsA[0].id, allyUnitsA[1].id, allyUnitsA[2].id }, 1, 4, "blalba", "blabla", "blabla", "blablaCleared", new Quest.Reward(1, 100, 50), new Quest.Reward(0, 50, 20)),
