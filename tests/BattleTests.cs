@@ -164,6 +164,19 @@ namespace Tests
         }
 
         [Fact]
+        public void AThrownWeaponHitsATargetStandingWhereItIsThrownFrom()
+        {
+            // an ally summoned on the enemy the player taps throws from the enemy's own point
+            Game.ToHall();
+            Battles.FromTheMap("0101");
+            UnitAlly unit = ConflictSideAlly.FetchUnit(InitBattle.BattleSettings.ally[0].unit.id);
+            float health = unit.BattleProperty.d.h;
+            WeaponManager.Hit("001", Battles.Hit(50f, Element.None), unit.DamagePoint, unit);
+            Program.Run(0.1f);
+            Assert.True(unit.BattleProperty.d.h < health);
+        }
+
+        [Fact]
         public void AFieldRoutesTheShortestWayAndTheRouteGivesThePositionAtADistance()
         {
             Field field = Field.Build(@"{ ""wayPoints"": [

@@ -35,7 +35,7 @@ namespace Battle
             var direction = (target.DamagePoint - PosXY);
 
             var nextStep = direction.normalized * Time.deltaTime * 20;
-            if (direction.sqrMagnitude < nextStep.sqrMagnitude)
+            if (direction.sqrMagnitude <= nextStep.sqrMagnitude)
             {
                 var destination3 = (Vector3)target.DamagePoint;
                 destination3.z = target.Position.z - 0.001f;
