@@ -49,11 +49,6 @@ namespace Tests
             return SummonPointsGenerator.IsEnought(points);
         }
 
-        static void BeatAll()
-        {
-            foreach (UnitEnemy enemy in ConflictSideEnemy.GetAllOnField()) Battles.Beat(enemy);
-        }
-
         [Fact]
         public void AllyButtonsSummonAtTheFieldWhenThePointsAllow()
         {
@@ -157,8 +152,8 @@ namespace Tests
         {
             ToBattle();
             int refills = UserDataItem.GetItemCount(Item.UniqKey.StaminaRefill), lightnings = UserDataItem.GetItemCount(Item.UniqKey.Thunderbolt);
-            Battles.RunUntil(() => ItemCollector.CollectedItems().Length == 2, 120f, BeatAll);
-            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, BeatAll);
+            Battles.RunUntil(() => ItemCollector.CollectedItems().Length == 2, 120f, Battles.BeatAll);
+            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, Battles.BeatAll);
             Assert.Equal(refills + 1, UserDataItem.GetItemCount(Item.UniqKey.StaminaRefill));
             Assert.Equal(lightnings + 1, UserDataItem.GetItemCount(Item.UniqKey.Thunderbolt));
         }
@@ -199,7 +194,7 @@ namespace Tests
             Game.ToHall();
             string daily = DataBase.DailyQuest.GetCurrentQuest().quest.id;
             Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap DailyQuestButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
-            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, BeatAll);
+            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, Battles.BeatAll);
             Assert.True(UserDataDailyQuestProgress.IsFinished(daily));
         }
 
@@ -210,7 +205,7 @@ namespace Tests
             string endless = DataBase.EndlessBattle.Data[0].id;
             Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
             int presents = UserDataPresent.GetAllPresents().Length;
-            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear_Endless>, 300f, BeatAll);
+            Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear_Endless>, 300f, Battles.BeatAll);
             Game.Run("wait 5");   // the numbers count up
             int best = UserDataEndlessProgress.GetProgressByEndlessId(endless).bestWave;
             Assert.True(best >= 1);

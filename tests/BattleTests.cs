@@ -43,6 +43,11 @@ namespace Tests
             unit.TakeDamage(Blow);
         }
 
+        public static void BeatAll()
+        {
+            foreach (UnitEnemy enemy in ConflictSideEnemy.GetAllOnField()) Beat(enemy);
+        }
+
         public static bool Shown<T>() where T : Component
         {
             foreach (T screen in Resources.FindObjectsOfTypeAll<T>()) if (screen.gameObject.activeInHierarchy) return true;

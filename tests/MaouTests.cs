@@ -162,7 +162,7 @@ namespace Tests
             Game.Run("tap textField");
             Battles.RunUntil(() => Game.Run().Contains("Here comes one!"), 30f);   // the first enemy comes into view, the others wait
             Game.Run("tap btnVisual(Clone) 2", "tap " + Battle.ConflictSideEnemy.GetAllOnField()[0].name);
-            foreach (Battle.UnitEnemy enemy in Battle.ConflictSideEnemy.GetAllOnField()) Battles.Beat(enemy);
+            Battles.BeatAll();
             Assert.Contains("textField: Well done!", Game.Run("wait 2"));
             Game.Run("tap textField", "wait 1");
             Assert.Equal("0002", LocalData.User.tutorialId);

@@ -68,7 +68,7 @@ namespace Tests
             foreach (string stage in new[] { "0102", "0103", "0104", "0105" })   // each stage opened by the one before
             {
                 Battles.FromTheMap(stage);
-                Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, () => System.Array.ForEach(Battle.ConflictSideEnemy.GetAllOnField(), Battles.Beat));
+                Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear>, 120f, Battles.BeatAll);
                 Game.Run("wait 5", "tap OKButton", "wait 3");
                 Assert.Equal(stage == "0105", Battles.Shown<MaisonGUI.PopupRateUs>());
                 if (stage != "0105") Game.Run("tap OKButton", "wait 3", "tap btnCancel", "wait 15");   // the bags, the helper's friend request
