@@ -9,7 +9,7 @@ namespace Connection.LocalServer
 		public override object Handle(EldeVio.Request.NewUser request)
 		{
 			// A new player, with the name given, takes the place of the running game's player.
-			LocalData.User = HandlerUserData.BuildUserData("p" + System.Guid.NewGuid().ToString("N"), request.name);
+			LocalData.User = HandlerUserData.BuildUserData(LocalData.NewUserId(), request.name);
 			LocalData.DailyDay = 0;
 			LocalData.DailyNext = LocalData.EndlessFree = LocalData.ShareNext = default(System.DateTime);
 			LocalData.Rated = false;

@@ -49,14 +49,7 @@ namespace House
 		public static void CommiteTutorialFinished(string id)
 		{
 			tutorialId = null;
-			Connection.Net.Request(new TutorialComplete(id, new Connection.Net.RequestListener<TutorialComplete.Result>(data =>
-			{
-				tutorialId = data.id;
-				if (tutorialId != null)
-				{
-					InitHouse.Subscribe(new HouseReady());
-				}
-			})));
+			Connection.Net.Request(new TutorialComplete(id, new Connection.Net.RequestListener<TutorialComplete.Result>(data => SetData(data.id))));
 		}
 
 		// Plays a tutorial of the client's own the first time the player reaches its place.

@@ -19,7 +19,13 @@ namespace Connection.LocalServer
 		public static PresentData[] DailyPresents = HandlerDailyPresent.BuildDailyPresents();
 		public static FriendData[] Players = HandlerFriendList.BuildPlayers();
 
-		public static EldeVio.House.UserData User = HandlerUserData.BuildUserData("p" + Guid.NewGuid().ToString("N"), "userName");
+		public static EldeVio.House.UserData User = HandlerUserData.BuildUserData(NewUserId(), "userName");
+
+		// A new player's id: a letter before its number, as the server's ids have (the support link drops it).
+		public static string NewUserId()
+		{
+			return "p" + Guid.NewGuid().ToString("N");
+		}
 
 		// The player's record that the UserData answer does not carry.
 		public static int DailyDay;
