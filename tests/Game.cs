@@ -16,6 +16,7 @@ namespace Tests
             if (Directory.Exists(PlayerLoop.DataPath))
                 foreach (string file in Directory.GetFiles(PlayerLoop.DataPath, "*", SearchOption.AllDirectories)) File.Delete(file);
             PlayerPrefs.Reload();
+            Random.seed = 3;   // the same draws each run: the server's units and waves, so a battle goes the same way
             // what the game keeps of its player beyond the files goes as the game drops a player
             Root.User.DeleteUser();
             Scenes.Register();
