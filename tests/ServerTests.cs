@@ -200,6 +200,15 @@ namespace Tests
         }
 
         [Fact]
+        public void AWonQuestThatReachesTheNextLevelTakesTheMaouUpALevel()
+        {
+            Maou.Level level = User.maou.lvl;
+            User.exp = level.next - 1;
+            QuestFinished.Response answer = Send(new QuestFinished { stageId = WorldQuest.id, stats = new QuestFinished.Statistics(true, 3, false, false, 20f) });
+            Assert.Equal(new Maou.Level(level.lvl + 1, level.next, 2 * level.next - level.prev), answer.maouData.lvl);
+        }
+
+        [Fact]
         public void QuestFinishedLostPaysNothing()
         {
             int gold = User.resources.gold, diamonds = User.resources.diamonds;

@@ -21,7 +21,7 @@ namespace Connection.LocalServer
 			Quest.Reward reward = grade == 0 ? new Quest.Reward() : progress >= 0 ? quest.rc : quest.r;
 			int score = grade * 100 + request.stats.deadMonsters * 10;
 			FriendData friend = grade == 0 ? new FriendData() : System.Array.Find(LocalData.Players, f => f.userId == request.friendId);
-			user.exp += reward.exp;
+			LocalData.AddExp(reward.exp);
 			user.resources.gold += reward.c;
 			user.resources.diamonds += reward.d;
 			user.resources.friend += friend.friendPts;

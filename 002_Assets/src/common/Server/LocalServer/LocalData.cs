@@ -68,6 +68,14 @@ namespace Connection.LocalServer
 			return Array.Find(Master.tenantLevel, l => l.rare == rare && l.level == level).exp;
 		}
 
+		// The player's experience; the maou goes up a level while it reaches the level's next (no maou level table: each level keeps the span of the one before).
+		public static void AddExp(int exp)
+		{
+			User.exp += exp;
+			for (Maou.Level l = User.maou.lvl; User.exp >= l.next; l = User.maou.lvl)
+				User.maou.lvl = new Maou.Level(l.lvl + 1, l.next, 2 * l.next - l.prev);
+		}
+
 		public static Tenant NewTenant(string rare)
 		{
 			int id = NewId();

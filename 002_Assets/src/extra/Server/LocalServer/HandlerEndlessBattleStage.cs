@@ -58,7 +58,7 @@ namespace Connection.LocalServer
             foreach (EldeVio.House.EndlessBattle.Reward reward in battle.rArr ?? new EldeVio.House.EndlessBattle.Reward[0])
             {
                 if (reward.wIndex > request.stats.wave + 1) continue;   // stats.wave counts from 0: the player is shown one more
-                user.exp += reward.exp;
+                LocalData.AddExp(reward.exp);
                 if (reward.c > 0) presents.Add(LocalData.Send(PresentData.PresentType.Coins, "0", reward.c, battle.title));
                 if (reward.d > 0) presents.Add(LocalData.Send(PresentData.PresentType.Diamonds, "0", reward.d, battle.title));
                 if (reward.iId != null) presents.Add(LocalData.Send(PresentData.PresentType.Item, reward.iId, reward.iCount, battle.title));
