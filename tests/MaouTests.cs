@@ -150,31 +150,31 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstTutorialGoesThroughTheHotelAndTheGuidedFirstBattleThenTheNextOnePlaysInTheHouse()
+        public void TheFirstTutorialGoesThroughTheHotelAndTheGuidedFirstBattleThenTheNextOneAndTheMaousOwnPlayInTheHouse()
         {
             Game.ToHouse();
             Assert.Contains("textField: Welcome to the Maison!", Game.Run());   // today's present closed by the tutorial
-            Assert.Contains("textField: Tap OK to call the tenant.", Game.Run("tap textField", "tap textField", "tap textField", "tap btnClose", "tap GachaButton", "wait 2", "tap confirm 2", "wait 1"));
-            Assert.Contains("textField: A new tenant has moved in!", Game.Run("tap textField", "tap btnOK", "wait 3", "tap buttonBack", "wait 1"));
+            // the maou's window opened during the first tutorial: its own tutorial waits
+            Assert.DoesNotContain("This is you", Game.Run("tap textField", "tap textField", "tap textField", "tap btnClose", "tap btn", "wait 2"));
+            Game.Run("tap backButton", "tap GachaButton", "wait 2", "tap confirm 2", "wait 1");
+            Assert.Contains("textField: A new tenant has moved in!", Game.Run("tap btnOK", "wait 3", "tap buttonBack", "wait 1"));
             Assert.Contains("Open the map", Game.Run("tap textField", "wait 1"));
-            Game.Run("tap textField", "tap QuestButton", "wait 2", "tap stage0001", "wait 1", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
+            Assert.Contains("Open the map", Game.Run("tap textField"));   // only the map button goes on
+            Game.Run("tap QuestButton", "wait 2", "tap stage0001", "wait 1", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 12");
             Assert.Contains("Defend it.", Game.Run());
             Game.Run("tap textField");
             Battles.RunUntil(() => Game.Run().Contains("Here comes one!"), 30f);   // the first enemy comes into view, the others wait
-            Game.Run("tap btnVisual(Clone) 2", "tap " + Battle.ConflictSideEnemy.GetAllOnField()[0].name);
-            Battles.BeatAll();
-            Assert.Contains("textField: Well done!", Game.Run("wait 2"));
+            // the summons (one on the enemy, one at the hotel), then the praise once that enemy has fallen
+            Battle.UnitEnemy enemy = Battle.ConflictSideEnemy.GetAllOnField()[0];
+            Game.Run("tap btnVisual(Clone) 2", "tap " + enemy.name, "wait 1", "tap btnVisual(Clone) 1", "tap house");
+            Battles.RunUntil(() => Game.Run().Contains("textField: Well done!"), 30f);
+            Assert.True(enemy.PropDefense.h <= 0f);
             Game.Run("tap textField", "wait 1");
             Assert.Equal("0002", LocalData.User.tutorialId);
 
             Assert.Contains("Furnish the rooms", Game.Run("tap PauseButton", "tap btnCancel", "wait 15"));
-        }
-
-        [Fact]
-        public void TheMaousTutorialPlaysOnTheFirstOpeningOfItsWindowOnly()
-        {
-            Game.ToHall();
-            Assert.Contains("textField: This is you, the maou", Game.Run("tap btn", "wait 2"));
+            // the maou's own tutorial on the first opening of its window after the first tutorial, and not on the next
+            Assert.Contains("textField: This is you, the maou", Game.Run("tap textField", "tap btn", "wait 2"));
             Assert.DoesNotContain("This is you", Game.Run("tap textField", "tap backButton", "tap btn", "wait 2"));
         }
     }

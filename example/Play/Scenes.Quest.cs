@@ -10,8 +10,14 @@ namespace Play
     {
         static partial void HouseQuest()
         {
-            // The hall's button to the map, and the map's window (the map itself is the core's Minimap).
-            PlayerLoop.Spawn<MainMenuButton>("QuestButton", button => Set(button, "windowId", WindowID.Quest));
+            // The hall's button to the map, at the bottom right (in this screen's pixels: where the first tutorial's last
+            // hotel message points), and the map's window (the map itself is the core's Minimap).
+            PlayerLoop.Spawn<MainMenuButton>("QuestButton", button =>
+            {
+                Set(button, "windowId", WindowID.Quest);
+                button.transform.position = new Vector3(1180f, 100f);
+                ((RectTransform)button.transform).sizeDelta = new Vector2(150f, 150f);
+            });
             PlayerLoop.Spawn<WindowMap>("WindowMap", window => Set(window, "id", WindowID.Quest));
             // The special battles, which the map's special button and the item board's survival ticket open: today's daily
             // quest and the endless battle.

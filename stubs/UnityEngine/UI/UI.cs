@@ -63,7 +63,8 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject { get; set; }
     }
 
-    // The UI hit test. Nothing is drawn here, so no graphic lies under a point: the host sends taps straight to their objects.
+    // The UI hit test. Nothing is drawn here: the host sends taps straight to their objects, and a point hits the active
+    // buttons whose rectangle (their RectTransform's position, in the screen's pixels, and size) holds it.
     public class EventSystem : MonoBehaviour
     {
         static EventSystem shared;
@@ -73,7 +74,17 @@ namespace UnityEngine.EventSystems
             get { return shared ?? (shared = new GameObject("EventSystem").AddComponent<EventSystem>()); }
         }
 
-        public void RaycastAll(PointerEventData eventDataPointer, List<RaycastResult> raycastResults) { raycastResults.Clear(); }
+        public void RaycastAll(PointerEventData eventDataPointer, List<RaycastResult> raycastResults)
+        {
+            raycastResults.Clear();
+            foreach (UI.Button button in FindObjectsOfType<UI.Button>())
+            {
+                RectTransform t = (RectTransform)button.transform;
+                Rect area = t.rect;
+                area.position += (Vector2)t.position;
+                if (area.Contains(eventDataPointer.position)) raycastResults.Add(new RaycastResult { gameObject = button.gameObject });
+            }
+        }
     }
 
     public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick }

@@ -27,6 +27,7 @@ namespace MaisonGUI
                 case Window.Event.FromStack:
                 case Window.Event.Show:
                     eventData.window.SubscriberRemoveAnim(this);
+                    if (House.UserDataTutorial.IsFirstTutorial) break;   // the first opening after the first tutorial plays it
                     Root.UserProgress.CommiteProgress(Root.UserProgress.HouseProgress.Maou);
                     House.UserDataTutorial.PlayLocalTutorial(House.UserDataTutorial.LocalTutorial.Maou);
                     break;
