@@ -188,7 +188,7 @@ namespace BriteVel.Input
 			posMouse.x += i * this.currentFingerDistance;
 			posMouse.y += i * this.currentFingerDistance;
 
-			Vector2 delta = prevMouseBtnTouch.Position - posMouse;
+			Vector2 delta = posMouse - prevMouseBtnTouch.Position;
 			Vector2 posStart = prevMouseBtnTouch.PositionStart;
 
 			switch (touchPhase)
