@@ -33,7 +33,7 @@ namespace BriteVel
             set
             {
                 musicVolume = value;
-                musicPlayer.Volume = musicVolume;
+                musicPlayer.Volume = Volume;
             }
         }
 
