@@ -66,7 +66,7 @@ namespace Battle.GUI {
             }
 
             float ratioScaleX = border.x / sprite.rect.width;
-            float ratioScaleY = border.y / sprite.rect.width;
+            float ratioScaleY = border.z / sprite.rect.width;
 
             Vector3[] verts = new Vector3[] { lowEdge, new Vector2 (lowEdge.x, highEdge.y), new Vector2 (highEdge.x * ratioScaleX, highEdge.y), new Vector2 (highEdge.x * ratioScaleX, lowEdge.y), Vector2.zero, Vector2.zero, Vector2.zero, Vector2.zero, new Vector2 (highEdge.x - highEdge.x * ratioScaleY, lowEdge.y), new Vector2 (highEdge.x - highEdge.x * ratioScaleY, highEdge.y), highEdge, new Vector2 (highEdge.x, lowEdge.y) };
 
