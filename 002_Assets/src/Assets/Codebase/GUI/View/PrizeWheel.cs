@@ -98,7 +98,7 @@ public class PrizeWheel : MonoBehaviour, ISubscriberDataOnly<bool>
 
 	public IEnumerator DoSpin(float time)
 	{
-			int randomItem = UnityEngine.Random.Range (0, 4);
+			int randomItem = UnityEngine.Random.Range (0, itemRange.GetLength (0));
 			Debug.Log("Random Item :" + randomItem + " time "+time);
 			float angle = 720 + UnityEngine.Random.Range (itemRange [randomItem, 0], itemRange [randomItem, 1]);
 
