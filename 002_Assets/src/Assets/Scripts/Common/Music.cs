@@ -39,10 +39,12 @@ namespace Common {
 		}
 
 		static public void Stop() {
+			curMusicFile = File.none;
 			BriteVel.MusicPlayer.Stop(0.25f);
 		}
 
 		static public void Play(File[] musicName, float fadeDuration) {
+			curMusicFile = File.none;
 			AudioClip[] clip = new AudioClip[musicName.Length];
 			
 			for(int i=0, loop=musicName.Length; i<loop; i++) {
