@@ -43,7 +43,7 @@ namespace Common {
 			column -= (int)column;
 
 			Vector2 origin = new Vector2();
-			origin.x = uvBounds.x + column;
+			origin.x = uvBounds.x + column * (uvBounds.z - uvBounds.x);
 			origin.y = uvBounds.y + uvFrameHeight * currentRow;
 
 			msh.uv = new Vector2[] {
