@@ -126,6 +126,7 @@ namespace House
                 ImageManagerUnit.UpdateStorage();
             }
 
+            maxReachedTenantIds.Clear();
             for (int i = 0; i < tenants.Length; i++)
             {
                 Tenant t = tenants[i];
