@@ -185,7 +185,7 @@ namespace MaisonGUI {
             var verticalLayoutGroup = m_FurnitureScrollGroup.GetComponent<VerticalLayoutGroup>();
             scrollGroupY = m_ShopScrollItem.GetComponent<LayoutElement>().minHeight + verticalLayoutGroup.spacing;
             float current = 0;
-            for (var i = 1; i < m_furnitureList.Count / 2; i++) {
+            for (var i = 1; i < (m_furnitureList.Count + 1) / 2; i++) {
                 current -= scrollGroupY;
                 var shopItem = Instantiate(m_ShopScrollItem);
                 shopItem.SetParent(parent);
@@ -215,10 +215,10 @@ namespace MaisonGUI {
 
             for (int k = 0; k < m_ShopScrollItemList.Count; k++) {
                 int i = k;
-                var f = new ShopFurniture[2];
                 var lst = m_furnitureList.Skip(i * 2).Take(2).ToList();
+                var f = new ShopFurniture[lst.Count];
 
-                for (int l = 0; l < 2; l++) {
+                for (int l = 0; l < lst.Count; l++) {
                     int j = l;
                     
                     var id = lst[j].id;
