@@ -61,6 +61,7 @@ namespace BriteVel
                 if (tex == null)
                 {
                     Debug.LogError(GetType() + " texture is NULL!!!");
+                    continue;
                 }
                 if (data.isPermanent)
                 {

@@ -35,6 +35,7 @@ namespace Root
 		private BundleTextureSwitcher(Data data, System.Action<Texture2D[]> callback)
 		{
 			this.callback = callback;
+			data.texture = Array.FindAll(data.texture, t => t != null);
 			this.data = data;
 			var assets = data.texture;
 			string [] assetNames = new string[assets.Length];
