@@ -306,7 +306,7 @@ namespace BriteVel
             if (rich)
                 presets = BuildPresetList(ref text, preset);
 
-            List<string> lines = new List<string>(text.Split(Environment.NewLine.ToCharArray()));
+            List<string> lines = new List<string>(text.Split(new[] { "\r\n", "\n", "\r" }, StringSplitOptions.None));
 
             List<float> lineLenghs = new List<float>(lines.Count);
 
