@@ -51,9 +51,9 @@ namespace MaisonGUI {
                 unit.d.h,
                 unit.a.p,
                 unit.d.s,
+		        unit.p.tA*100,
 		        unit.p.rA*100,
 		        unit.p.sW*100,
-		        unit.p.tA*100,
 		        ally.tR*100
             };
 
@@ -79,6 +79,7 @@ namespace MaisonGUI {
                     }
                     // if diff, label jumping
                 } else {
+                    labelValue[i] = null;
                     labelsJump[i].gameObject.SetActive(false);
 					popUps[i].gameObject.SetActive(false);
                 }
