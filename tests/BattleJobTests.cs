@@ -205,7 +205,11 @@ namespace Tests
             string endless = DataBase.EndlessBattle.Data[0].id;
             Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 10");
             int presents = UserDataPresent.GetAllPresents().Length;
+            BattleTests.WaveListener waves = new BattleTests.WaveListener();
+            ConflictSideEnemy.SubscriberAdd((BriteVel.ISubscriberDataOnly<UnitEnemy>)waves);
             Battles.RunUntil(Battles.Shown<MaisonGUI.PopupQuestClear_Endless>, 300f, Battles.BeatAll);
+            EldeVio.Battle.StageSettings.WaveGroup[] groups = InitBattle.BattleSettings.stageSettings.waveGroups;
+            Assert.True(waves.spawns.Count >= groups.Skip(1).Sum(g => g.waves.Sum(w => w.enemyID.Length)));   // each group comes whole, the next once it is over
             Game.Run("wait 5");   // the numbers count up
             int best = UserDataEndlessProgress.GetProgressByEndlessId(endless).bestWave;
             Assert.True(best >= 1);

@@ -88,7 +88,7 @@ namespace Tests
             Assert.False(House.UserDataQuestProgress.IsQuestFinished("0102"));
         }
 
-        class WaveListener : ISubscriberDataOnly<WaveGenerator.Event>, ISubscriberDataOnly<UnitEnemy>
+        internal class WaveListener : ISubscriberDataOnly<WaveGenerator.Event>, ISubscriberDataOnly<UnitEnemy>
         {
             public List<float> spawns = new List<float>();
             public bool over;

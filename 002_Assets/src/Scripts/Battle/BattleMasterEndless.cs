@@ -12,6 +12,7 @@ namespace Battle
         int curWave;
         StageSettings.WaveGroup[] waveGroup;
         TimerSimpleMono timer;
+        bool waveGroupEnded;
 
         public BattleMasterEndless(BattleSettings settings, string friendId)
             : base(settings, friendId, ResourceFolder.Battle_Autoloaded_Endless)
@@ -32,6 +33,7 @@ namespace Battle
 
         private void InitWave()
         {
+            waveGroupEnded = false;
             Effect.Wave.Show(curWave + 1);
             timer.Restart();
         }
@@ -90,8 +92,11 @@ namespace Battle
             switch (waveEvent)
             {
                 case WaveGenerator.Event.WaveGroupEnded:
+                    waveGroupEnded = true;
                     if (IsLastWave())
                         BattleFlagAdd(BattleFlags.WaveOver);
+                    else if (ConflictSideEnemy.GetAllOnField().Length == 0)
+                        OnEnemyCountChanged(0);
                     break;
             }
         }
@@ -101,8 +106,11 @@ namespace Battle
             {
                 if (!IsLastWave())
                 {
-                    curWave++;
-                    InitWave();
+                    if (waveGroupEnded)
+                    {
+                        curWave++;
+                        InitWave();
+                    }
                 }
                 else
                 {
