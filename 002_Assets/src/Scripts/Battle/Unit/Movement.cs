@@ -83,6 +83,7 @@ public abstract class Movement
         public FollowOnRoute(Transform transform, OnRoute leadingRoute, float speed, Vector3 from) : base(transform, Battle.BattleField.BuildRoute(from, leadingRoute.GetCurrentPosition(), Battle.Field.SearchType.Shortest), speed)
         {
             this.leadingRoute = leadingRoute;
+            this.encounterDistanceOnRoute = leadingRoute.distance;
             this.state = State.OnWayToRoute;
             this.timer = new TimerSimple(UnityEngine.Random.Range(1.5f, 2.5f), TimerSimple.DeltaTimeType.Normal);
             this.distanceOffset = UnityEngine.Random.Range(1.5f, 2.5f);
