@@ -256,6 +256,7 @@ namespace Battle
                     enemyDetection = new OpponentSearch.None<ObjectDamageable>();
                     break;
                 case PoolEvent.Deactivated:
+                    attacker.SubscriberRemove(this);
                     attacker = default(DamageInfo.AttackerNone);
                     ClearChaseTerget();
                     break;
