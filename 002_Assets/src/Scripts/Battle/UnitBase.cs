@@ -324,11 +324,11 @@ namespace Battle
                         case EldeVio.Battle.Unit.Rank.BigBoss:
                         case EldeVio.Battle.Unit.Rank.Boss:
                             scale = UnitBase.BOSS_SCALE;
-                            var boxCollider = gameObject.AddComponent<BoxCollider2D>();
-                            boxCollider.offset *= scale;
-                            boxCollider.size *= scale;
                             break;
                     }
+                    var boxCollider = gameObject.GetComponent<BoxCollider2D>();
+                    boxCollider.offset = (UNIT_BOUND_SIZE_MIN + (UNIT_BOUND_SIZE_MAX - UNIT_BOUND_SIZE_MIN) / 2) * scale;
+                    boxCollider.size = new Vector2(UNIT_BOUND_SIZE_MAX.x - UNIT_BOUND_SIZE_MIN.x, UNIT_BOUND_SIZE_MAX.y - UNIT_BOUND_SIZE_MIN.y) * scale;
                     opSearch = new Battle.OpponentSearch.Box<ObjectDamageable>(opponentLayer, selfTransform, UnitBase.UNIT_BOUND_SIZE_MIN * scale, UnitBase.UNIT_BOUND_SIZE_MAX * scale);
                     break;
             }
