@@ -67,7 +67,7 @@ namespace BriteVel
             set
             {
                 dic[key] = value;
-                MarkAsDirtyValue();
+                MarkAsDirtyKeyValue();
             }
         }
 
