@@ -224,6 +224,7 @@ namespace BriteVel
 		public void ClearSubscrubers()
 		{
 			eventOp.Clear();
+			isModified = true;
 		}
 
 		#endregion
