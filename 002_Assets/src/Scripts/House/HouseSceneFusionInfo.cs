@@ -81,7 +81,7 @@ namespace House
 					new EldeVio.Battle.Unit.Performance(
 						uTo.p.tA * progress,
 						uTo.p.sW * progress,
-						uTo.p.rA - uTo.p.rA
+						uTo.p.rA * progress
 					),
 					new EldeVio.Battle.Property.Attack((float)Mathf.RoundToInt(uTo.a.p * progress)),
 					new EldeVio.Battle.Property.Defense(uTo.d.h * progress,  uTo.d.s * progress),
