@@ -34,6 +34,17 @@ namespace Tests
         }
 
         [Fact]
+        public void AfterTheTicketIsUsedOnTheItemBoardTheGachaDrawsForDiamonds()
+        {
+            Game.ToHall();
+            int tenants = UserDataTenants.GetAllTenants().Length, diamonds = Diamonds;
+            Game.Run("tap GachaButton", "wait 1", "tap buttonBack", "tap btn", "wait 2", "tap button 8", "tap button 7", "wait 4", "tap buttonBack");
+            Game.Run("tap GachaButton", "wait 1", "tap confirm 2", "tap btnOK", "wait 3");
+            Assert.Equal(tenants + 2, UserDataTenants.GetAllTenants().Length);
+            Assert.Equal(diamonds - 5, Diamonds);
+        }
+
+        [Fact]
         public void AGachaWithTooFewDiamondsOffersTheDiamondShop()
         {
             Game.ToHall();

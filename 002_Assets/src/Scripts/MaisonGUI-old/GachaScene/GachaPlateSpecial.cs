@@ -129,6 +129,18 @@ namespace MaisonGUI
                 diamondImage.gameObject.SetActive(false);
                 ticketImage.gameObject.SetActive(true);
             }
+            else
+            {
+                // ダイヤモンド仕様.
+                this.Type = EldeVio.House.Gacha.Type.Diamond;
+                gachaType = EldeVio.House.Gacha.Type.Diamond;
+                resourceType = EldeVio.House.UserResourceType.Diamond;
+                resourceCost = DataBase.Gacha.GetGacha(
+                    EldeVio.House.Gacha.Type.Diamond).resCost;
+                string costStr = "x" + resourceCost;
+                costLabel.text = costStr;
+                diamondImage.gameObject.SetActive(true);
+            }
         }
     }
 }
