@@ -1,6 +1,7 @@
 using EldeVio.House;
 using EldeVio.Request;
 using System;
+using System.Linq;
 using BriteVel;
 
 namespace House
@@ -67,7 +68,7 @@ namespace House
                 bool isSameTenant = a.tenant.ally.unit.id == b.tenant.ally.unit.id;
                 if (isSameTenant)
                 {
-                    bool isSameFurniture = a.furniture == b.furniture;
+                    bool isSameFurniture = a.furniture == b.furniture || (a.furniture != null && b.furniture != null && a.furniture.SequenceEqual(b.furniture));
                     return isSameFurniture;
                 }
                 return false;
@@ -75,12 +76,12 @@ namespace House
             public static bool operator !=(Data a, Data b)
             {
                 bool isDifferntTenant = a.tenant.ally.unit.id != b.tenant.ally.unit.id;
-                if (isDifferntTenant)
+                if (!isDifferntTenant)
                 {
-                    bool isSameFurniture = a.furniture == b.furniture;
+                    bool isSameFurniture = a.furniture == b.furniture || (a.furniture != null && b.furniture != null && a.furniture.SequenceEqual(b.furniture));
                     return !isSameFurniture;
                 }
-                return false;
+                return true;
             }
         }
 
