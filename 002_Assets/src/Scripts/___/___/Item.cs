@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using BriteVel;
 using EldeVio.House;
 using UnityEngine;
@@ -73,7 +74,7 @@ namespace DataBase
         //アイテムをすべて取得する
         public static string[] GetAllItem()
         {
-            return (string[])itemDic.Keys.Clone();
+            return itemDic.Keys.Select(k => k.ToString()).ToArray();
         }
         //アイテムの効果を取得する
         public static EldeVio.House.Item.Value GetValue(EldeVio.House.Item.UniqKey itemKey)
