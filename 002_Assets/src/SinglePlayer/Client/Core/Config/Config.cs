@@ -32,7 +32,7 @@ namespace Settings
 		{
 			get
 			{
-				return info.resourceServer.Contains("://") ? info.resourceServer : "file://" + RESOURCE_FOLDER;
+				return info.resourceServer != null && info.resourceServer.Contains("://") ? info.resourceServer : "file://" + RESOURCE_FOLDER;
 			}
 		}
 
