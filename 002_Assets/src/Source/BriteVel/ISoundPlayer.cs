@@ -34,7 +34,7 @@ namespace BriteVel
 			set
 			{
 				soundVolume = value;
-				AudioListener.volume = soundVolume;
+				AudioListener.volume = soundEnable ? soundVolume : 0;
 			}
 			get { return soundVolume; }
 		}
@@ -393,7 +393,11 @@ namespace BriteVel
 				ReturnSourceToPlayer();
 				mode = Mode.Stop;
 				if (fadeOutCallback != null)
-					fadeOutCallback();
+				{
+					System.Action callback = fadeOutCallback;
+					fadeOutCallback = null;
+					callback();
+				}
 			}
 
 			void Play(int startIndex, Mode playMode, float fadeDuartion, float volume, bool loop)
@@ -553,7 +557,7 @@ namespace BriteVel
 			{
 				player.Stop();
 			}
-			playerActiveList = null;
+			playerActiveList.Clear();
 		}
 
 		static AudioSource GetAudioSource()
