@@ -214,8 +214,8 @@ namespace BriteVel
         public static RaycastHit Raycast(Vector2 viewPos)
         {
             RaycastHit hitInfo;
-            Physics.Raycast(BuildRay(viewPos), out hitInfo, camera.farClipPlane, camera.cullingMask);
-            Physics.SphereCast(BuildRay(viewPos), 1, out hitInfo, camera.farClipPlane, camera.cullingMask);
+            if (!Physics.Raycast(BuildRay(viewPos), out hitInfo, camera.farClipPlane, camera.cullingMask))
+                Physics.SphereCast(BuildRay(viewPos), 1, out hitInfo, camera.farClipPlane, camera.cullingMask);
 
             return hitInfo;
         }
