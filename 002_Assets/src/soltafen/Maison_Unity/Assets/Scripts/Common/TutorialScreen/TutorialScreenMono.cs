@@ -85,7 +85,7 @@ namespace Common
                 }
                 switch (pyoPos)
                 {
-                    case EldeVio.Client.Tutorial.PyoPosition.Left:
+                    case EldeVio.Client.Tutorial.PyoPosition.LeftDown:
                     case EldeVio.Client.Tutorial.PyoPosition.RightDown:
                         textBoardPos = new Vector3(70f, -70f);
                         textBoardPivot = new Vector3(0f, 1f);
