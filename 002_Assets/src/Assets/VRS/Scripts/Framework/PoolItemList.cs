@@ -48,40 +48,40 @@ namespace BriteVel
 					switch (eventData)
 					{
 						case PoolManager.Command.ClearAll:
-							poolСontainer.Clear();
+							poolContainer.Clear();
 
 							break;
 					}
 				}
 			}
 
-			private static PoolManager.PoolContainer<E> poolСontainer;
+			private static PoolManager.PoolContainer<E> poolContainer;
 
 			static PoolList()
 			{
-				poolСontainer = new PoolManager.PoolContainer<E>();
+				poolContainer = new PoolManager.PoolContainer<E>();
 				PoolManager.SubscribePool(new PoolManagerSubscriber());
 			}
 
 			public static void SetPrefab(PoolItem poolItem)
 			{
 				Debug.Log(poolItem.name);
-				poolСontainer.SetPrefab(poolItem);
+				poolContainer.SetPrefab(poolItem);
 			}
 
 			public static void Acquire(PoolItem poolItem)
 			{
-				poolСontainer.Acquire(poolItem);
+				poolContainer.Acquire(poolItem);
 			}
 
 			public static E Fetch(Vector3 position, Quaternion rotation, Vector3 scale)
 			{
-				return poolСontainer.Fetch(position, rotation, scale);
+				return poolContainer.Fetch(position, rotation, scale);
 			}
 
 			public static void Trim(int size)
 			{
-				poolСontainer.Trim(size);
+				poolContainer.Trim(size);
 			}
 		}
 	}
