@@ -5,7 +5,6 @@ using UnityEngine.UI;
 
 namespace MaisonGUI
 {
-    using Butten = UnityEngine.UI.Button;
     [RequireComponent(typeof(Button))]
     public class PanelNaviButton : BriteVel.MonoCached
     {
@@ -23,9 +22,9 @@ namespace MaisonGUI
 
         public void Subscribe (Action<PanelID> callback)
         {
-            Butten but = gameObject.GetComponent<Butten> ();
-            but.onClick.RemoveAllListeners ();
-            but.onClick.AddListener (() =>
+            Button button = gameObject.GetComponent<Button> ();
+            button.onClick.RemoveAllListeners ();
+            button.onClick.AddListener (() =>
             {
                 OnClick ();
                 callback (panelType);
