@@ -16,17 +16,17 @@ namespace Battle
 
         public static void SetItems(EldeVio.Battle.BattleItem[] items, Action callback)
         {
-            HashSetCached<UniqKey> ccc = new HashSetCached<UniqKey>();
+            HashSetCached<UniqKey> uniqItemKeys = new HashSetCached<UniqKey>();
 
             for (int i = 0, iMax = items.Length; i < iMax; i++)
             {
                 EldeVio.Battle.BattleItem item = items[i];
-                if (ccc.Contains(item.key) == false)
+                if (uniqItemKeys.Contains(item.key) == false)
                 {
-                    ccc.Add(item.key);
+                    uniqItemKeys.Add(item.key);
                 }
             }
-            Instance.monoProxy.StartCoroutine(Loader(ccc.Cache, callback));
+            Instance.monoProxy.StartCoroutine(Loader(uniqItemKeys.Cache, callback));
         }
 
         private static IEnumerator Loader(UniqKey[] uniqItemKeys, Action onFinish)

@@ -180,7 +180,7 @@ namespace Battle
 
                 // 연결 길이, 각 실제 포인트부터 연결 종점까지의 길이 - 종점에서 가장 가까울수록 노드에서 멀음
                 var linkLength = 0f;
-                var ttemp = 0f;
+                var closestLength = 0f;
                 for(int k = 0, linkSlice = path.Length + 1; k < linkSlice; k++)
                 {
                     var next = k == path.Length ? nodes[con.indexB].position : path[k];
@@ -202,7 +202,7 @@ namespace Battle
                     if(squaredLength < closestSquaredLength)
                     {
                         closestSquaredLength = squaredLength;
-                        ttemp = linkLength + (Pb - last).magnitude;
+                        closestLength = linkLength + (Pb - last).magnitude;
                         closestConnect = con;
                         closestPosition = Pb;
                     }
@@ -213,7 +213,7 @@ namespace Battle
 
                 if(con == closestConnect)
                 {
-                    t = ttemp / linkLength;
+                    t = closestLength / linkLength;
                 }
             }
 

@@ -295,10 +295,10 @@ namespace Battle
 
         public override void CommandDie()
         {
-            var ded = PoolItemList<Battle.Effect.AllyDeath>.Fetch(Position);
+            var allyDeath = PoolItemList<Battle.Effect.AllyDeath>.Fetch(Position);
 
-            ded.SetUnitSprite(unitAnim.CloneMesh(6), unitAnim.CloneMaterial());
-            ded.PlayAndAcquire();
+            allyDeath.SetUnitSprite(unitAnim.CloneMesh(6), unitAnim.CloneMaterial());
+            allyDeath.PlayAndAcquire();
 
             base.CommandDie();
 

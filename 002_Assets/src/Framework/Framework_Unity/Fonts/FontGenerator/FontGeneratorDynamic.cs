@@ -34,7 +34,7 @@ namespace BriteVel
 			var glyphMaxInTexture = 256;
 			var glyphSize = 100;
 
-			var strnig = new StringBuilder(glyphMaxInTexture);
+			var chars = new StringBuilder(glyphMaxInTexture);
 
 			char newLineChar = Environment.NewLine.ToCharArray()[0];
 
@@ -51,10 +51,10 @@ namespace BriteVel
 				if (c == '\r')
 					continue;
 
-				strnig.Append((char) i);
+				chars.Append((char) i);
 			}
 
-			string makeChars = strnig.ToString();
+			string makeChars = chars.ToString();
 
 			font.characterInfo = null;
 			font.RequestCharactersInTexture(makeChars, glyphSize);
