@@ -18,7 +18,7 @@ public class ViewUI : ViewGeneric<ViewUI>
     {
         // Ortho
         isOrtho = true;
-        OrthoSize = (25.6f / ((float)Screen.width / (float)Screen.height));
+        OrthoSize = (25.6f / ((float)Screen.width / Screen.height));
 
         // camera culling mask: the UI layer only, drawn over the game view; the objects of this view are on that layer
         cullingMask = 1 << (Layer.Index(Layer.Type.UI) & 31);
