@@ -59,15 +59,7 @@ namespace MaisonGUI
                                                if (itemQuantity < 1)
                                                {
                                                    // チケットがなくなったので、ダイヤモンド仕様に切り替え.
-                                                   this.Type = EldeVio.House.Gacha.Type.Diamond;
-                                                   gachaType = EldeVio.House.Gacha.Type.Diamond;
-                                                   resourceType = EldeVio.House.UserResourceType.Diamond;
-                                                   resourceCost = DataBase.Gacha.GetGacha(
-                                                       EldeVio.House.Gacha.Type.Diamond).resCost;
-                                                   string costStr = "x" + resourceCost;
-                                                   costLabel.text = costStr;
-                                                   diamondImage.gameObject.SetActive(true);
-                                                   ticketImage.gameObject.SetActive(false);
+                                                   SetDiamond();
                                                }
                                            });
                                        },
@@ -131,16 +123,22 @@ namespace MaisonGUI
             }
             else
             {
-                // ダイヤモンド仕様.
-                this.Type = EldeVio.House.Gacha.Type.Diamond;
-                gachaType = EldeVio.House.Gacha.Type.Diamond;
-                resourceType = EldeVio.House.UserResourceType.Diamond;
-                resourceCost = DataBase.Gacha.GetGacha(
-                    EldeVio.House.Gacha.Type.Diamond).resCost;
-                string costStr = "x" + resourceCost;
-                costLabel.text = costStr;
-                diamondImage.gameObject.SetActive(true);
+                SetDiamond();
             }
+        }
+
+        // ダイヤモンド仕様.
+        private void SetDiamond()
+        {
+            this.Type = EldeVio.House.Gacha.Type.Diamond;
+            gachaType = EldeVio.House.Gacha.Type.Diamond;
+            resourceType = EldeVio.House.UserResourceType.Diamond;
+            resourceCost = DataBase.Gacha.GetGacha(
+                EldeVio.House.Gacha.Type.Diamond).resCost;
+            string costStr = "x" + resourceCost;
+            costLabel.text = costStr;
+            diamondImage.gameObject.SetActive(true);
+            ticketImage.gameObject.SetActive(false);
         }
     }
 }
