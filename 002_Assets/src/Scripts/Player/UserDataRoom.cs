@@ -75,13 +75,7 @@ namespace House
             }
             public static bool operator !=(Data a, Data b)
             {
-                bool isDifferntTenant = a.tenant.ally.unit.id != b.tenant.ally.unit.id;
-                if (!isDifferntTenant)
-                {
-                    bool isSameFurniture = a.furniture == b.furniture || (a.furniture != null && b.furniture != null && a.furniture.SequenceEqual(b.furniture));
-                    return !isSameFurniture;
-                }
-                return true;
+                return !(a == b);
             }
         }
 
