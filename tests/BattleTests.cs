@@ -75,6 +75,8 @@ namespace Tests
             int stamina = Connection.LocalServer.LocalData.User.resources.stamina.stamina;
             Battles.FromTheMap("0101");
             Assert.Equal(stamina - 1, Connection.LocalServer.LocalData.User.resources.stamina.stamina);   // less the stage's cost
+            foreach (UnitAnim anim in Resources.FindObjectsOfTypeAll<UnitAnim>())   // the units waiting in their pools stand
+                if (!anim.gameObject.activeInHierarchy) Assert.Equal(anim.CloneMesh(6).uv, anim.GetComponent<MeshFilter>().mesh.uv);
 
             Battles.RunUntil(Battles.Shown<PopupBattleContinue>, 300f);
             Assert.Contains("Continue the battle?", Game.Run());

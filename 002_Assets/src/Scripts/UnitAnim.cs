@@ -58,9 +58,9 @@ public class UnitAnim : BriteVel.MonoCached
         var go = new GameObject("anim");
         var anim = go.AddComponent<UnitAnim>();
         anim.msh = UnitAnim.Setup(go, materialData.material, scale);
+        anim.textureRect = materialData.atlasGrayscaleRect;
         anim.SetFrame(6);
         anim.Stop();
-        anim.textureRect = materialData.atlasGrayscaleRect;
         anim.atlasPaletteHeight = materialData.atlasPaletteHeight;
         anim.mat = materialData.material;
         return anim;
