@@ -80,6 +80,7 @@ namespace MaisonGUI {
 				for ( int idxLottingFirst = 0, kk = allBags.Length; idxLottingFirst < kk; idxLottingFirst ++ ) {
 			
 					int rndIndex = Random.Range( 0, bagShowUpTime.Count );
+					allBags[idxLottingFirst].ShowUp( bagShowUpTime[rndIndex], present[idxLottingFirst] );
 					bagShowUpTime.RemoveAt( rndIndex );
 				}
 
