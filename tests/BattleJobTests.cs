@@ -227,5 +227,18 @@ namespace Tests
             Game.Run("tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 5");
             Assert.Equal(tickets - 1, UserDataItem.GetItemCount(Item.UniqKey.EndlessTickets));   // on cooldown: a ticket
         }
+
+        [Fact]
+        public void AnEndlessBattleOnCooldownWithoutTicketsAsksForADiamondAndANoLeavesTheHouseReady()
+        {
+            Game.ToHall();
+            UserDataEndlessProgress.UpdateCooldown(DataBase.EndlessBattle.Data[0].id, 3600f);
+            UserDataItem.SetItem(Item.UniqKey.EndlessTickets, 0);
+            Assert.Contains("Not enough passes. Use a diamond to play?", Game.Run("tap QuestButton", "wait 2", "tap SpecialButton", "tap EndlessStartButton", "wait 2", "tap battleButton", "wait 1", "tap tenantPanel", "tap BattleStartButton", "wait 2"));
+            Game.Run("tap btnCancel", "wait 2");
+            bool ready = false;
+            InitHouse.Subscribe(new BriteVel.SubscriberAction<bool>(r => ready = r));   // as a window does when it first opens
+            Assert.True(ready);
+        }
     }
 }

@@ -142,9 +142,9 @@ namespace House
 
         public static void GoToEndlessBattle(string stageId, string friendId, Item[] items)
         {
-            ResetFlags();
             Action<EldeVio.Request.EndlessBattleStage.ResourceType> goBattle = (EldeVio.Request.EndlessBattleStage.ResourceType type) =>
             {
+                ResetFlags();
                 InitBattle.StartEndless(stageId, friendId, type, items);
             };
             if (UserDataEndlessProgress.IsOnCooldown(stageId))
