@@ -116,7 +116,7 @@ namespace BriteVel
 				if (audioSource != null)
 				{
 					UpdatePitch();
-					return owner != null && owner.enabled == true;
+					return owner != null && owner.enabled == true && audioSource.isPlaying;
 				}
 				return false;
 			}
